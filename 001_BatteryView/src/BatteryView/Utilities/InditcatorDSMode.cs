@@ -1,0 +1,11 @@
+namespace BatteryView.Utilities
+{
+    public enum InditcatorDSMode
+    {
+        bothsp,
+        parallel,
+        single,
+        exsingle
+
+    }
+}

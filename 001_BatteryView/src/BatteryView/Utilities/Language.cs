@@ -1,0 +1,8 @@
+namespace BatteryView.Utilities
+{
+    public enum Language
+    {
+        EN,
+        CHS
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace BatteryView.Utilities
+{
+    public enum Progress
+    {
+        Start,
+        Pause,
+        Finish,
+        SubItemFinished
+    }
+
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace BatteryView.Utilities
+{
+    public class PwrsDataInfoCollection : List<object>
+    {
+        public PwrsDataInfoCollection()
+            : base() { }
+    }
+}

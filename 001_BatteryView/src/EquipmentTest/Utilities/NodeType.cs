@@ -1,0 +1,9 @@
+namespace EquipmentTest.Utilities
+{
+    public enum NodeType
+    {
+        DeviceName,
+        TestItem,
+        SubTestItem
+    }
+}

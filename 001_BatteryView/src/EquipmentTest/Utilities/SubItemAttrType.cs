@@ -1,0 +1,12 @@
+namespace EquipmentTest.Utilities
+{
+    public enum SubItemAttrType
+    {
+        PassType,
+        Time,
+        Commnad,
+        WithCmdVal, 
+        PrePro,
+        PostPro
+    }
+}

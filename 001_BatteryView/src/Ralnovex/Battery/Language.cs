@@ -1,0 +1,8 @@
+namespace Ralnovex.Battery
+{
+    public enum Language
+    {
+        EN,
+        CHS
+    }
+}

@@ -1,0 +1,4 @@
+namespace Ralnovex.Battery
+{
+    public delegate void delegateResponseOutput(RalnovexMessage msg, string response);
+}
