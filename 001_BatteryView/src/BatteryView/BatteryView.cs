@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using Ralnovex.Battery;
 using BatteryView.RalnovexPort;
-using BatteryView.XmlUtilities;
 using BatteryView.Utilities;
 using LabelGradient;
 

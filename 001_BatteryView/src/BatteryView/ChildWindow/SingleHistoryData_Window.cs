@@ -13,7 +13,7 @@ using System;
 using System.Windows.Forms;
 using Ralnovex.Battery;
 using BatteryView.Utilities;
-using BatteryView.Utilities.AppLogUtilites;
+using static BatteryView.Utilities.AppLogUtilites;
 using Ralnovex.Core;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;

@@ -18,7 +18,7 @@ using Ralnovex.Battery;
 using WeifenLuo.WinFormsUI.Docking;
 using ZedGraph;
 using BatteryView.Utilities;
-using BatteryView.Utilities.AppLogUtilites;
+using static BatteryView.Utilities.AppLogUtilites;
 namespace BatteryView.ChildWindow
 {
     /// <summary>

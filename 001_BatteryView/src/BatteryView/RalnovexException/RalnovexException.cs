@@ -1,4 +1,4 @@
-using BatteryView.Utilities.AppLogUtilites;
+using static BatteryView.Utilities.AppLogUtilites;
 using System;
 namespace BatteryView.RalnovexException
 {

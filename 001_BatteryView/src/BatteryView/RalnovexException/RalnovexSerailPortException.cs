@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using BatteryView.Utilities.AppLogUtilites;
+using static BatteryView.Utilities.AppLogUtilites;
 using BatteryView.RalnovexPort;
 
 namespace BatteryView.RalnovexException

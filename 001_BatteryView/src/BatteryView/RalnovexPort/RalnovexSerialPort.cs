@@ -8,7 +8,7 @@ using System.Threading;
 using System.Text.RegularExpressions;
 using BatteryView.Utilities;
 using BatteryView.RalnovexException;
-using BatteryView.Utilities.AppLogUtilites;
+using static BatteryView.Utilities.AppLogUtilites;
 namespace BatteryView.RalnovexPort
 {
     /* 
@@ -275,7 +275,7 @@ namespace BatteryView.RalnovexPort
             _buffer = _serialport.ReadExisting();
             _stringoutputcallback(_buffer);
             if (StartLog)
-                LogUtilities.SavepureLog(_buffer);
+                AppLogUtilites.LogUtilities.SavepureLog(_buffer);
             _rxBuffer += _buffer;
             switch (_pattern)
             {
@@ -717,7 +717,7 @@ namespace BatteryView.RalnovexPort
 
         private void SendEnterBeforeReTry(ResponsePattern pattern, int nTryCount, int ntimeout)
         {
-            LogUtilities.SaveLog("\r\ninformation before send 'Enter' When retry to send the command:\r\nPattern:" + 
+            AppLogUtilites.LogUtilities.SaveLog("\r\ninformation before send 'Enter' When retry to send the command:\r\nPattern:" + 
                 pattern.ToString() + "\r\nserial port _buffer:" + _buffer + "\r\nresidue _rxBuffer:" + _rxBuffer + 
                 "\r\n_strResponse:" + _strResponse + "\r\nRetry Count:" + nTryCount + "\r\nCommand:" + _strcommand);
             _evtWaitForCmdFinish.Reset();
@@ -737,7 +737,7 @@ namespace BatteryView.RalnovexPort
             Thread.Sleep(1000);
             if (_evtWaitForCmdFinish.WaitOne(ntimeout * 1000)) //if receive expected information
             {
-                LogUtilities.SaveLog("\r\ninformation after send 'Enter' and '_evtWaitForCmdFinish' is set When retry to send the command:\r\nPattern:"
+                AppLogUtilites.LogUtilities.SaveLog("\r\ninformation after send 'Enter' and '_evtWaitForCmdFinish' is set When retry to send the command:\r\nPattern:"
                     + this._pattern.ToString() + "\r\nserial port _buffer:" + _buffer + "\r\nresidue _rxBuffer:" + _rxBuffer + "\r\n_strResponse:" + _strResponse);
                  _debugoutputcallback("information after send 'Enter' and '_evtWaitForCmdFinish' is set When retry to send the command:");
                 _debugoutputcallback("****************************************");
@@ -765,7 +765,7 @@ namespace BatteryView.RalnovexPort
                 _debugoutputcallback("Clear the _buffer,_strResponse");
                 _debugoutputcallback("Retry Count:" + nTryCount);
                 _debugoutputcallback("****************************************");
-                LogUtilities.SaveLog("\r\ninformation after send 'Enter' and '_evtWaitForCmdFinish' is not set When retry to send the command:\r\nPattern:" 
+                AppLogUtilites.LogUtilities.SaveLog("\r\ninformation after send 'Enter' and '_evtWaitForCmdFinish' is not set When retry to send the command:\r\nPattern:" 
                     + this._pattern.ToString() + "\r\nserial port _buffer:" + _buffer + "\r\nresidue _rxBuffer:" + _rxBuffer + "\r\n_strResponse:" + _strResponse);
                 if (nTryCount == 0)
                 {

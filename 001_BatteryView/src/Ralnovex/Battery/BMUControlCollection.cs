@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using XmlUtilities;
-using Ralnovex.Battery.Communicates;
 namespace Ralnovex.Battery
 {
     public class BMUControlCollection : List<BMUContorlItemCollection>

@@ -6,7 +6,6 @@ using XmlUtilities;
 namespace Ralnovex.Battery
 {
     // 参数选择条目的组成
-    public enum ParamOperationType { Get, Set, SetAll } // 操作包括读取、设置
 
 
     // 参数组 主要用于参数上位机界面的设计

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Ralnovex.Battery.Communicates;
 
 using BatteryView.Utilities;
 

@@ -9,7 +9,7 @@ using EquipmentTest.Utilities;
 using System.Threading;
 using System.Data;
 using System.Xml;
-
+using BatteryView;
 using BatteryView.Dialogs;
 using BatteryView.Dialogs.BarCodeDialog;
 using BatteryView.Utilities;

@@ -1,0 +1,19 @@
+using System.IO;
+using System.Text;
+
+namespace BatteryView.Utilities
+{
+    /// <summary>
+    /// 保存文本数据：把设备的应答追加到文本文件。
+    /// </summary>
+    public class DataStorage
+    {
+        /// <summary>
+        /// Appends text to the file at path, creating the file when it is not there.
+        /// </summary>
+        public void SaveTextData(string text, string path)
+        {
+            File.AppendAllText(path, text, Encoding.UTF8);
+        }
+    }
+}
