@@ -472,7 +472,7 @@ namespace BatteryView
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.dockPanel1.Skin = dockPanelSkin1;
+            this.dockPanel1.Theme = new BatteryView.Stubs.SkinTheme(dockPanelSkin1);
             // 
             // SystemTimer
             // 

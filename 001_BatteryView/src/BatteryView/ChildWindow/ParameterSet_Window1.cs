@@ -16,8 +16,6 @@ using System.Windows.Forms;
 using Ralnovex.Battery;
 
 using BatteryView.Utilities;
-using BatteryView.ParameterHelper;
-using BatteryView.DataChart;
 using BatteryView.UserControl;
 
 namespace BatteryView.ChildWindow

@@ -14,7 +14,6 @@ using System.Windows.Forms;
 using Ralnovex.Battery;
 using BatteryView.Utilities;
 using static BatteryView.Utilities.AppLogUtilites;
-using Ralnovex.Core;
 using NPOI.XSSF.UserModel;
 using NPOI.SS.UserModel;
 using WeifenLuo.WinFormsUI.Docking;
@@ -24,7 +23,6 @@ using System.Data;
 using System.IO;
 using EquipmentTest.Utilities;
 using System.Resources;
-using BatteryView.Utilities.ExcelUtilities;
 using Equipment_Methods;
 
 namespace BatteryView.ChildWindow
@@ -896,7 +894,7 @@ namespace BatteryView.ChildWindow
                 {
                     pathXml = MainFrame.Startpath + "Script.xml";
 
-                    LogUtilities.SaveLog("使用默认的导出数据脚本:" + pathXml);
+                    AppLogUtilites.LogUtilities.SaveLog("使用默认的导出数据脚本:" + pathXml);
                 }
                 else
                 {

@@ -288,14 +288,14 @@ namespace BatteryView.ChildWindow
                     // A missing value is recorded as -1 and logged, not dropped. On the fixed 0 to
                     // 60 voltage scale, such a point sits just below the visible range.
                     dVolt = -1;
-                    LogUtilities.SaveLog("Voltage value is null in VoltCurrCurve Windows");
+                    AppLogUtilites.LogUtilities.SaveLog("Voltage value is null in VoltCurrCurve Windows");
                 }
                 var objCurr = PwrCellInfo.RetrieveGetPwrSysFieldData(DataType.CURR).Value;
                 if(objCurr!=null) dCurr = (double)objCurr;                 //Get the power system current value.
                 else
                 {
                     dCurr = -1;
-                    LogUtilities.SaveLog("Current value is null in VoltCurrCurve Windows");
+                    AppLogUtilites.LogUtilities.SaveLog("Current value is null in VoltCurrCurve Windows");
                 }
                 VoltList.Add(dt, dVolt);                    //Add new node into volt point pair list.
                 CurrList.Add(dt, dCurr);                    //Add new node into current point pair list.

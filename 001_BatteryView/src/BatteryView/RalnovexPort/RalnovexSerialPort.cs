@@ -368,7 +368,7 @@ namespace BatteryView.RalnovexPort
         /// <param name="ntimeout">命令的响应超时</param>
         ///  <param name="nTimoutTryCount">命令的响应超时后尝试次数</param>
         /// <param name="nResolveTryCount">命令的响应解析的尝试次数</param>
-        public void Send(string strcmd, ResponsePattern responsePattern, CmdFinishHandle cmdfinishcallback, int ntimeout, int nTimoutTryCount, int nResolveTryCount)
+        public void Send(string strcmd, ResponsePattern responsePattern, CmdFinishHandle cmdfinishcallback, int ntimeout, int nTimoutTryCount, int nResolveTryCount = 1)
         {
             _tryCount = nTimoutTryCount;
             _resolveCount = nResolveTryCount;

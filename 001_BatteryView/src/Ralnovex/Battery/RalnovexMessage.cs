@@ -20,7 +20,7 @@ namespace Ralnovex.Battery
         }
         public RalnovexMessage(MsgFlag MsgFlag, object MsgArg, string strMsgDsc,
                             MsgProcessComplete DoMsgProcessComplete, delegateResponseOutput DoOutput,
-                            ReportProgress DoReportProgress, MsgProcessOvertime DoProcessOvertime)
+                            ReportProgress DoReportProgress, MsgProcessOvertime DoProcessOvertime = null)
         {
             MsgTime = DateTime.Now;
             this.MsgFlag = MsgFlag;

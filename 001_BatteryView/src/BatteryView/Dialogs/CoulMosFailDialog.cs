@@ -1,0 +1,15 @@
+// SKELETON: signatures only, to be replaced by the real class.
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+using Ralnovex.Battery;
+using BatteryView.Utilities;
+using BatteryView.ChildWindow;
+namespace BatteryView.Dialogs.CoulMosFailDialog
+{
+    public class CoulMosFailDialog : Form
+    {
+        public CoulMosFailDialog(MainFrame mf, BatManageSystem bms, MsgBackgroundWorker bkgWorker, StringOutput_Window ow) { }
+    }
+}
