@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.IO;
+using BatteryView.Utilities;
+using NPOI.XSSF.UserModel;
+using Xunit;
+using XmlUtilities;
+using Xml = XmlUtilities.XmlUtilities;
+
+namespace BatteryView.Tests
+{
+    /// <summary>
+    /// The rules of the core layers that every job rests on: reading a config file, the language
+    /// table, writing an xlsx log.
+    /// </summary>
+    public class CoreRulesTests
+    {
+        [Fact]
+        public void XmlUtilities_ReadsTheFirstNodeItsChildrenAndAttributes()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<Config><Pwr><Item Name='Volt' Regex='\\d+'/><Item Name='Curr'/></Pwr>"
+                + "<Pwr><Item Name='Other'/></Pwr><Ctrl Kind='a'/></Config>");
+            Xml.LoadXmlFile(path);
+
+            List<Dictionary<string, string>> items = new List<Dictionary<string, string>>();
+            Xml.GetNodesAttrInfos("Pwr", "Item", ref items);
+            Assert.Equal(new[] { "Volt", "Curr" }, items.ConvertAll(d => d["Name"]));
+
+            List<string> names = new List<string>();
+            Xml.GetElementNodesName(1, ref names);
+            Assert.Equal(new[] { "Pwr", "Ctrl" }, names);
+
+            Dictionary<string, string> ctrl = new Dictionary<string, string>();
+            Xml.GetNodesAttrInfos("Ctrl", ref ctrl);
+            string val;
+            Assert.True(ctrl.CheckAttriVal("Kind", out val));
+            Assert.Equal("a", val);
+            Assert.False(ctrl.CheckAttriVal("Missing", out val, false));
+            Assert.Equal(string.Empty, val);
+
+            Assert.ThrowsAny<IOException>(() => Xml.LoadXmlFile(path + ".missing"));
+        }
+
+        [Fact]
+        public void LanguageTable_AnswersInTheChosenLanguageAndMarksUnknownKeys()
+        {
+            new MultiLanguages();
+            Assert.Equal("Connect", MultiLanguages.GetItemName(Language.EN, "menu_connect"));
+            Assert.Equal("连接", MultiLanguages.GetItemName(Language.CHS, "menu_connect"));
+            Assert.Equal("Unknown input string:no_such_key", MultiLanguages.GetItemName(Language.EN, "no_such_key"));
+        }
+
+        [Fact]
+        public void NpoiUtilities_AppendsRowsToTheNamedSheetAcrossOpenAndClose()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+            NPOIUtilities npoi = new NPOIUtilities();
+            npoi.CreateExcel(path, new[] { "Module Information", "Module Scan data" });
+            npoi.OpenExcel();
+            npoi.WriteExcelRow(1, 0, new object[] { "time", "volt" });
+            npoi.CloseExcel();
+            npoi.OpenExcel();
+            npoi.WriteExcelRow(1, 0, new object[] { "12:00", 52.1 });
+            npoi.CloseExcel();
+
+            using (FileStream fs = File.OpenRead(path))
+            {
+                XSSFWorkbook wb = new XSSFWorkbook(fs);
+                Assert.Equal("Module Scan data", wb.GetSheetAt(1).SheetName);
+                Assert.Equal("volt", wb.GetSheetAt(1).GetRow(0).GetCell(1).StringCellValue);
+                Assert.Equal(52.1, wb.GetSheetAt(1).GetRow(1).GetCell(1).NumericCellValue);
+                Assert.Equal(0, wb.GetSheetAt(0).PhysicalNumberOfRows);
+            }
+        }
+    }
+}
