@@ -520,7 +520,7 @@ namespace BatteryView
             }
             if (e.EventSource == EventSource.OffLine)
             {
-                this.m_bms.IsLogin[Int32.Parse(e.ModuleIndex)-1] = false;
+                this.m_bms.Bmus[Int32.Parse(e.ModuleIndex)-1].IsLogin = false;
             }
         }
 

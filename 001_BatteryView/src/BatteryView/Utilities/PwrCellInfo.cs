@@ -354,11 +354,11 @@ namespace BatteryView.Utilities
                                 matchedIndexList.Add(regedFieldIndex);
                                 for (int k = regedFieldIndex; k < configedPwrDataFieldCount; k++)
                                 {
-                                    if (field.Appendix)
+                                    if (arrCfgPwrDataField[k].Appendix)
                                     {
-                                        if (-1 == _listRegedPwrsFieldInfo.FindIndex(dtFieldInfo => dtFieldInfo.Key == field.Key))
+                                        if (-1 == _listRegedPwrsFieldInfo.FindIndex(dtFieldInfo => dtFieldInfo.Key == arrCfgPwrDataField[k].Key))
                                         {
-                                            _listRegedPwrsFieldInfo.Add(field.Copy());
+                                            _listRegedPwrsFieldInfo.Add(arrCfgPwrDataField[k].Copy());
                                             break;
                                         }
                                     }

@@ -254,13 +254,13 @@ namespace Ralnovex.Battery
                                     if (dataField.DataFieldType == DataType.VOLT)
                                     {
                                         double volt = Convert.ToDouble(dataField.Value);
-                                        PwrCellInfo.PwrsVolt[i] = volt;
+                                        PwrCellInfo.PwrsVolt[_tmpIndex - 1] = volt;
                                         totalVlot += volt;
                                     }
                                     if (dataField.DataFieldType == DataType.CURR)
                                     {
                                         double curr = Convert.ToDouble(dataField.Value);
-                                        PwrCellInfo.PwrsCurr[i] = curr;
+                                        PwrCellInfo.PwrsCurr[_tmpIndex - 1] = curr;
                                         PwrCellInfo.TotalCurr += curr;
                                     }
                                 }

@@ -1397,6 +1397,7 @@ namespace Ralnovex.Battery
                 catch (Exception e)
                 {
                     CmdtimeoutProcess(new RalnovexPort.CmdTimeoutEventArgs(e));
+                    return;
                 }
 
                 _debugout("\r\nportname:" + m_ralnovexCommand.SerialPort.PortName
