@@ -585,7 +585,7 @@ namespace BatteryView.ChildWindow
             foreach (MainWinShowInfo indicator in listIndtrs)
             {
                 if (DataSource.extendcmd == indicator.DataSource)
-                    return;
+                    continue;
                 if (bParallel)
                 {
                     switch (indicator.IndicatorDSMode)

@@ -620,7 +620,7 @@ namespace BatteryView.ChildWindow
                 if (DialogResult.OK == saveFileDialog1.ShowDialog())
                 {
                     string FilePath = saveFileDialog1.FileName;
-                    HistoryGetInfo.HisDataPath = FilePath;
+                    HistoryGetInfo.HisDataXlsxPath = FilePath;
                     //发送数据并跳出提示.  
                     RalnovexMessage msgSaveHisData = new RalnovexMessage(MsgFlag.SaveHisData, tbHisData, "save history data", DoHisDataSaveComplete, null, DoHisDataSaveProgress, null);
                     SendMessage(msgSaveHisData, true);

@@ -664,6 +664,7 @@ namespace BatteryView.RalnovexPort
             _strResponse = string.Empty;
             _rxBuffer = string.Empty;
             _buffer = string.Empty;
+            _rgx = null; _endflag = string.Empty;
             _strcommand = strcmd;
             _evtWaitForCmdFinish.Reset();
             _pattern = ResponsePattern.Regular;
@@ -696,6 +697,7 @@ namespace BatteryView.RalnovexPort
             _strResponse = string.Empty;
             _rxBuffer = string.Empty;
             _buffer = string.Empty;
+            _rgx = null; _endflag = string.Empty;
             _strcommand = strcmd;
             _evtWaitForCmdFinish.Reset();
             _pattern = pattern;
@@ -872,6 +874,7 @@ namespace BatteryView.RalnovexPort
             _pattern = responsePattern;
             _strResponse = string.Empty;
             _rxBuffer = string.Empty;
+            _rgx = null; _endflag = string.Empty;
             _evtWaitForCmdFinish.Reset();
             try
             {

@@ -164,6 +164,7 @@ namespace BatteryView.Utilities
             _index = 0;
             _gottenCount = 0;
             _isFinished = false;
+            _listRegoutedHisDataFieldInfo.Clear();
         }
         #endregion
         public static void IncreaseBlockIndex()

@@ -113,6 +113,7 @@ namespace Ralnovex.Battery
             collection.Clear();
             collection._command = _command;
             collection._saveCommand = _saveCommand;
+            collection._category = _category;
             collection._defaultCommand = _defaultCommand;
             for (int i = 0; i < this.Count; ++i)
             {

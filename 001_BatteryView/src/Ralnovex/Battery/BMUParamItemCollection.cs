@@ -114,6 +114,7 @@ namespace Ralnovex.Battery
             collection._command = _command;
             collection._defaultCommand = _defaultCommand;
             collection._saveCommand = _saveCommand;
+            collection._category = _category;
             collection.Clear();
             // 复制参数列
             for (int i = 0; i < this.Count; ++i)

@@ -143,7 +143,7 @@ namespace Ralnovex.Battery
             //设置方式
             if (attrDict.CheckAttriVal("CheckType", out strvalue))
                 _checktype = (CheckType)Enum.Parse(typeof(CheckType), strvalue);
-            else if (attrDict.CheckAttriVal("IsCombineCmd", out strvalue))
+            if (attrDict.CheckAttriVal("IsCombineCmd", out strvalue))
                 _isCombineCmd = Boolean.Parse(strvalue);
             else
                 _isCombineCmd = true;
@@ -226,7 +226,7 @@ namespace Ralnovex.Battery
                 case CheckType.NUMBER:
                     return numRgx.Match(_setvalue).Success;
                 case CheckType.ONOFF:
-                    return numRgx.Match(_setvalue).Success;
+                    return onOffRgx.Match(_setvalue).Success;
                 case CheckType.TIME:
                     return timeRgx.Match(_setvalue).Success;
                 default:

@@ -286,7 +286,7 @@ namespace Ralnovex.Battery
             for (int i = 0; i < cellVolt.Count(); i++)
             {
                 if (cellVolt[i] == hVolt) { high += " " + i; }
-                else if (cellVolt[i] == lVolt) { low += " " + i; }
+                if (cellVolt[i] == lVolt) { low += " " + i; }
             }
             PwrCellInfo.SetGetpwrFieldVal("LOWVOLTINDEX", low.Trim());
             PwrCellInfo.SetGetpwrFieldVal("HIGHVOLTINDEX", high.Trim());

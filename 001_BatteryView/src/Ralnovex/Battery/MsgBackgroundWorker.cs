@@ -2639,7 +2639,16 @@ namespace Ralnovex.Battery
                         settingItem = bmuControl.CurrentSettingItem;
                         regoutCmd = settingItem.GetSetCmdString(i + 1);
 
-                        Login(bms, i);
+                        try
+                        {
+                            Login(bms, i);
+                            m_ralnovexCommand.Send(regoutCmd, RalnovexSerialPort.ResponsePattern.Regular, 5, 1);
+                        }
+                        catch (Exception e)
+                        {
+                            CmdtimeoutProcess(new RalnovexPort.CmdTimeoutEventArgs(e));
+                            return;
+                        }
 
                         bmuControl.OperateResult = bmuControl.CurrentSettingItem.CheckSetResult(m_ralnovexCommand.Response);
 
@@ -2853,11 +2862,11 @@ namespace Ralnovex.Battery
 
                         if (ShifttoConsole(_currentProcessMsg, 1, 3, true))
                         {
-                            ds_user_data.SaveTextData(HistoryGetInfo.UserDefDataPath, "切换到控制台");
+                            ds_user_data.SaveTextData("切换到控制台", HistoryGetInfo.UserDefDataPath);
                         }
                         else
                         {
-                            ds_user_data.SaveTextData(HistoryGetInfo.UserDefDataPath, "切换到控制台失败");
+                            ds_user_data.SaveTextData("切换到控制台失败", HistoryGetInfo.UserDefDataPath);
                         }
                     }
 
@@ -2869,12 +2878,13 @@ namespace Ralnovex.Battery
                     }
                     else
                     {
+                        String strCommand = sti.StrCommand;
                         if (-1 != sti.ParamFrom)
                         {
-                            sti.StrCommand += " " + tstItem[sti.ParamFrom].Param;
+                            strCommand += " " + tstItem[sti.ParamFrom].Param;
                         }
 
-                        m_ralnovexCommand.Send(sti.Rgx, sti.RecPattern, sti.StrCommand, (Int32)(sti.nTime * 1.5), 0, false, true);
+                        m_ralnovexCommand.Send(sti.Rgx, sti.RecPattern, strCommand, (Int32)(sti.nTime * 1.5), 0, false, true);
 
                         if (sti.ParamRgx != null)
                         {
@@ -3286,7 +3296,7 @@ namespace Ralnovex.Battery
             }
 
             msg_save_hisdata.DoReportProgress(msg_save_hisdata, 100);
-            msg_save_hisdata.DoMsgProcessComplete(_currentProcessMsg);
+            msg_save_hisdata.DoMsgProcessComplete(msg_save_hisdata);
         }
         #endregion
 
