@@ -84,12 +84,12 @@ namespace BatteryView.Tests
 
         public WorkerSession()
         {
-            MainFrame.Startpath = AppDomain.CurrentDomain.BaseDirectory + "Configs" + Path.DirectorySeparatorChar;
+            MainFrame.Startpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configs") + Path.DirectorySeparatorChar;
             new BatteryView.Utilities.MultiLanguages();
             Template = new RalnovexMessage(MsgFlag.None, Bms, "initialize", m => _completed.Add(m), (m, s) => { }, (m, p) => { });
             Worker = new MsgBackgroundWorker(s => { lock (DebugText) DebugText.AppendLine(s); });
             Worker.CurrentTaskOutput = s => { };
-            Worker.RaisebkgWorkerTimeoutEvent += (s, e) => _timeouts.Add(e.EventArgs ?? new Exception("timeout"));
+            Worker.RaisebkgWorkerTimeoutEvent += (s, e) => _timeouts.Add(e.EventArgs is BatteryView.RalnovexException.RalnovexException ? ((BatteryView.RalnovexException.RalnovexException)e.EventArgs).OriginalException : e.EventArgs ?? new Exception("timeout"));
             Worker.SetRalnovexSerialPortStringOutHandle(s => { lock (SerialText) SerialText.Append(s); }, s => { lock (DebugText) DebugText.AppendLine(s); });
             Worker.RunBackgroundWorkerAsync();
         }
@@ -104,7 +104,7 @@ namespace BatteryView.Tests
                 Exception ex;
                 if (_timeouts.TryTake(out ex))
                 {
-                    throw new InvalidOperationException(flag + " timed out: " + ex.Message + "\n" + DebugText);
+                    throw new InvalidOperationException(flag + " timed out: " + ex + "\n" + DebugText);
                 }
                 RalnovexMessage done;
                 if (_completed.TryTake(out done, 100) && done.MsgFlag == flag)
@@ -133,6 +133,8 @@ namespace BatteryView.Tests
             Run(MsgFlag.PreInitialize);
             Run(MsgFlag.Connect);
             Run(MsgFlag.Initialize, null, 60);
+            // MainFrame's completion of Initialize indexes the getpwr fields before any scan.
+            BatteryView.Utilities.PwrCellInfo.InitialiseDict();
         }
 
         public void Dispose()
