@@ -2033,6 +2033,7 @@ namespace Ralnovex.Battery
                 }
 
                 if (DataLogInfo.IsLogPathChanged) { DataLogInfo.IsLogPathChanged = false; }
+                if (DataLogInfo.IsSaveContentChanged) { DataLogInfo.IsSaveContentChanged = false; }
 
                 if (isNewDay)
                 {
