@@ -75,7 +75,7 @@ namespace BatteryView.ChildWindow
         public void UpdateUILanguage()
         {
             this.Text = MultiLanguages.GetItemName("option_scan");
-            grp_Scan.Text = MultiLanguages.GetItemName("scan");
+            grp_Scan.Text = MultiLanguages.GetItemName("option_scan_group");
             lbl_Interval.Text = MultiLanguages.GetItemName("option_scan_interval");
             lbl_Buffer.Text = MultiLanguages.GetItemName("option_buffer_rows");
             grp_Log.Text = MultiLanguages.GetItemName("option_log");

@@ -207,6 +207,10 @@ namespace BatteryView.Dialogs.ConnectDialog
             if (cmb_BaudRate.SelectedItem != null)
                 _baudRate = (int)cmb_BaudRate.SelectedItem;
             _isParallel = rdo_Parallel.Checked;
+            // A number typed but not yet confirmed (OK pressed with Enter) is taken over too.
+            decimal units;
+            if (decimal.TryParse(nud_Units.Text, out units))
+                nud_Units.Value = Math.Max(nud_Units.Minimum, Math.Min(nud_Units.Maximum, Math.Truncate(units)));
             _nMaxUnits = (int)nud_Units.Value;
             this.DialogResult = DialogResult.OK;
             this.Close();

@@ -45,6 +45,18 @@ namespace BatteryView.Dialogs.CoulDialog
             get { return (int)nud_Coul.Value; }
         }
 
+        /// <summary>
+        /// On OK, takes over a number typed into the box but not yet confirmed (OK pressed with Enter).
+        /// </summary>
+        private void CoulDlg_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (this.DialogResult != DialogResult.OK)
+                return;
+            decimal d;
+            if (decimal.TryParse(nud_Coul.Text, out d))
+                nud_Coul.Value = Math.Max(nud_Coul.Minimum, Math.Min(nud_Coul.Maximum, Math.Truncate(d)));
+        }
+
         private void CoulDlg_Shown(object sender, EventArgs e)
         {
             this.Activate();
@@ -102,6 +114,7 @@ namespace BatteryView.Dialogs.CoulDialog
             this.StartPosition = FormStartPosition.CenterScreen;
             this.TopMost = true;
             this.Shown += new EventHandler(this.CoulDlg_Shown);
+            this.FormClosing += new FormClosingEventHandler(this.CoulDlg_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.nud_Coul)).EndInit();
             this.ResumeLayout(false);
         }
