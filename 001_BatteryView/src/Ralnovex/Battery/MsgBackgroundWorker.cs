@@ -2034,6 +2034,7 @@ namespace Ralnovex.Battery
                 }
 
                 if (DataLogInfo.IsLogPathChanged) { DataLogInfo.IsLogPathChanged = false; }
+                if (DataLogInfo.IsSaveContentChanged) { DataLogInfo.IsSaveContentChanged = false; }
 
                 if (isNewDay)
                 {
