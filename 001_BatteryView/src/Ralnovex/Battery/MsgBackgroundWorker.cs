@@ -374,6 +374,15 @@ namespace Ralnovex.Battery
 
                         #endregion
 
+                        #region set RS485 baud rate
+
+                        case MsgFlag.ConfigRS485Rate:
+                            _debugout("Setting RS485 baud rate......");
+                            OnConfigRS485Rate(onMsg);
+                            break;
+
+                        #endregion
+
                         #region Pre-Initialize
 
                         case MsgFlag.PreInitialize:
@@ -847,6 +856,48 @@ namespace Ralnovex.Battery
             if (m_ralnovexCommand.Response.Contains(@"Test result:pass"))
             {
                 PwrCellInfo.BarCodeSetResult = true;
+            }
+
+            msg.DoMsgProcessComplete(msg);
+        }
+        #endregion
+
+        #region set RS485 baud rate
+        /*
+         * 配置设备RS485口的波特率
+         * no command is named in the code or the configs for this; "rs485 <rate>" follows the
+         * "totalcoul <value>" form, and the answer is judged like the other set commands
+         */
+        void OnConfigRS485Rate(RalnovexMessage msg)
+        {
+            BatManageSystem bms = (BatManageSystem)msg.MsgArg;
+
+            bms.Rs485SetPass = false;
+
+            try
+            {
+                m_ralnovexCommand.Send("rs485 " + bms.Rs485Rate, RalnovexSerialPort.ResponsePattern.Regular, 5, 1);
+
+                if (m_ralnovexCommand.Response.Contains("pass")
+                    || m_ralnovexCommand.Response.Contains(operationSuccessfulFlag))
+                {
+                    bms.Rs485SetPass = true;
+                }
+            }
+            catch
+            {
+                bms.Rs485SetPass = false;
+            }
+
+            String strResult = bms.Rs485SetPass
+                ? MultiLanguages.GetItemName("RS485setPass") + bms.Rs485Rate
+                : MultiLanguages.GetItemName("RS485setFail");
+
+            _debugout(strResult);
+
+            if (msg.DoOutput != null)
+            {
+                msg.DoOutput(msg, strResult);
             }
 
             msg.DoMsgProcessComplete(msg);
