@@ -100,6 +100,17 @@ namespace System.IO.Ports
             Close();
         }
 
+        /// <summary>The serial device files of this machine (USB, ACM and on-board ports).</summary>
+        public static string[] GetPortNames()
+        {
+            System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+            foreach (string pattern in new string[] { "ttyUSB*", "ttyACM*", "ttyS*" })
+            {
+                names.AddRange(Directory.GetFiles("/dev", pattern));
+            }
+            return names.ToArray();
+        }
+
         public string ReadExisting()
         {
             lock (_received)
