@@ -127,6 +127,8 @@ namespace BatteryView.ChildWindow
                 SetRowOffline(i);
             }
             dataGridView1.ResumeLayout();
+            // 不默认选中第一行，避免遮住标记颜色
+            dataGridView1.ClearSelection();
 
             UpdateLanguage();
         }
