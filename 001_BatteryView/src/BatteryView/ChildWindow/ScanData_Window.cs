@@ -180,6 +180,7 @@ namespace BatteryView.ChildWindow
             if (dataGridView1.Rows.Count >= DataLogInfo.Buffer)
             {
                 m_vw.ResetCurve(m_bms.RealParallel);
+                if (m_tvw != null) m_tvw.ResetCurve();
                 pwrsTable.Rows.Clear();
                 if (m_bms.Parallel)
                 {
