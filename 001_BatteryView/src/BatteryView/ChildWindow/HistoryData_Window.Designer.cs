@@ -151,6 +151,7 @@ namespace BatteryView.ChildWindow
             this.splitContainer1.Location = new System.Drawing.Point(0, 25);
             this.splitContainer1.Name = "splitContainer1";
             this.splitContainer1.Orientation = System.Windows.Forms.Orientation.Horizontal;
+            this.splitContainer1.Panel2Collapsed = true;
             this.splitContainer1.Size = new System.Drawing.Size(800, 403);
             this.splitContainer1.SplitterDistance = 250;
             this.splitContainer1.TabIndex = 1;
