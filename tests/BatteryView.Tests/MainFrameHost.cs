@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BatteryView.Tests
+{
+    /// <summary>
+    /// MainFrame built and run as Program.Main runs it, on its own UI thread, with helpers that use
+    /// it as a user does: click its menu handlers, answer its dialogs, read its windows.
+    /// </summary>
+    public sealed class MainFrameHost : IDisposable
+    {
+        private static bool _appStarted;
+        private readonly Thread _ui;
+        public MainFrame Frame;
+
+        public MainFrameHost()
+        {
+            MainFrame.Startpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Configs") + Path.DirectorySeparatorChar;
+            ManualResetEvent shown = new ManualResetEvent(false);
+            Exception failure = null;
+            _ui = new Thread(() =>
+            {
+                try
+                {
+                    if (!_appStarted)
+                    {
+                        Application.EnableVisualStyles();
+                        Application.SetCompatibleTextRenderingDefault(false);
+                        _appStarted = true;
+                    }
+                    Frame = new MainFrame();
+                    Frame.Shown += (s, e) => shown.Set();
+                    Application.Run(Frame);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    shown.Set();
+                }
+            });
+            _ui.SetApartmentState(ApartmentState.STA);
+            _ui.IsBackground = true;
+            _ui.Start();
+            Assert.True(shown.WaitOne(60000), "MainFrame was not shown");
+            if (failure != null) throw new InvalidOperationException("MainFrame failed", failure);
+        }
+
+        /// <summary>Runs f on the UI thread and returns its result.</summary>
+        public T Ui<T>(Func<T> f)
+        {
+            return (T)Frame.Invoke(f);
+        }
+
+        public void Ui(Action a)
+        {
+            Frame.Invoke(a);
+        }
+
+        /// <summary>A private field of MainFrame (its windows, dialogs, model).</summary>
+        public T Field<T>(string name)
+        {
+            return (T)typeof(MainFrame).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(Frame);
+        }
+
+        /// <summary>Clicks a menu or toolbar entry through its handler, without waiting for it.</summary>
+        public void Click(string handler)
+        {
+            MethodInfo m = typeof(MainFrame).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            Frame.BeginInvoke(new Action(() => m.Invoke(Frame, new object[] { Frame, EventArgs.Empty })));
+        }
+
+        /// <summary>Waits until a form of type T is open and visible, and returns it.</summary>
+        public T WaitForm<T>(int seconds = 30) where T : Form
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                T form = Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
+                if (form != null) return form;
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("no " + typeof(T).Name + " opened");
+        }
+
+        /// <summary>Waits until the condition, read on the UI thread, holds.</summary>
+        public void WaitUntil(Func<bool> condition, int seconds, string what)
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                if (Ui(condition)) return;
+                Thread.Sleep(200);
+            }
+            throw new TimeoutException(what);
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                Frame.Invoke(new Action(() =>
+                {
+                    typeof(MainFrame).GetField("m_bRealClose", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Frame, true);
+                    Field<Ralnovex.Battery.MsgBackgroundWorker>("m_bkgWorker").ClosePort();
+                    Frame.Close();
+                }));
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            catch (InvalidOperationException)
+            {
+            }
+            _ui.Join(10000);
+        }
+    }
+}
