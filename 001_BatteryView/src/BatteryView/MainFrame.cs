@@ -571,7 +571,7 @@ namespace BatteryView
             m_ScanDataWindow.Show(dockPanel1);
             // Shown once to get a place in the panel, then hidden until its menu item is ticked.
             m_ScanDataWindow.Hide();
-            this.m_VoltCurrWindow.DockPanel = dockPanel1;
+            this.m_VoltCurrWindow.Show(dockPanel1);
             this.m_VoltCurrWindow.Hide();
             this.m_TotalVoltCurrWindow.Show(this.dockPanel1);
             this.m_TotalVoltCurrWindow.Hide();

@@ -6,7 +6,7 @@ namespace BatteryView.Utilities
     public static class DataLogInfo
     {
         public const string xlsxExtendFlag = ".xlsx";
-        private static string _defaultDir = "C:\\Log";
+        private static string _defaultDir = Path.IsPathRooted("C:\\Log") ? "C:\\Log" : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Log");
         private static string DefaultFileName = "scanlog";
 
         public const int MaxRowxlsx = 1048575;

@@ -206,7 +206,7 @@ namespace BatteryView.Utilities
     public static class AppLogUtilites
     {
 
-        private static string _defaultDir = "C:\\Log";
+        private static string _defaultDir = Path.IsPathRooted("C:\\Log") ? "C:\\Log" : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Log");
         private const string DefaultLogName = "batteryview_run_log";
         private const string FileExtend = ".txt";
         private static string _logFileName = DefaultLogName + DateTime.Now.ToString("_MMddHHmmss") + FileExtend;
