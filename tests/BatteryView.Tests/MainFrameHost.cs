@@ -101,6 +101,38 @@ namespace BatteryView.Tests
             throw new TimeoutException(what);
         }
 
+        /// <summary>The last step MainFrame showed in its status bar (its ConnectStep).</summary>
+        public string Step
+        {
+            get { return Field<object>("m_step").ToString(); }
+        }
+
+        /// <summary>Every control under root, depth first.</summary>
+        public static System.Collections.Generic.IEnumerable<Control> All(Control root)
+        {
+            foreach (Control c in root.Controls)
+            {
+                yield return c;
+                foreach (Control k in All(c)) yield return k;
+            }
+        }
+
+        /// <summary>Connect from the toolbar: answers the connect dialog with the device's path and
+        /// waits until Initialize has completed (Disconnect enabled, status Initialized).</summary>
+        public void ConnectTo(string portPath, bool parallel = false, int units = 1)
+        {
+            Click("tlsBn_Connect_Click");
+            BatteryView.Dialogs.ConnectDialog.ConnectDialog dialog = WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
+            Ui(() =>
+            {
+                dialog.PortName = portPath;
+                dialog.IsParallel = parallel;
+                dialog.nMaxUnits = units;
+                dialog.DialogResult = DialogResult.OK;
+            });
+            WaitUntil(() => Step == "Initialized", 60, "not initialized");
+        }
+
         public void Dispose()
         {
             try
