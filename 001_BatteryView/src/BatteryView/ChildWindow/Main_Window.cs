@@ -184,11 +184,13 @@ namespace BatteryView.ChildWindow
         }
 
         /// <summary>
-        /// Sets up a two-column 40%/60% grid with every row a fixed 60 pixels. Styles are appended
-        /// to the existing ColumnStyles and RowStyles collections rather than replacing them.
+        /// Sets up a two-column 40%/60% grid with every row a fixed 60 pixels. The styles of an
+        /// earlier layout are cleared first: Mono shares the width among all column styles.
         /// </summary>
         private void SetTableLayoutPanelStyle(TableLayoutPanel tableLayoutPanel, int rows)
         {
+            tableLayoutPanel.ColumnStyles.Clear();
+            tableLayoutPanel.RowStyles.Clear();
             tableLayoutPanel.ColumnCount = 2;
             tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 40F));
             tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 60F));
@@ -206,6 +208,8 @@ namespace BatteryView.ChildWindow
         private void Set_ProtAlmTableLayoutPanelStyle(TableLayoutPanel tableLayoutPanel, int rows)
         {
             tableLayoutPanel.Controls.Clear();
+            tableLayoutPanel.ColumnStyles.Clear();
+            tableLayoutPanel.RowStyles.Clear();
             tableLayoutPanel.ColumnCount = 3;
 
             tableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 33F));
