@@ -111,7 +111,8 @@ namespace BatteryView.ChildWindow
             for (int i = 0; i < PwrCellInfo.ListConfigedCellDataFieldInfo.Count; i++)
             {
                 DataFieldInfo dfi = PwrCellInfo.ListConfigedCellDataFieldInfo[i];
-                if (!dfi.WillShow)
+                // 配置的序号项就是行号，已由序号列显示
+                if (!dfi.WillShow || dfi.DataFieldType == DataType.INDEX)
                     continue;
                 DataGridViewTextBoxColumn column = new DataGridViewTextBoxColumn();
                 column.Name = dfi.Key;
@@ -134,7 +135,7 @@ namespace BatteryView.ChildWindow
         }
 
         /// <summary>
-        /// 调整行数，新行写入电芯序号（从1开始），其余单元格为空
+        /// 调整行数，新行写入电芯序号（与设备及最高/最低电芯序号一样从0开始），其余单元格为空
         /// </summary>
         private void SetRowCount(int rowCount)
         {
@@ -147,7 +148,7 @@ namespace BatteryView.ChildWindow
             while (dataGridView1.Rows.Count < rowCount)
             {
                 int n = dataGridView1.Rows.Add();
-                dataGridView1.Rows[n].Cells[index_col].Value = (n + 1).ToString();
+                dataGridView1.Rows[n].Cells[index_col].Value = n.ToString();
             }
         }
 
