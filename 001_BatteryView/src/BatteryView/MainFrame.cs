@@ -1501,9 +1501,12 @@ namespace BatteryView
         }
         private void tlsmi_HistoryDataWnd_Click(object sender, EventArgs e)
         {
+            // A parallel connect hides the single history window and a series connect the per-unit
+            // one, so the history entry toggles the window of the connected mode.
+            DockContent historyWindow = _bParallel ? (DockContent)m_HistoryDataWindow : m_singleHistoryDataWindow;
             if (tlsmi_HistoryDataWnd.Checked)
             {
-                m_singleHistoryDataWindow.Hide();
+                historyWindow.Hide();
                 tlsmi_HistoryDataWnd.Checked = false;
             }
             else
@@ -1511,7 +1514,7 @@ namespace BatteryView
                 // The history window gets its place in dockPanel1 the first time it is shown here.
                 // The other toggles call a plain Show on windows already placed in the panel by
                 // Load, Connect or login.
-                m_singleHistoryDataWindow.Show(this.dockPanel1);
+                historyWindow.Show(this.dockPanel1);
                 tlsmi_HistoryDataWnd.Checked = true;
             }
         }
