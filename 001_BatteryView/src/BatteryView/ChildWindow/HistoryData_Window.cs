@@ -386,6 +386,15 @@ namespace BatteryView.ChildWindow
             ShowTotalCount(0);
         }
 
+        /// <summary>
+        /// The grid makes its columns again when it is first shown (binding context), with the
+        /// column names as headers.
+        /// </summary>
+        private void dataGridView1_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
+        {
+            SetHeaderTexts();
+        }
+
         private void dataGridView1_SelectionChanged(object sender, EventArgs e)
         {
             if (dataGridView1.SelectedRows.Count > 0)
