@@ -140,6 +140,7 @@ namespace BatteryView.ChildWindow
             this.Name = "ParameterSet_Window1";
             this.Text = "ParameterSet_Window1";
             this.Load += new System.EventHandler(this.ParameterSet_Window1_Load);
+            this.VisibleChanged += new System.EventHandler(this.ParameterSet_Window1_VisibleChanged);
             this.toolStrip1.ResumeLayout(false);
             this.toolStrip1.PerformLayout();
             this.statusStrip1.ResumeLayout(false);

@@ -1198,6 +1198,20 @@ namespace BatteryView.ChildWindow
         }
 
         /// <summary>
+        /// Keeps the main frame's parameter menu check equal to this window's visibility, as the
+        /// old ParameterSet_Window did.
+        /// </summary>
+        private void ParameterSet_Window1_VisibleChanged(object sender, EventArgs e)
+        {
+            if (this.Visible == false)
+                m_mf.tlsmi_ParamSetWndChk = false;
+            else
+            {
+                m_mf.tlsmi_ParamSetWndChk = true;
+            }
+        }
+
+        /// <summary>
         /// Re-applies the current language. The status is rebuilt from the stored step, and since
         /// GetSetNote stores that same step again the request state is unchanged. Toolbar texts,
         /// tips, headers, and each row's index, name, note and button text are redone with the flat
