@@ -55,5 +55,47 @@ namespace BatteryView.Tests
                     }
             }
         }
+
+        [Fact]
+        public void LanguageEntries_RelabelEveryOpenWindowAndBack()
+        {
+            using (DeviceLink device = new DeviceLink(2, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath, true, 2);
+                LoginAdmin(host);
+                System.Func<string[]> titles = () => host.Ui(() => host.Field<DockPanel>("dockPanel1").Contents.Cast<DockContent>().Select(c => c.GetType().Name + "=" + c.Text)
+                    .Concat(new[] { host.Field<ToolStripStatusLabel>("tls_FrameStatus").Text, host.Field<ToolStripMenuItem>("tlsmi_Quit").Text }).ToArray());
+                string[] en = titles();
+                host.Click("tlsmi_CHS_Click");
+                string[] chs = titles();
+                Assert.Equal(new string[0], en.Intersect(chs).ToArray());
+                host.Click("tlsmi_EN_Click");
+                Assert.Equal(en, titles());
+            }
+        }
+
+        [Theory]
+        [InlineData("tlsmi_Quit_Click")]
+        [InlineData("close box")]
+        public void QuitWhileScanning_DisconnectsThenCloses(string entry)
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsBn_StartScan_Click");
+                host.WaitUntil(() => host.Field<ToolStripButton>("tlsBn_PauseScan").Enabled, 30, "not scanning");
+                if (entry == "close box") host.Frame.BeginInvoke(new System.Action(host.Frame.Close));
+                else host.Click(entry);
+                host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "MessageBoxForm" && f.Visible), 10, "no quit prompt");
+                host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").DialogResult = DialogResult.OK);
+                System.DateTime until = System.DateTime.Now.AddSeconds(30);
+                while (!host.Frame.IsDisposed && System.DateTime.Now < until) System.Threading.Thread.Sleep(200);
+                Assert.True(host.Frame.IsDisposed, "the main window did not close");
+                Assert.Equal("Disconnected", host.Step);
+                Assert.Equal(Ralnovex.Battery.ConnectState.ConsoleDisconnected, host.Field<Ralnovex.Battery.BatManageSystem>("m_bms").ConnectState);
+            }
+        }
     }
 }
