@@ -166,7 +166,8 @@ namespace BatteryView.Tests
                 });
                 DataGridView records = Priv<DataGridView>(window, "dataGridView1");
                 host.WaitUntil(() => records.Rows.Count == 1, 30, "no record fetched");
-                Assert.Contains("|24-01-01 00:15:00|", Row(host, records, 0));
+                // Event record 3 of unit 1: volt 49000 + 10*3 mV, 2000 mA, 25000 + 100*3 m°C, 50 + 3 %, event "DOC".
+                Assert.Equal(string.Join("|", 3, 3.0, "24-01-01 00:15:00", 49.03, 2.0, 25.3, "53%", "DOC"), Row(host, records, 0));
                 Assert.Equal("Time", host.Ui(() => records.Columns[2].HeaderText));
             }
         }

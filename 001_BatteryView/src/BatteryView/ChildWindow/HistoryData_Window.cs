@@ -93,8 +93,9 @@ namespace BatteryView.ChildWindow
         /// <summary>
         /// Called when the unit has been initialised (the configuration, with its history fields,
         /// has been loaded). Builds the unit-history item fields that the worker fills
-        /// (HistoryGetInfo.ListHisDataItemInfo: [0] the total count, then a copy of each configured
-        /// history field), prepares the per-cell regex and lays out both grids.
+        /// (HistoryGetInfo.ListHisDataItemInfo: [0] the total count, then the record fields of the
+        /// &lt;HistoryItem&gt; section, matched by label in the "data" answer), prepares the per-cell
+        /// regex and lays out both grids.
         /// </summary>
         public void InitializeHisDataView()
         {
@@ -106,9 +107,16 @@ namespace BatteryView.ChildWindow
 
             HistoryGetInfo.ListHisDataItemInfo.Clear();
             HistoryGetInfo.ListHisDataItemInfo.Add(new DataFieldInfo(FieldType.TOLCOUNT, "TotalCount", false));
-            foreach (DataFieldInfo field in HistoryGetInfo.ListConfigHisDataFieldInfo)
+            // The record's fields (<HistoryItem>) of the regout file the Initialize task loaded.
+            string filename = MainFrame.Startpath + "RegCofigs\\" + BatManageUnit.DevName + "_RegoutConfig.xml";
+            if (!System.IO.File.Exists(filename))
+                filename = MainFrame.Startpath + "RegoutConfig.xml";
+            XmlUtilities.XmlUtilities.LoadXmlFile(filename);
+            List<Dictionary<string, string>> listDicItems = new List<Dictionary<string, string>>();
+            XmlUtilities.XmlUtilities.GetNodesAttrInfos("HistoryItem", "Item", ref listDicItems);
+            foreach (Dictionary<string, string> attrDict in listDicItems)
             {
-                HistoryGetInfo.ListHisDataItemInfo.Add(field.Copy());
+                HistoryGetInfo.ListHisDataItemInfo.Add(new DataFieldInfo(attrDict));
             }
             // RegoutHistoryDataItem matches the cell rows with this regex.
             HistoryGetInfo.ConfigHisDataItemCellRegex();
