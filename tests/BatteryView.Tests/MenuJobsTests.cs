@@ -13,14 +13,14 @@ namespace BatteryView.Tests
     /// </summary>
     public class MenuJobsTests
     {
-        // Window menu item, its window, its handler.
+        // Window menu item, its window (in parallel mode, which the toggle test connects in), its handler.
         private static readonly string[][] Toggles =
         {
             new[] { "tlsmi_DeviceListWnd", "m_deviceListWindow", "tlsmi_DeviceListWnd_Click" },
             new[] { "tlsmi_PwrsInfoWnd", "m_allPwrsStatusWindow", "tlsmi_PwrsInfoWnd_Click" },
             new[] { "tlsmi_cellsWnd", "m_cellsWindows", "tlsmi_cellsWnd_Click" },
             new[] { "tlsmi_ScanDataWnd", "m_ScanDataWindow", "tlsmi_ScanDataWnd_Click" },
-            new[] { "tlsmi_HistoryDataWnd", "m_singleHistoryDataWindow", "tlsmi_HistoryDataWnd_Click" },
+            new[] { "tlsmi_HistoryDataWnd", "m_HistoryDataWindow", "tlsmi_HistoryDataWnd_Click" },
             new[] { "tlsmi_ParameterSetWnd", "m_ParameterSetWindow", "tlsmi_ParameterSetWnd_Click" },
             new[] { "tlsmi_CtrlSetWnd", "m_CtrlSetWindow", "tlsmi_CtrlSetWnd_Click" },
             new[] { "tlsmi_VolCurWnd", "m_VoltCurrWindow", "tlsmi_VolCurWnd_Click" },
