@@ -335,6 +335,7 @@ namespace BatteryView.ChildWindow
             }
 
             HistoryGetInfo.DataType = (HistoryDataType)cmbHistoryDataType.SelectedIndex;
+            HistoryGetInfo.DtlsMode = false;
             RalnovexMessage msg = m_msg.CreateMessage(MsgFlag.GetHistoryDataNumber, m_bms, MultiLanguages.GetItemName("get_history_count"));
             if (m_bkgWorker.SendMessage(msg, true))
             {

@@ -9,10 +9,12 @@ namespace BatteryView.Utilities
     public class DataStorage
     {
         /// <summary>
-        /// Appends text to the file at path, creating the file when it is not there.
+        /// Appends text to the file at path, creating the file when it is not there;
+        /// no path (a plain history fetch sets none) writes nothing.
         /// </summary>
         public void SaveTextData(string text, string path)
         {
+            if (string.IsNullOrEmpty(path)) return;
             File.AppendAllText(path, text, Encoding.UTF8);
         }
     }
