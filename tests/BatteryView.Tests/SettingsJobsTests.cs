@@ -82,6 +82,7 @@ namespace BatteryView.Tests
         /// <summary>Puts a value into a row's cell and clicks that row's Set button.</summary>
         static void Set(MainFrameHost host, Form w, int row, object value, bool all = false)
         {
+            host.WaitUntil(() => w.IsHandleCreated, 10, "the window was not shown");
             host.Ui(() =>
             {
                 DataGridView g = Grid(w);
@@ -94,6 +95,7 @@ namespace BatteryView.Tests
         /// <summary>Clicks a window's toolbar button and waits until its status line holds text.</summary>
         static void Press(MainFrameHost host, Form w, string button, string status)
         {
+            host.WaitUntil(() => w.IsHandleCreated, 10, "the window was not shown");
             host.Ui(() => F<ToolStripButton>(w, button).PerformClick());
             WaitStatus(host, w, status);
         }
