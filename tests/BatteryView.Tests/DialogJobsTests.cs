@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using BatteryView.ChildWindow;
+using BatteryView.Dialogs.BarCodeDialog;
+using BatteryView.Dialogs.CoulMosFailDialog;
+using BatteryView.Dialogs.CtrlPane;
+using BatteryView.Utilities;
+using Ralnovex.Battery;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+namespace BatteryView.Tests
+{
+    /// <summary>
+    /// Each dialog's job, opened where MainFrame or the worker opens it, answered as a user would,
+    /// on the device stand-in.
+    /// </summary>
+    public class DialogJobsTests
+    {
+        /// <summary>The control called name on form f.</summary>
+        static T C<T>(Control f, string name) where T : Control
+        {
+            return MainFrameHost.All(f).OfType<T>().First(c => c.Name == name);
+        }
+
+        /// <summary>Clicks a button of a dialog without waiting (it may open another modal box).</summary>
+        static void Press(Form f, string button)
+        {
+            f.BeginInvoke(new Action(() => C<Button>(f, button).PerformClick()));
+        }
+
+        static string Read(Control c)
+        {
+            return c is ListBox ? string.Join("\n", ((ListBox)c).Items.Cast<object>()) : c.Text;
+        }
+
+        static void WaitText(MainFrameHost host, Control c, string text, int seconds = 60)
+        {
+            host.WaitUntil(() => Read(c).Contains(text), seconds, "no '" + text + "' in " + c.Name);
+        }
+
+        /// <summary>Asks the stand-in through the worker's console task and returns its answer.</summary>
+        static string Ask(MainFrameHost host, string command)
+        {
+            BatManageSystem bms = host.Field<BatManageSystem>("m_bms");
+            string answer = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+            bms.strCommand = command;
+            host.Field<MsgBackgroundWorker>("m_bkgWorker").SendMessage(new RalnovexMessage(MsgFlag.Console, bms, command, null, (m, s) => { answer = s; done.Set(); }, null), false);
+            Assert.True(done.WaitOne(30000), command + " got no answer");
+            return answer;
+        }
+
+        static LoginDialog LogIn(MainFrameHost host, string user, string password)
+        {
+            host.Click("tlsmi_AdmLogin_Click");
+            LoginDialog login = host.WaitForm<LoginDialog>();
+            host.Ui(() => { C<TextBox>(login, "txt_User").Text = user; C<TextBox>(login, "txt_Password").Text = password; });
+            Press(login, "btn_OK");
+            return login;
+        }
+
+        /// <summary>Waits until exactly these admin windows have their menu entry available and are shown.</summary>
+        static void WaitUnlocked(MainFrameHost host, string windows)
+        {
+            host.WaitUntil(() => windows == string.Join(",", new[] { "ParameterSet", "CtrlSet", "ConsoleInput" }.Where(n =>
+                host.Field<ToolStripMenuItem>("tlsmi_" + (n == "ConsoleInput" ? "ConsoleInter" : n) + "Wnd").Available
+                && !host.Field<DockContent>("m_" + n + "Window").IsHidden)), 10, "unlocked windows are not " + windows);
+        }
+
+        [Fact]
+        public void Login_AWrongPasswordLeavesTheWindowsLocked_TheUserPasswordUnlocksParameterAndControl()
+        {
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                LoginDialog login = LogIn(host, "user", "wrong");
+                host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no login failure message");
+                host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").Close());
+                Press(login, "btn_Cancel");
+                host.WaitUntil(() => !login.Visible, 10, "login dialog still open");
+                WaitUnlocked(host, "");
+
+                LogIn(host, "user", "bv-user");
+                WaitUnlocked(host, "ParameterSet,CtrlSet");
+            }
+        }
+
+        [Fact]
+        public void AdminLoginUnlocksTheConsole_LogoutLocksEveryWindowAgain()
+        {
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                LoginDialog login = LogIn(host, "admin", "bv-admin");
+                WaitUnlocked(host, "ParameterSet,CtrlSet,ConsoleInput");
+                Assert.Equal(login.Quituser1, host.Ui(() => host.Field<ToolStripMenuItem>("tlsmi_AdmLogin").Text));
+
+                host.Click("tlsmi_AdmLogin_Click");
+                WaitUnlocked(host, "");
+                Assert.Equal(login.Login, host.Ui(() => host.Field<ToolStripMenuItem>("tlsmi_AdmLogin").Text));
+            }
+        }
+
+        [Fact]
+        public void About_ShowsTheVersionFromTheMainFramesTitle()
+        {
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.Click("tlsmi_About_Click");
+                AboutDialog about = host.WaitForm<AboutDialog>();
+                string version = host.Ui(() => host.Frame.Text).Split(' ').Last();
+                Assert.EndsWith(" " + version, host.Ui(() => Read(C<Label>(about, "lbl_Version"))));
+            }
+        }
+
+        [Fact]
+        public void Options_ANewLogFolderAndIntervalApplyToTheRunningScan()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bvlog" + Guid.NewGuid().ToString("N"));
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsBn_StartScan_Click");
+                host.Click("tlsBn_OptionSet_Click");
+                Options_Window options = host.WaitForm<Options_Window>();
+                host.Ui(() => { C<TextBox>(options, "txt_LogPath").Text = folder; C<NumericUpDown>(options, "nud_Interval").Value = 500; });
+                Press(options, "btn_OK");
+                host.WaitUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.xlsx").Length > 0, 30, "no scan log in " + folder);
+                Assert.Equal(500, DataLogInfo.Interval);
+            }
+        }
+
+        [Fact]
+        public void BaudRate_TheChosenRateReachesTheDeviceAndThePassIsShown()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_Rateset_Click");
+                ConfigCommRate_Window rate = host.WaitForm<ConfigCommRate_Window>();
+                host.Ui(() => C<ComboBox>(rate, "cmb_Rate").SelectedItem = "19200");
+                Press(rate, "btn_Set");
+                WaitText(host, C<Label>(rate, "lbl_Status"), MultiLanguages.GetItemName("RS485setPass") + "19200", 30);
+                Assert.True(host.Field<BatManageSystem>("m_bms").Rs485SetPass);
+                Assert.Contains("19200", Ask(host, "rs485"));
+            }
+        }
+
+        [Fact]
+        public void CoulombSet_WritesTheDevicesTotalCoulombAndShowsItReadBack()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_wcmfc_Window_Click");
+                CoulMosFailDialog dialog = host.WaitForm<CoulMosFailDialog>();
+                host.Ui(() => C<TextBox>(dialog, "txt_Coul").Text = "75");
+                Press(dialog, "btn_WriteCoul");
+                WaitText(host, C<TextBox>(dialog, "txt_Result"), MultiLanguages.GetItemName("log_successreadcoul") + ":\r\n75", 30);
+                Assert.Contains("75000", Ask(host, "totalcoul"));
+                host.Ui(() => dialog.Close());
+            }
+        }
+
+        [Fact]
+        public void MosFailTest_CheckedCellsSwitchTheDevicesMosTestOn()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_wcmfc_Window_Click");
+                CoulMosFailDialog dialog = host.WaitForm<CoulMosFailDialog>();
+                Press(dialog, "btn_MosFail");
+                WaitText(host, C<TextBox>(dialog, "txt_Result"), MultiLanguages.GetItemName("log_ctrlmosonok"), 30);
+                Assert.Contains(MultiLanguages.GetItemName("mosfail_condfit"), host.Ui(() => Read(C<TextBox>(dialog, "txt_Result"))));
+                Assert.Contains("ON", Ask(host, "ctrl mostest"));
+                host.Ui(() => dialog.Close());
+            }
+        }
+
+        [Fact]
+        public void ControlPane_RunsATestItemOnTheDeviceAndShowsEachSubItemsResult()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_CtrlPane_Click");
+                ControlDialog pane = host.WaitForm<ControlDialog>();
+                ListView items = C<ListView>(pane, "lv_TestItems");
+                host.Ui(() => items.Items[1].Selected = true);
+                Press(pane, "btn_Start");
+                host.WaitUntil(() => items.Items[1].SubItems[3].Text != "", 60, "no item result");
+                Assert.Equal(MultiLanguages.GetItemName("pass"), host.Ui(() => items.Items[1].SubItems[3].Text));
+                string subResults = host.Ui(() => Read(C<ListBox>(pane, "lst_SubResult")));
+                Assert.Contains("ctrl dfet off: " + MultiLanguages.GetItemName("pass"), subResults);
+                Assert.Contains("ctrl dfet on: " + MultiLanguages.GetItemName("pass"), subResults);
+                host.Ui(() => pane.Close());
+            }
+        }
+    }
+}
