@@ -204,5 +204,48 @@ namespace BatteryView.Tests
                 host.Ui(() => pane.Close());
             }
         }
+            [Fact]
+        public void FirmwareUpdate_ASmallBinSendsEveryFrameAndEndsInTheFinishStep()
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "bv" + Guid.NewGuid().ToString("N") + ".bin");
+            byte[] content = new byte[1200];
+            System.Text.Encoding.ASCII.GetBytes("RB48100-V1").CopyTo(content, 0x418);
+            File.WriteAllBytes(bin, content);
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_Update_Click");
+                Update_Window update = host.WaitForm<Update_Window>();
+                host.Ui(() => C<TextBox>(update, "txt_BinPath").Text = bin);
+                Press(update, "btn_Update");
+                WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatecomplete"), 120);
+                Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(update, "lst_Log"))));
+                Assert.Equal(100, host.Ui(() => C<ProgressBar>(update, "progressBar1").Value));
+                Assert.Contains("erased", Ask(host, "eepe"));
+                host.Ui(() => update.Close());
+            }
+        }
+
+        [Fact]
+        public void Connect_ADeviceWithoutBarcodeAsksForOneAndWritesIt()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                Ask(host, "eepe 0");
+                host.Click("tlsBn_Disconnect_Click");
+                host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
+                host.Click("tlsBn_Connect_Click");
+                BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
+                host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+                BarCodeDlg barcode = host.WaitForm<BarCodeDlg>(60);
+                barcode.Invoke(new Action(() => C<TextBox>(barcode, "txt_SerialNumber").Text = "SN0042"));
+                Press(barcode, "btn_OK");
+                host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized");
+                Assert.Contains("SN0042", Ask(host, "info"));
+            }
+        }
     }
 }
