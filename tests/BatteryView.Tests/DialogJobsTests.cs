@@ -220,10 +220,13 @@ namespace BatteryView.Tests
                 host.Ui(() => C<TextBox>(update, "txt_BinPath").Text = bin);
                 Press(update, "btn_Update");
                 WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatecomplete"), 120);
+                host.WaitUntil(() => C<Button>(update, "btn_Update").Enabled, 30, "update not completed");
                 Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(update, "lst_Log"))));
                 Assert.Equal(100, host.Ui(() => C<ProgressBar>(update, "progressBar1").Value));
                 Assert.Contains("erased", Ask(host, "eepe"));
                 host.Ui(() => update.Close());
+                host.Click("tlsBn_Disconnect_Click");
+                host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
             }
         }
 
