@@ -78,7 +78,8 @@ namespace BatteryView.Tests
             {
                 LoginDialog login = LogIn(host, "user", "wrong");
                 host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no login failure message");
-                host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").Close());
+                Form box = host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm"));
+                box.BeginInvoke(new Action(() => MainFrameHost.All(box).OfType<Button>().First().PerformClick()));
                 Press(login, "btn_Cancel");
                 host.WaitUntil(() => !login.Visible, 10, "login dialog still open");
                 WaitUnlocked(host, "");
