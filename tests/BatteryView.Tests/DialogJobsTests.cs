@@ -54,6 +54,20 @@ namespace BatteryView.Tests
             return answer;
         }
 
+        /// <summary>Runs job on MainFrame connected to a fresh device stand-in, and disconnects after it
+        /// (a frame left connected may keep its UI thread alive into the next test).</summary>
+        static void OnDevice(Action<MainFrameHost, DeviceLink> job)
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                job(host, device);
+                host.Click("tlsBn_Disconnect_Click");
+                host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
+            }
+        }
+
         static LoginDialog LogIn(MainFrameHost host, string user, string password)
         {
             host.Click("tlsmi_AdmLogin_Click");
@@ -120,10 +134,8 @@ namespace BatteryView.Tests
         public void Options_ANewLogFolderAndIntervalApplyToTheRunningScan()
         {
             string folder = Path.Combine(Path.GetTempPath(), "bvlog" + Guid.NewGuid().ToString("N"));
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsBn_StartScan_Click");
                 host.Click("tlsBn_OptionSet_Click");
                 Options_Window options = host.WaitForm<Options_Window>();
@@ -131,16 +143,14 @@ namespace BatteryView.Tests
                 Press(options, "btn_OK");
                 host.WaitUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.xlsx").Length > 0, 30, "no scan log in " + folder);
                 Assert.Equal(500, DataLogInfo.Interval);
-            }
+            });
         }
 
         [Fact]
         public void BaudRate_TheChosenRateReachesTheDeviceAndThePassIsShown()
         {
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsmi_Rateset_Click");
                 ConfigCommRate_Window rate = host.WaitForm<ConfigCommRate_Window>();
                 host.Ui(() => C<ComboBox>(rate, "cmb_Rate").SelectedItem = "19200");
@@ -148,16 +158,14 @@ namespace BatteryView.Tests
                 WaitText(host, C<Label>(rate, "lbl_Status"), MultiLanguages.GetItemName("RS485setPass") + "19200", 30);
                 Assert.True(host.Field<BatManageSystem>("m_bms").Rs485SetPass);
                 Assert.Contains("19200", Ask(host, "rs485"));
-            }
+            });
         }
 
         [Fact]
         public void CoulombSet_WritesTheDevicesTotalCoulombAndShowsItReadBack()
         {
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsmi_wcmfc_Window_Click");
                 CoulMosFailDialog dialog = host.WaitForm<CoulMosFailDialog>();
                 host.Ui(() => C<TextBox>(dialog, "txt_Coul").Text = "75");
@@ -165,16 +173,14 @@ namespace BatteryView.Tests
                 WaitText(host, C<TextBox>(dialog, "txt_Result"), MultiLanguages.GetItemName("log_successreadcoul") + ":\r\n75", 30);
                 Assert.Contains("75000", Ask(host, "totalcoul"));
                 host.Ui(() => dialog.Close());
-            }
+            });
         }
 
         [Fact]
         public void MosFailTest_CheckedCellsSwitchTheDevicesMosTestOn()
         {
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsmi_wcmfc_Window_Click");
                 CoulMosFailDialog dialog = host.WaitForm<CoulMosFailDialog>();
                 Press(dialog, "btn_MosFail");
@@ -182,16 +188,14 @@ namespace BatteryView.Tests
                 Assert.Contains(MultiLanguages.GetItemName("mosfail_condfit"), host.Ui(() => Read(C<TextBox>(dialog, "txt_Result"))));
                 Assert.Contains("ON", Ask(host, "ctrl mostest"));
                 host.Ui(() => dialog.Close());
-            }
+            });
         }
 
         [Fact]
         public void ControlPane_RunsATestItemOnTheDeviceAndShowsEachSubItemsResult()
         {
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsmi_CtrlPane_Click");
                 ControlDialog pane = host.WaitForm<ControlDialog>();
                 ListView items = C<ListView>(pane, "lv_TestItems");
@@ -203,7 +207,7 @@ namespace BatteryView.Tests
                 Assert.Contains("ctrl dfet off: " + MultiLanguages.GetItemName("pass"), subResults);
                 Assert.Contains("ctrl dfet on: " + MultiLanguages.GetItemName("pass"), subResults);
                 host.Ui(() => pane.Close());
-            }
+            });
         }
             [Fact]
         public void FirmwareUpdate_ASmallBinSendsEveryFrameAndEndsInTheFinishStep()
@@ -212,10 +216,8 @@ namespace BatteryView.Tests
             byte[] content = new byte[1200];
             System.Text.Encoding.ASCII.GetBytes("RB48100-V1").CopyTo(content, 0x418);
             File.WriteAllBytes(bin, content);
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 host.Click("tlsmi_Update_Click");
                 Update_Window update = host.WaitForm<Update_Window>();
                 host.Ui(() => C<TextBox>(update, "txt_BinPath").Text = bin);
@@ -226,18 +228,14 @@ namespace BatteryView.Tests
                 Assert.Equal(100, host.Ui(() => C<ProgressBar>(update, "progressBar1").Value));
                 Assert.Contains("erased", Ask(host, "eepe"));
                 host.Ui(() => update.Close());
-                host.Click("tlsBn_Disconnect_Click");
-                host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
-            }
+            });
         }
 
         [Fact]
         public void Connect_ADeviceWithoutBarcodeAsksForOneAndWritesIt()
         {
-            using (DeviceLink device = new DeviceLink(1, 15))
-            using (MainFrameHost host = new MainFrameHost())
+            OnDevice((host, device) =>
             {
-                host.ConnectTo(device.PortPath);
                 Ask(host, "eepe 0");
                 host.Click("tlsBn_Disconnect_Click");
                 host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
@@ -249,7 +247,7 @@ namespace BatteryView.Tests
                 Press(barcode, "btn_OK");
                 host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized");
                 Assert.Contains("SN0042", Ask(host, "info"));
-            }
+            });
         }
     }
 }
