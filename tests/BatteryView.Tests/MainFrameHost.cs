@@ -140,7 +140,9 @@ namespace BatteryView.Tests
                 Frame.Invoke(new Action(() =>
                 {
                     typeof(MainFrame).GetField("m_bRealClose", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Frame, true);
-                    Field<Ralnovex.Battery.MsgBackgroundWorker>("m_bkgWorker").ClosePort();
+                    Ralnovex.Battery.MsgBackgroundWorker worker = Field<Ralnovex.Battery.MsgBackgroundWorker>("m_bkgWorker");
+                    worker.ClosePort();
+                    worker.BkgWorkRunningFlag = false;
                     Frame.Close();
                 }));
             }
@@ -150,7 +152,7 @@ namespace BatteryView.Tests
             catch (InvalidOperationException)
             {
             }
-            _ui.Join(10000);
+            _ui.Join(30000);
         }
     }
 }
