@@ -1,285 +1,31 @@
 /*
- * Debug output pane: a read-only text box that shows the background worker's trace (_debugout) and the
- * serial port's debug channel, one text per line. SetText is called from the worker thread and from
- * the serial port's receive thread, so texts are first collected in a locked buffer and the text box
- * is filled on the UI thread through BeginInvoke (never Invoke: a blocking call from the serial
- * DataReceived thread can deadlock SerialPort.Close running on the UI thread). Texts that arrive
- * before the window has a handle stay in the buffer until the handle is created.
+ * Debug output pane: the background worker's trace (_debugout) and the serial port's debug channel,
+ * one text per line (the text box and its buffering are TextOutput_Window's).
  */
-using System;
-using System.Drawing;
 using System.Text;
-using System.Windows.Forms;
-using BatteryView.Utilities;
-using WeifenLuo.WinFormsUI.Docking;
 
 namespace BatteryView.ChildWindow
 {
-    public class DebugOut_Window : DockContent
+    public class DebugOut_Window : TextOutput_Window
     {
-        #region   " Fields "
-
-        private MainFrame m_mf;   // 主窗体
-
-        /// <summary>
-        /// 尚未显示到文本框中的调试信息（跨线程写入，用m_lock保护）
-        /// </summary>
-        private StringBuilder m_pendingText = new StringBuilder();
-        private readonly object m_lock = new object();
-
-        /// <summary>
-        /// 已投递但尚未执行的刷新请求，避免每条信息都投递一次BeginInvoke
-        /// </summary>
-        private bool m_bFlushPosted = false;
-
-        private TextBox txt_DebugOut;
-        private ContextMenuStrip contextMenuStrip1;
-        private ToolStripMenuItem tlsmi_SelectAll;
-        private ToolStripMenuItem tlsmi_Copy;
-        private ToolStripMenuItem tlsmi_Clear;
-        private System.ComponentModel.IContainer components = null;
-
-        #endregion
-
-        #region   " Constructor "
-
-        public DebugOut_Window()
-        {
-            InitializeComponent();
-            UpdateLanguage();
-        }
-
-        /// <summary>
-        /// 构造函数：主窗体在其构造函数中创建本窗口，此时还没有任何窗口句柄
-        /// </summary>
         public DebugOut_Window(MainFrame mf)
-            : this()
+            : base(mf, "debug_window")
         {
-            m_mf = mf;
-        }
-
-        #endregion
-
-        #region   " Text output "
-
-        /// <summary>
-        /// 追加一条调试信息（每条占一行），可在任意线程调用
-        /// </summary>
-        public void SetText(string text)
-        {
-            if (text == null || this.IsDisposed)
-                return;
-
-            bool bPost = false;
-            lock (m_lock)
-            {
-                m_pendingText.Append(text);
-                if (!text.EndsWith("\n"))
-                    m_pendingText.Append("\r\n");
-                if (!m_bFlushPosted && this.IsHandleCreated)
-                {
-                    m_bFlushPosted = true;
-                    bPost = true;
-                }
-            }
-
-            if (bPost)
-                PostFlush();
         }
 
         /// <summary>
-        /// 把刷新请求投递到UI线程；窗口在此期间被关闭销毁时忽略
+        /// 每条调试信息占一行
         /// </summary>
-        private void PostFlush()
+        protected override void AppendPending(StringBuilder pending, string text)
         {
-            try
-            {
-                if (this.InvokeRequired)
-                    this.BeginInvoke(new MethodInvoker(FlushPendingText));
-                else
-                    FlushPendingText();
-            }
-            catch (InvalidOperationException)
-            {
-                // 句柄已销毁（程序退出中），丢弃
-                lock (m_lock)
-                {
-                    m_bFlushPosted = false;
-                }
-            }
+            pending.Append(text);
+            if (!text.EndsWith("\n"))
+                pending.Append("\r\n");
         }
 
-        /// <summary>
-        /// 在UI线程中把缓冲的信息追加到文本框
-        /// </summary>
-        private void FlushPendingText()
+        protected override void SetMenuCheck(bool visible)
         {
-            string text;
-            lock (m_lock)
-            {
-                text = m_pendingText.ToString();
-                m_pendingText.Length = 0;
-                m_bFlushPosted = false;
-            }
-            if (text.Length == 0 || this.IsDisposed || this.txt_DebugOut.IsDisposed)
-                return;
-
-            // 文本框只认\r\n换行
-            text = text.Replace("\r\n", "\n").Replace('\r', '\n').Replace("\n", "\r\n").Replace("\0", "");
-            this.txt_DebugOut.AppendText(text);
+            this.m_mf.tlsmi_DebugOutWndChk = visible;
         }
-
-        /// <summary>
-        /// 句柄创建（或停靠时重建）后显示在此之前收到的信息；
-        /// 旧句柄上未执行的刷新请求可能已丢失，所以这里重新投递
-        /// </summary>
-        protected override void OnHandleCreated(EventArgs e)
-        {
-            base.OnHandleCreated(e);
-            bool bPost = false;
-            lock (m_lock)
-            {
-                m_bFlushPosted = false;
-                if (m_pendingText.Length > 0)
-                {
-                    m_bFlushPosted = true;
-                    bPost = true;
-                }
-            }
-            if (bPost)
-                this.BeginInvoke(new MethodInvoker(FlushPendingText));
-        }
-
-        #endregion
-
-        #region   " Window events "
-
-        private void DebugOut_Window_VisibleChanged(object sender, EventArgs e)
-        {
-            if (m_mf == null)
-                return;
-            if (!this.Visible)
-                this.m_mf.tlsmi_DebugOutWndChk = false;
-            else
-                this.m_mf.tlsmi_DebugOutWndChk = true;
-        }
-
-        public void UpdateLanguage()
-        {
-            this.Text = MultiLanguages.GetItemName("debug_window");
-            this.tlsmi_SelectAll.Text = MultiLanguages.GetItemName("select_all");
-            this.tlsmi_Copy.Text = MultiLanguages.GetItemName("copy");
-            this.tlsmi_Clear.Text = MultiLanguages.GetItemName("clear");
-        }
-
-        #endregion
-
-        #region contentMenuStrip click
-
-        private void tlsmi_SelectAll_Click(object sender, EventArgs e)
-        {
-            this.txt_DebugOut.SelectAll();
-        }
-
-        private void tlsmi_Copy_Click(object sender, EventArgs e)
-        {
-            if (!string.IsNullOrEmpty(this.txt_DebugOut.SelectedText))
-                Clipboard.SetText(this.txt_DebugOut.SelectedText);
-        }
-
-        private void tlsmi_Clear_Click(object sender, EventArgs e)
-        {
-            this.txt_DebugOut.Clear();
-        }
-
-        #endregion
-
-        #region  Windows 窗体设计器生成的代码
-
-        /// <summary> 
-        /// 清理所有正在使用的资源。
-        /// </summary>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (this.components != null))
-            {
-                this.components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
-        private void InitializeComponent()
-        {
-            this.components = new System.ComponentModel.Container();
-            this.txt_DebugOut = new System.Windows.Forms.TextBox();
-            this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.tlsmi_SelectAll = new System.Windows.Forms.ToolStripMenuItem();
-            this.tlsmi_Copy = new System.Windows.Forms.ToolStripMenuItem();
-            this.tlsmi_Clear = new System.Windows.Forms.ToolStripMenuItem();
-            this.contextMenuStrip1.SuspendLayout();
-            this.SuspendLayout();
-            // 
-            // txt_DebugOut
-            // 
-            this.txt_DebugOut.BackColor = System.Drawing.SystemColors.Window;
-            this.txt_DebugOut.ContextMenuStrip = this.contextMenuStrip1;
-            this.txt_DebugOut.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.txt_DebugOut.Font = new System.Drawing.Font("SimSun", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.txt_DebugOut.Location = new System.Drawing.Point(0, 0);
-            this.txt_DebugOut.MaxLength = 0;
-            this.txt_DebugOut.Multiline = true;
-            this.txt_DebugOut.Name = "txt_DebugOut";
-            this.txt_DebugOut.ReadOnly = true;
-            this.txt_DebugOut.ScrollBars = System.Windows.Forms.ScrollBars.Both;
-            this.txt_DebugOut.Size = new System.Drawing.Size(594, 200);
-            this.txt_DebugOut.TabIndex = 0;
-            this.txt_DebugOut.WordWrap = false;
-            // 
-            // contextMenuStrip1
-            // 
-            this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.tlsmi_SelectAll,
-            this.tlsmi_Copy,
-            this.tlsmi_Clear});
-            this.contextMenuStrip1.Name = "contextMenuStrip1";
-            this.contextMenuStrip1.Size = new System.Drawing.Size(153, 70);
-            // 
-            // tlsmi_SelectAll
-            // 
-            this.tlsmi_SelectAll.Name = "tlsmi_SelectAll";
-            this.tlsmi_SelectAll.Size = new System.Drawing.Size(152, 22);
-            this.tlsmi_SelectAll.Text = "全选";
-            this.tlsmi_SelectAll.Click += new System.EventHandler(this.tlsmi_SelectAll_Click);
-            // 
-            // tlsmi_Copy
-            // 
-            this.tlsmi_Copy.Name = "tlsmi_Copy";
-            this.tlsmi_Copy.Size = new System.Drawing.Size(152, 22);
-            this.tlsmi_Copy.Text = "复制";
-            this.tlsmi_Copy.Click += new System.EventHandler(this.tlsmi_Copy_Click);
-            // 
-            // tlsmi_Clear
-            // 
-            this.tlsmi_Clear.Name = "tlsmi_Clear";
-            this.tlsmi_Clear.Size = new System.Drawing.Size(152, 22);
-            this.tlsmi_Clear.Text = "清除";
-            this.tlsmi_Clear.Click += new System.EventHandler(this.tlsmi_Clear_Click);
-            // 
-            // DebugOut_Window
-            // 
-            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(594, 200);
-            this.Controls.Add(this.txt_DebugOut);
-            this.HideOnClose = true;
-            this.Name = "DebugOut_Window";
-            this.Text = "调试输出";
-            this.VisibleChanged += new System.EventHandler(this.DebugOut_Window_VisibleChanged);
-            this.contextMenuStrip1.ResumeLayout(false);
-            this.ResumeLayout(false);
-            this.PerformLayout();
-        }
-
-        #endregion
     }
 }
