@@ -255,7 +255,7 @@ namespace BatteryView.ChildWindow
                 dataGridView1.Columns[module_col].HeaderText = MultiLanguages.GetItemName("battery_module");
                 for (int k = 0; k < m_listShowedDataFieldInfo.Count && k + 1 < dataGridView1.Columns.Count; k++)
                 {
-                    dataGridView1.Columns[k + 1].HeaderText = GetFieldTitle(m_listShowedDataFieldInfo[k]);
+                    dataGridView1.Columns[k + 1].HeaderText = m_listShowedDataFieldInfo[k].ColName;
                 }
                 for (int i = 0; i < dataGridView1.Rows.Count && i < m_arrOnline.Length; i++)
                 {
@@ -264,20 +264,6 @@ namespace BatteryView.ChildWindow
             }
         }
 
-        /// <summary>
-        /// 没有配置多语言名称的数据项用其Name或Key作列头
-        /// </summary>
-        private static string GetFieldTitle(DataFieldInfo dfi)
-        {
-            try
-            {
-                return dfi.ColName;
-            }
-            catch (NullReferenceException)
-            {
-                return string.IsNullOrEmpty(dfi.Name) ? dfi.Key : dfi.Name;
-            }
-        }
 
         #endregion
 

@@ -292,25 +292,11 @@ namespace BatteryView.ChildWindow
                 dataGridView1.Columns[index_col].HeaderText = MultiLanguages.GetItemName("cell");
                 for (int k = 0; k < m_listShowedCellFieldInfo.Count && k + 1 < dataGridView1.Columns.Count; k++)
                 {
-                    dataGridView1.Columns[k + 1].HeaderText = GetFieldTitle(m_listShowedCellFieldInfo[k]);
+                    dataGridView1.Columns[k + 1].HeaderText = m_listShowedCellFieldInfo[k].ColName;
                 }
             }
         }
 
-        /// <summary>
-        /// 没有配置多语言名称的数据项用其Name或Key作列头
-        /// </summary>
-        private static string GetFieldTitle(DataFieldInfo dfi)
-        {
-            try
-            {
-                return dfi.ColName;
-            }
-            catch (NullReferenceException)
-            {
-                return string.IsNullOrEmpty(dfi.Name) ? dfi.Key : dfi.Name;
-            }
-        }
 
         #endregion
 

@@ -311,7 +311,7 @@ namespace BatteryView.ChildWindow
                 {
                     object val = k < m_arrDevInfoValues[unit].Length ? m_arrDevInfoValues[unit][k] : null;
                     string strVal = val == null ? "--" : val.ToString().Trim();
-                    unitNode.Nodes[k].Text = GetFieldTitle(listDevInfo[k]) + ": " + strVal;
+                    unitNode.Nodes[k].Text = listDevInfo[k].ColName + ": " + strVal;
                     unitNode.Nodes[k].ToolTipText = unitNode.Nodes[k].Text;
                 }
             }
@@ -324,21 +324,6 @@ namespace BatteryView.ChildWindow
                     treeView1.Nodes[current].Expand();
                 if (treeView1.SelectedNode == null)
                     SelectNodeInternal(current);
-            }
-        }
-
-        /// <summary>
-        /// 没有配置多语言名称的设备信息项用其Name或Key显示
-        /// </summary>
-        private static string GetFieldTitle(DataFieldInfo dfi)
-        {
-            try
-            {
-                return dfi.ColName;
-            }
-            catch (NullReferenceException)
-            {
-                return string.IsNullOrEmpty(dfi.Name) ? dfi.Key : dfi.Name;
             }
         }
 
