@@ -98,6 +98,28 @@ namespace BatteryView.Tests
             File.Delete(xlsx);
         }
 
+        /// <summary>The start-index box and the detail checkbox sit on the tool strip; a fetch of
+        /// the cycle history from the index typed in the box begins at that record.</summary>
+        [Fact]
+        public void StartIndexTypedInTheToolStripBox_MakesTheFetchedRowsBeginAtThatRecord()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                SingleHistoryData_Window w = Open(host, device);
+                ToolStripItemCollection items = Get<ToolStrip>(w, "toolStrip1").Items;
+                NumericUpDown index = host.Ui(() => items.OfType<ToolStripControlHost>().Select(h => h.Control).OfType<NumericUpDown>().Single());
+                Assert.True(host.Ui(() => items.OfType<ToolStripControlHost>().Any(h => h.Control == Get<CheckBox>(w, "chk_get_detail"))));
+                host.Ui(() => index.Value = 5);
+                host.Ui(() => Get<ToolStripComboBox>(w, "cmbHistoryDataType").SelectedIndex = 1);
+                Press(host, w, "toolStripbnGetHistoryData_Click");
+                host.WaitUntil(() => Note(w).Contains("Cycle History is acquired."), 60, "history not acquired: " + host.Ui(() => Note(w)));
+                DataTable table = Get<DataTable>(w, "m_dtHistoryData");
+                Assert.Equal(35, host.Ui(() => table.Rows.Count));
+                Assert.Equal("5", host.Ui(() => Convert.ToString(table.Rows[0][0])));
+            }
+        }
+
         [Fact]
         public void HistoryDataButton_WritesTheDetailedRecordsToText_AndAPlainGetAfterItFillsTheGrid()
         {

@@ -139,6 +139,7 @@ namespace BatteryView.ChildWindow
         public SingleHistoryData_Window()
         {
             InitializeComponent();
+            InitializeToolStrip();
             this.Text = MultiLanguages.GetItemName("history_data_window");
             this.Text = MultiLanguages.GetItemName("history_data_window");
             toolStripLabel2.Text = MultiLanguages.GetItemName("index");
