@@ -46,10 +46,15 @@ namespace BatteryView.Utilities
         }
 
         /// <summary>
-        /// Appends the values as a row below the last row of the sheet, from startColumn on.
+        /// Appends the values as a row below the last row of the sheet, from startColumn on; a null
+        /// row (a unit that gave no data) writes nothing.
         /// </summary>
         public void WriteExcelRow(int sheetIndex, int startColumn, object[] values)
         {
+            if (values == null)
+            {
+                return;
+            }
             ISheet sheet = _workbook.GetSheetAt(sheetIndex);
             IRow row = sheet.CreateRow(sheet.PhysicalNumberOfRows == 0 ? 0 : sheet.LastRowNum + 1);
             for (int i = 0; i < values.Length; i++)
