@@ -26,6 +26,7 @@ namespace BatteryView.Tests
         {
             HistoryGetInfo.ResetIndex();
             HistoryGetInfo.DtlsMode = false;
+            HistoryGetInfo.WillGetDetail = false;
             HistoryGetInfo.HisDataTxtPath = null;
         }
 
@@ -98,26 +99,29 @@ namespace BatteryView.Tests
             File.Delete(xlsx);
         }
 
-        /// <summary>The start-index box and the detail checkbox sit on the tool strip; a fetch of
-        /// the cycle history from the index typed in the box begins at that record.</summary>
+        /// <summary>The start-index box and the detail checkbox sit on the tool strip: a fetch of
+        /// the cycle history from the index typed in the box begins at that record, and with the
+        /// box checked each record's detail goes to the text file chosen for it.</summary>
         [Fact]
-        public void StartIndexTypedInTheToolStripBox_MakesTheFetchedRowsBeginAtThatRecord()
+        public void ToolStripIndexAndDetailBox_TheFetchBeginsAtTheTypedRecord_AndWritesItsDetailToTheChosenText()
         {
+            string path = Path.Combine(Path.GetTempPath(), "bv_items_" + Guid.NewGuid().ToString("N") + ".txt");
             using (DeviceLink device = new DeviceLink(1, 15))
             using (MainFrameHost host = new MainFrameHost())
             {
                 SingleHistoryData_Window w = Open(host, device);
-                ToolStripItemCollection items = Get<ToolStrip>(w, "toolStrip1").Items;
-                NumericUpDown index = host.Ui(() => items.OfType<ToolStripControlHost>().Select(h => h.Control).OfType<NumericUpDown>().Single());
-                Assert.True(host.Ui(() => items.OfType<ToolStripControlHost>().Any(h => h.Control == Get<CheckBox>(w, "chk_get_detail"))));
-                host.Ui(() => index.Value = 5);
+                Control[] hosted = host.Ui(() => Get<ToolStrip>(w, "toolStrip1").Items.OfType<ToolStripControlHost>().Select(h => h.Control).ToArray());
+                host.Ui(() => hosted.OfType<NumericUpDown>().Single().Value = 35);
+                host.Frame.BeginInvoke(new Action(() => hosted.OfType<CheckBox>().Single().Checked = true));
+                AnswerSaveDialog(host, path);
                 host.Ui(() => Get<ToolStripComboBox>(w, "cmbHistoryDataType").SelectedIndex = 1);
                 Press(host, w, "toolStripbnGetHistoryData_Click");
-                host.WaitUntil(() => Note(w).Contains("Cycle History is acquired."), 60, "history not acquired: " + host.Ui(() => Note(w)));
+                host.WaitUntil(() => Note(w) == "Cycle History is saved.|100%", 60, "history not acquired: " + host.Ui(() => Note(w)));
                 DataTable table = Get<DataTable>(w, "m_dtHistoryData");
-                Assert.Equal(35, host.Ui(() => table.Rows.Count));
-                Assert.Equal("5", host.Ui(() => Convert.ToString(table.Rows[0][0])));
+                Assert.Equal(new[] { "35", "36", "37", "38", "39" }, host.Ui(() => table.Rows.Cast<DataRow>().Select(r => Convert.ToString(r[0])).ToArray()));
+                Assert.Contains("Item Index          : 35", File.ReadAllText(path));
             }
+            File.Delete(path);
         }
 
         [Fact]

@@ -226,9 +226,9 @@ namespace BatteryView.ChildWindow
 
         /// <summary>
         /// Checking the box asks for a text file for detail output and stores it in
-        /// HistoryGetInfo.DetailInfoPath with WillGetDetail set. Cancelling the dialog unchecks the
-        /// box, which runs this handler again through the unchecked branch. It also clears
-        /// WillGetScript, which only this cancel path touches here.
+        /// HistoryGetInfo.HisDataTxtPath, where the worker writes the detail, with WillGetDetail
+        /// set. Cancelling the dialog unchecks the box, which runs this handler again through the
+        /// unchecked branch. It also clears WillGetScript, which only this cancel path touches here.
         /// </summary>
         private void Chk_get_detail_CheckedChanged(object sender, EventArgs e)
         {
@@ -248,7 +248,7 @@ namespace BatteryView.ChildWindow
                 if (DialogResult.OK == saveFileDialog1.ShowDialog())
                 {
                     string FilePath = saveFileDialog1.FileName;
-                    HistoryGetInfo.DetailInfoPath = FilePath;
+                    HistoryGetInfo.HisDataTxtPath = FilePath;
                     HistoryGetInfo.WillGetDetail = true;
                 }
                 else

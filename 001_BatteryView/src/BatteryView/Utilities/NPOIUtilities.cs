@@ -14,10 +14,16 @@ namespace BatteryView.Utilities
         private IWorkbook _workbook;
 
         /// <summary>
-        /// Creates the file at path with the named sheets (one sheet when none are named).
+        /// Creates the file at path with the named sheets (one sheet when none are named); a null
+        /// path (no file chosen) creates none, and the calls that follow write nothing.
         /// </summary>
         public void CreateExcel(string path, string[] sheetNames = null)
         {
+            _path = path;
+            if (path == null)
+            {
+                return;
+            }
             IWorkbook workbook = new XSSFWorkbook();
             foreach (string name in sheetNames ?? new string[] { "Sheet1" })
             {
@@ -27,7 +33,6 @@ namespace BatteryView.Utilities
             {
                 workbook.Write(fs);
             }
-            _path = path;
         }
 
         /// <summary>
@@ -35,7 +40,7 @@ namespace BatteryView.Utilities
         /// </summary>
         public void OpenExcel()
         {
-            if (_workbook != null)
+            if (_workbook != null || _path == null)
             {
                 return;
             }
@@ -47,11 +52,11 @@ namespace BatteryView.Utilities
 
         /// <summary>
         /// Appends the values as a row below the last row of the sheet, from startColumn on; a null
-        /// row (a unit that gave no data) writes nothing.
+        /// row (a unit that gave no data) or no open workbook writes nothing.
         /// </summary>
         public void WriteExcelRow(int sheetIndex, int startColumn, object[] values)
         {
-            if (values == null)
+            if (values == null || _workbook == null)
             {
                 return;
             }
