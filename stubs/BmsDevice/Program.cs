@@ -14,7 +14,8 @@ namespace BmsDevice
     {
         const byte SOH = 0x01, STX = 0x02, EOT = 0x04, ACK = 0x06, NAK = 0x15, CAN = 0x18;
         const int ShutSeconds = 5;          // "shut": the device is off (answers nothing) this long
-        const int BootIdleSeconds = 60;     // the bootloader gives up without frames
+        const int BootIdleSeconds = 60;     // a bootloader that got no block gives up and goes back to the console
+        const int StallSeconds = 3;         // a transfer that stops this long after a block is broken off
 
         enum Mode { Console, Off, Boot }
 
@@ -27,8 +28,9 @@ namespace BmsDevice
         static bool _lastWasCr;
         static readonly MemoryStream _frame = new MemoryStream();
         static DateTime _lastByte = DateTime.Now;
-        static int _expectedBlock = 1;
-        static int _frames;
+        static DateTime _lastNak = DateTime.Now;
+        static int _expectedBlock = 1;      // of the transfer that runs; 1 when none runs
+        static int _frames;                 // blocks received since the bootloader started
 
         public static int Main(string[] args)
         {
@@ -117,6 +119,7 @@ namespace BmsDevice
                     _frame.SetLength(0);
                     _expectedBlock = 1;
                     _frames = 0;
+                    _lastNak = now;
                 }
             }
             else if (b == 0x08 || b == 0x7F)
@@ -130,15 +133,24 @@ namespace BmsDevice
         static void OnIdle()
         {
             if (_mode != Mode.Boot) return;
+            DateTime now = DateTime.Now;
+            double idle = (now - _lastByte).TotalSeconds;
             // A 128/1024-byte block with a one-byte sum is complete when no second check byte follows.
-            if (_frame.Length > 0 && (DateTime.Now - _lastByte).TotalMilliseconds >= 50
-                && _frame.Length == 3 + DataLength() + 1)
+            if (_frame.Length > 0 && idle >= 0.05 && _frame.Length == 3 + DataLength() + 1)
                 FinishFrame();
-            else if ((DateTime.Now - _lastByte).TotalSeconds >= BootIdleSeconds)
+            else if (_frames == 0 && idle >= BootIdleSeconds)
             {
                 _frame.SetLength(0);
                 _mode = Mode.Console;
                 Console.Error.WriteLine("bootloader: no frames, back to the console");
+            }
+            else if (idle >= (_expectedBlock == 1 ? 1 : StallSeconds) && (now - _lastNak).TotalSeconds >= 1)
+            {
+                // No transfer runs (none began, or one broke off): ask for a file from block 1.
+                _frame.SetLength(0);
+                _expectedBlock = 1;
+                _lastNak = now;
+                Write(NAK);
             }
         }
 
@@ -154,15 +166,19 @@ namespace BmsDevice
             {
                 if (b == SOH || b == STX)
                     _frame.WriteByte(b);
+                else if (b == EOT && _frames > 0 && _expectedBlock == 1)
+                    Write(NAK);             // a transfer broke off and no whole file has come since
                 else if (b == EOT)
                 {
                     Write(ACK);
-                    Console.Error.WriteLine("bootloader: " + _frames + " blocks received, restarting");
+                    Console.Error.WriteLine("bootloader: " + (_expectedBlock - 1) + " blocks received, restarting");
                     _mode = Mode.Console;
                     _term.Debug = false;
                 }
-                else if (b == CAN)
+                else if (b == CAN && _frames == 0)
                     _mode = Mode.Console;
+                else if (b == CAN)
+                    _expectedBlock = 1;     // the transfer breaks off
                 return;
             }
             _frame.WriteByte(b);
