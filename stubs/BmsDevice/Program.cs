@@ -2,6 +2,7 @@
 // Reads the serial bytes from stdin and writes the device's answers to stdout, e.g. on a pseudo-terminal:
 //   socat PTY,link=ttyBMS,raw,echo=0 EXEC:"mono stubs/BmsDevice/bin/Debug/net48/BmsDevice.exe"
 // Arguments (optional): [units in the parallel system, default 2] [cells per unit, default 15]
+// A unit's barcode field holds 20 characters (Terminal.BarcodeLength): tbar refuses a longer barcode.
 using System;
 using System.Collections.Concurrent;
 using System.IO;

@@ -17,6 +17,7 @@ namespace BmsDevice
         public const string Unknown = "Unknown command";
         public const string Pager = "Press [Enter] to be continued,other key to exit";
         public const int PageSize = 15;
+        public const int BarcodeLength = 20;    // characters of a unit's barcode field
         static readonly int[] Rs485Rates = { 1200, 2400, 4800, 9600, 19200, 38400, 57600, 115200 };
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
@@ -212,12 +213,13 @@ namespace BmsDevice
             return sb.ToString();
         }
 
-        // "totalcoul" shows mAh; "totalcoul <Ah>" sets it (the program sends A.h).
+        // "totalcoul" shows mAh, or "none" after eepe 0 until one is written; "totalcoul <Ah>" sets it
+        // (the program sends A.h).
         string TotalCoul(string[] args)
         {
             Unit u = _units[0];
             if (args.Length == 0)
-                return Line("Total Coul", u.TotalCoul) + Success + "\r\n";
+                return Line("Total Coul", u.TotalCoul < 0 ? "none" : Convert.ToString(u.TotalCoul, Inv)) + Success + "\r\n";
             double ah;
             if (args.Length == 1 && double.TryParse(args[0].Replace(',', '.'), NumberStyles.Float, Inv, out ah) && ah >= 0)
             {
@@ -396,7 +398,7 @@ namespace BmsDevice
 
         string Tbar(string[] rawArgs)
         {
-            if (rawArgs.Length != 1) return "Test result:fail\r\n";
+            if (rawArgs.Length != 1 || rawArgs[0].Length > BarcodeLength) return "Test result:fail\r\n";
             _units[0].Barcode = rawArgs[0];
             return "Test result:pass\r\n";
         }
@@ -410,7 +412,7 @@ namespace BmsDevice
             if (args.Length == 1 && args[0] == "0")
             {
                 u.Barcode = string.Empty;
-                u.TotalCoul = 0;
+                u.TotalCoul = -1;
                 u.SetDefaults();
                 u.EepromErased = true;
                 return Success + "\r\n";

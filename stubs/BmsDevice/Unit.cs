@@ -33,7 +33,7 @@ namespace BmsDevice
         public int Curr;                    // mA, > 0 charging
         public int Tempr;                   // module temperature, 1/1000 C
         public int Soc;                     // %
-        public int TotalCoul;               // mAh
+        public int TotalCoul;               // mAh; -1: none written since the EEPROM was erased
         public int Cycle;
         public bool LoggedIn;
         public bool EepromErased;
@@ -130,7 +130,7 @@ namespace BmsDevice
             }
         }
 
-        public int RemainCoul { get { return (int)((long)TotalCoul * Soc / 100); } }
+        public int RemainCoul { get { return (int)((long)Math.Max(0, TotalCoul) * Soc / 100); } }
 
         public List<Record> Records(string type)
         {
