@@ -180,6 +180,15 @@ namespace BmsDevice
                     _mode = Mode.Console;
                 else if (b == CAN)
                     _expectedBlock = 1;     // the transfer breaks off
+                else if ((b == '\r' || b == '\n') && _expectedBlock == 1 && _line.ToString() == "info")
+                {
+                    _line.Clear();
+                    Write(_term.Execute("info"));   // while it waits for a file the bootloader tells what it is
+                }
+                else if (b >= 0x20 && _expectedBlock == 1)
+                    _line.Append((char)b);
+                else if (b == '\r' || b == '\n')
+                    _line.Clear();
                 return;
             }
             _frame.WriteByte(b);

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using BatteryView.ChildWindow;
 using BatteryView.Dialogs.BarCodeDialog;
+using BatteryView.Dialogs.CoulDialog;
 using BatteryView.Dialogs.CoulMosFailDialog;
 using BatteryView.Dialogs.CtrlPane;
 using BatteryView.Utilities;
@@ -209,24 +210,128 @@ namespace BatteryView.Tests
                 host.Ui(() => pane.Close());
             });
         }
-            [Fact]
-        public void FirmwareUpdate_ASmallBinSendsEveryFrameAndEndsInTheFinishStep()
+        /// <summary>A .bin of the given size that the update takes for the stand-in's board.</summary>
+        static string Bin(int bytes)
         {
             string bin = Path.Combine(Path.GetTempPath(), "bv" + Guid.NewGuid().ToString("N") + ".bin");
-            byte[] content = new byte[1200];
+            byte[] content = new byte[bytes];
             System.Text.Encoding.ASCII.GetBytes("RB48100-V1").CopyTo(content, 0x418);
             File.WriteAllBytes(bin, content);
+            return bin;
+        }
+
+        /// <summary>Opens the update window from the menu and starts the update with bin.</summary>
+        static Update_Window StartUpdate(MainFrameHost host, string bin)
+        {
+            host.Click("tlsmi_Update_Click");
+            Update_Window update = host.WaitForm<Update_Window>();
+            host.Ui(() => C<TextBox>(update, "txt_BinPath").Text = bin);
+            Press(update, "btn_Update");
+            return update;
+        }
+
+        static void WaitUpdateComplete(MainFrameHost host, Update_Window update)
+        {
+            WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatecomplete"), 120);
+            host.WaitUntil(() => C<Button>(update, "btn_Update").Enabled, 30, "update not completed");
+        }
+
+        /// <summary>Disconnects and answers a new connect dialog with the device's path, without waiting.</summary>
+        static void Reconnect(MainFrameHost host, DeviceLink device)
+        {
+            host.Click("tlsBn_Disconnect_Click");
+            host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
+            host.Click("tlsBn_Connect_Click");
+            BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
+            host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+        }
+
+        /// <summary>Types text into the barcode dialog the worker opened and presses OK.</summary>
+        static void EnterBarcode(MainFrameHost host, string text)
+        {
+            BarCodeDlg barcode = host.WaitForm<BarCodeDlg>(60);
+            barcode.Invoke(new Action(() => C<TextBox>(barcode, "txt_SerialNumber").Text = text));
+            Press(barcode, "btn_OK");
+        }
+
+        [Fact]
+        public void FirmwareUpdate_ASmallBinSendsEveryFrameAndEndsInTheFinishStep()
+        {
+            string bin = Bin(1200);
             OnDevice((host, device) =>
             {
-                host.Click("tlsmi_Update_Click");
-                Update_Window update = host.WaitForm<Update_Window>();
-                host.Ui(() => C<TextBox>(update, "txt_BinPath").Text = bin);
-                Press(update, "btn_Update");
-                WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatecomplete"), 120);
-                host.WaitUntil(() => C<Button>(update, "btn_Update").Enabled, 30, "update not completed");
+                Update_Window update = StartUpdate(host, bin);
+                WaitUpdateComplete(host, update);
                 Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(update, "lst_Log"))));
                 Assert.Equal(100, host.Ui(() => C<ProgressBar>(update, "progressBar1").Value));
                 Assert.Contains("erased", Ask(host, "eepe"));
+                host.Ui(() => update.Close());
+            });
+        }
+
+        [Fact]
+        public void FirmwareUpdate_BrokenOffByClosingTheProgram_TheNextConnectRetriesItToTheFinishStep()
+        {
+            string bin = Bin(6000);
+            using (DeviceLink device = new DeviceLink(1, 15))
+            {
+                using (MainFrameHost host = new MainFrameHost())
+                {
+                    host.ConnectTo(device.PortPath);
+                    Update_Window update = StartUpdate(host, bin);
+                    WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatestart"), 60);
+                    // The program lets go of the port mid-transfer, as it does when it closes; its port error
+                    // boxes are answered and the update window closed, so the frame can close.
+                    host.Ui(() => host.Field<MsgBackgroundWorker>("m_bkgWorker").ClosePort());
+                    host.WaitUntil(() =>
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                            box.BeginInvoke(new Action(() => MainFrameHost.All(box).OfType<Button>().First().PerformClick()));
+                        return Read(C<ListBox>(update, "lst_Log")).Contains(MultiLanguages.GetItemName("log_updatefail"));
+                    }, 30, "the update did not fail");
+                    Press(update, "btn_Close");
+                    host.WaitUntil(() => !update.Visible, 10, "update window still open");
+                }
+                using (MainFrameHost host = new MainFrameHost())
+                {
+                    try
+                    {
+                        host.Click("tlsBn_Connect_Click");
+                        BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
+                        host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+                        Update_Window retry = host.WaitForm<Update_Window>(60);
+                        Assert.Equal(MultiLanguages.GetItemName("update_retry"), host.Ui(() => C<Button>(retry, "btn_Update").Text));
+                        Assert.Equal(ConnectState.LastUpdataError, host.Field<BatManageSystem>("m_bms").ConnectState);
+                        Assert.Equal(bin, host.Ui(() => C<TextBox>(retry, "txt_BinPath").Text));
+                        Press(retry, "btn_Update");
+                        WaitUpdateComplete(host, retry);
+                        Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(retry, "lst_Log"))));
+                    }
+                    finally
+                    {
+                        UpdateInfo.IsRetry = false;
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void FirmwareUpdate_AfterTheEepromWasErasedAsksForTheTotalCoulombAndWritesIt()
+        {
+            string bin = Bin(1200);
+            OnDevice((host, device) =>
+            {
+                Ask(host, "eepe 0");
+                Ask(host, "tbar SN0042");
+                Reconnect(host, device);
+                host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized");
+                Update_Window update = StartUpdate(host, bin);
+                CoulDlg coul = host.WaitForm<CoulDlg>(120);
+                coul.Invoke(new Action(() => C<NumericUpDown>(coul, "nud_Coul").Text = "80"));
+                Press(coul, "btn_OK");
+                WaitUpdateComplete(host, update);
+                Assert.Contains(MultiLanguages.GetItemName("log_writecoul"), host.Ui(() => Read(C<ListBox>(update, "lst_Log"))));
+                Assert.Contains("80000", Ask(host, "totalcoul"));
                 host.Ui(() => update.Close());
             });
         }
@@ -237,14 +342,8 @@ namespace BatteryView.Tests
             OnDevice((host, device) =>
             {
                 Ask(host, "eepe 0");
-                host.Click("tlsBn_Disconnect_Click");
-                host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
-                host.Click("tlsBn_Connect_Click");
-                BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
-                host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
-                BarCodeDlg barcode = host.WaitForm<BarCodeDlg>(60);
-                barcode.Invoke(new Action(() => C<TextBox>(barcode, "txt_SerialNumber").Text = "SN0042"));
-                Press(barcode, "btn_OK");
+                Reconnect(host, device);
+                EnterBarcode(host, "SN0042");
                 host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized");
                 Assert.Contains("SN0042", Ask(host, "info"));
             });
