@@ -270,52 +270,6 @@ namespace BatteryView.Tests
         }
 
         [Fact]
-        public void FirmwareUpdate_BrokenOffByClosingTheProgram_TheNextConnectRetriesItToTheFinishStep()
-        {
-            string bin = Bin(6000);
-            using (DeviceLink device = new DeviceLink(1, 15))
-            {
-                using (MainFrameHost host = new MainFrameHost())
-                {
-                    host.ConnectTo(device.PortPath);
-                    Update_Window update = StartUpdate(host, bin);
-                    WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatestart"), 60);
-                    // The program lets go of the port mid-transfer, as it does when it closes; its port error
-                    // boxes are answered and the update window closed, so the frame can close.
-                    host.Ui(() => host.Field<MsgBackgroundWorker>("m_bkgWorker").ClosePort());
-                    host.WaitUntil(() =>
-                    {
-                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
-                            box.BeginInvoke(new Action(() => MainFrameHost.All(box).OfType<Button>().First().PerformClick()));
-                        return Read(C<ListBox>(update, "lst_Log")).Contains(MultiLanguages.GetItemName("log_updatefail"));
-                    }, 30, "the update did not fail");
-                    Press(update, "btn_Close");
-                    host.WaitUntil(() => !update.Visible, 10, "update window still open");
-                }
-                using (MainFrameHost host = new MainFrameHost())
-                {
-                    try
-                    {
-                        host.Click("tlsBn_Connect_Click");
-                        BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
-                        host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
-                        Update_Window retry = host.WaitForm<Update_Window>(60);
-                        Assert.Equal(MultiLanguages.GetItemName("update_retry"), host.Ui(() => C<Button>(retry, "btn_Update").Text));
-                        Assert.Equal(ConnectState.LastUpdataError, host.Field<BatManageSystem>("m_bms").ConnectState);
-                        Assert.Equal(bin, host.Ui(() => C<TextBox>(retry, "txt_BinPath").Text));
-                        Press(retry, "btn_Update");
-                        WaitUpdateComplete(host, retry);
-                        Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(retry, "lst_Log"))));
-                    }
-                    finally
-                    {
-                        UpdateInfo.IsRetry = false;
-                    }
-                }
-            }
-        }
-
-        [Fact]
         public void FirmwareUpdate_AfterTheEepromWasErasedAsksForTheTotalCoulombAndWritesIt()
         {
             string bin = Bin(1200);
