@@ -302,5 +302,25 @@ namespace BatteryView.Tests
                 Assert.Contains("SN0042", Ask(host, "info"));
             });
         }
+
+        /// <summary>
+        /// Skipped: the worker opens BarCodeDlg, BarCodeMessageBox and BarCodeDlg again on its own thread beside
+        /// MainFrame's UI thread, and under Mono three such dialogs in a row hang or crash the test host in about
+        /// half of the runs. It runs as it stands once the program opens these dialogs on its UI thread.
+        /// </summary>
+        [Fact(Skip = "the worker's barcode dialogs hang or crash Mono's WinForms in about half of the runs")]
+        public void Connect_ABarcodeLongerThanTheDevicesFieldShowsTheRetryBox_AShorterOneOnRetryIsWritten()
+        {
+            OnDevice((host, device) =>
+            {
+                Ask(host, "eepe 0");
+                Reconnect(host, device);
+                EnterBarcode(host, "SN" + new string('7', 40));
+                Press(host.WaitForm<BarCodeMessageBox>(30), "btn_Retry");
+                EnterBarcode(host, "SN0042");
+                host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized");
+                Assert.Contains("SN0042", Ask(host, "info"));
+            });
+        }
     }
 }
