@@ -210,11 +210,11 @@ namespace BatteryView.Tests
                 host.Ui(() => pane.Close());
             });
         }
-        /// <summary>A .bin of the given size that the update takes for the stand-in's board.</summary>
-        static string Bin(int bytes)
+        /// <summary>A small .bin that the update takes for the stand-in's board.</summary>
+        static string Bin()
         {
             string bin = Path.Combine(Path.GetTempPath(), "bv" + Guid.NewGuid().ToString("N") + ".bin");
-            byte[] content = new byte[bytes];
+            byte[] content = new byte[1200];
             System.Text.Encoding.ASCII.GetBytes("RB48100-V1").CopyTo(content, 0x418);
             File.WriteAllBytes(bin, content);
             return bin;
@@ -241,9 +241,7 @@ namespace BatteryView.Tests
         {
             host.Click("tlsBn_Disconnect_Click");
             host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
-            host.Click("tlsBn_Connect_Click");
-            BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
-            host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+            host.BeginConnect(device.PortPath);
         }
 
         /// <summary>Types text into the barcode dialog the worker opened and presses OK.</summary>
@@ -257,7 +255,7 @@ namespace BatteryView.Tests
         [Fact]
         public void FirmwareUpdate_ASmallBinSendsEveryFrameAndEndsInTheFinishStep()
         {
-            string bin = Bin(1200);
+            string bin = Bin();
             OnDevice((host, device) =>
             {
                 Update_Window update = StartUpdate(host, bin);
@@ -272,7 +270,7 @@ namespace BatteryView.Tests
         [Fact]
         public void FirmwareUpdate_AfterTheEepromWasErasedAsksForTheTotalCoulombAndWritesIt()
         {
-            string bin = Bin(1200);
+            string bin = Bin();
             OnDevice((host, device) =>
             {
                 Ask(host, "eepe 0");

@@ -121,6 +121,14 @@ namespace BatteryView.Tests
         /// waits until Initialize has completed (Disconnect enabled, status Initialized).</summary>
         public void ConnectTo(string portPath, bool parallel = false, int units = 1)
         {
+            BeginConnect(portPath, parallel, units);
+            WaitUntil(() => Step == "Initialized", 60, "not initialized");
+        }
+
+        /// <summary>Connect from the toolbar: answers the connect dialog with the device's path,
+        /// without waiting for Initialize (which may open a dialog of its own).</summary>
+        public void BeginConnect(string portPath, bool parallel = false, int units = 1)
+        {
             Click("tlsBn_Connect_Click");
             BatteryView.Dialogs.ConnectDialog.ConnectDialog dialog = WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
             Ui(() =>
@@ -130,7 +138,6 @@ namespace BatteryView.Tests
                 dialog.nMaxUnits = units;
                 dialog.DialogResult = DialogResult.OK;
             });
-            WaitUntil(() => Step == "Initialized", 60, "not initialized");
         }
 
         public void Dispose()
