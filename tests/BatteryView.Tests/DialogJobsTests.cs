@@ -27,10 +27,11 @@ namespace BatteryView.Tests
             return MainFrameHost.All(f).OfType<T>().First(c => c.Name == name);
         }
 
-        /// <summary>Clicks a button of a dialog without waiting (it may open another modal box).</summary>
+        /// <summary>Clicks a button of a dialog without waiting (it may open another modal box). The button takes
+        /// the focus first, as under a mouse click, so a text box's caret is gone before the dialog closes.</summary>
         static void Press(Form f, string button)
         {
-            f.BeginInvoke(new Action(() => C<Button>(f, button).PerformClick()));
+            f.BeginInvoke(new Action(() => { Button b = C<Button>(f, button); b.Focus(); b.PerformClick(); }));
         }
 
         static string Read(Control c)
@@ -211,10 +212,10 @@ namespace BatteryView.Tests
             });
         }
         /// <summary>A small .bin that the update takes for the stand-in's board.</summary>
-        static string Bin()
+        static string Bin(int size = 1200)
         {
             string bin = Path.Combine(Path.GetTempPath(), "bv" + Guid.NewGuid().ToString("N") + ".bin");
-            byte[] content = new byte[1200];
+            byte[] content = new byte[size];
             System.Text.Encoding.ASCII.GetBytes("RB48100-V1").CopyTo(content, 0x418);
             File.WriteAllBytes(bin, content);
             return bin;
@@ -268,6 +269,52 @@ namespace BatteryView.Tests
         }
 
         [Fact]
+        public void FirmwareUpdate_BrokenOffByClosingTheProgram_TheNextConnectRetriesItToTheFinishStep()
+        {
+            string bin = Bin(6000);
+            using (DeviceLink device = new DeviceLink(1, 15))
+            {
+                using (MainFrameHost host = new MainFrameHost())
+                {
+                    host.ConnectTo(device.PortPath);
+                    Update_Window update = StartUpdate(host, bin);
+                    WaitText(host, C<Label>(update, "lbl_Step"), MultiLanguages.GetItemName("log_updatestart"), 60);
+                    // The program lets go of the port mid-transfer, as it does when it closes; its port error
+                    // boxes are answered and the update window closed, so the frame can close.
+                    host.Ui(() => host.Field<MsgBackgroundWorker>("m_bkgWorker").ClosePort());
+                    host.WaitUntil(() =>
+                    {
+                        foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.GetType().Name == "MessageBoxForm").ToList())
+                            box.BeginInvoke(new Action(() => MainFrameHost.All(box).OfType<Button>().First().PerformClick()));
+                        return Read(C<ListBox>(update, "lst_Log")).Contains(MultiLanguages.GetItemName("log_updatefail"));
+                    }, 30, "the update did not fail");
+                    Press(update, "btn_Close");
+                    host.WaitUntil(() => !update.Visible, 10, "update window still open");
+                }
+                using (MainFrameHost host = new MainFrameHost())
+                {
+                    try
+                    {
+                        host.Click("tlsBn_Connect_Click");
+                        BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
+                        host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+                        Update_Window retry = host.WaitForm<Update_Window>(60);
+                        Assert.Equal(MultiLanguages.GetItemName("update_retry"), host.Ui(() => C<Button>(retry, "btn_Update").Text));
+                        Assert.Equal(ConnectState.LastUpdataError, host.Field<BatManageSystem>("m_bms").ConnectState);
+                        Assert.Equal(bin, host.Ui(() => C<TextBox>(retry, "txt_BinPath").Text));
+                        Press(retry, "btn_Update");
+                        WaitUpdateComplete(host, retry);
+                        Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(retry, "lst_Log"))));
+                    }
+                    finally
+                    {
+                        UpdateInfo.IsRetry = false;
+                    }
+                }
+            }
+        }
+
+        [Fact]
         public void FirmwareUpdate_AfterTheEepromWasErasedAsksForTheTotalCoulombAndWritesIt()
         {
             string bin = Bin();
@@ -301,12 +348,7 @@ namespace BatteryView.Tests
             });
         }
 
-        /// <summary>
-        /// Skipped: the worker opens BarCodeDlg, BarCodeMessageBox and BarCodeDlg again on its own thread beside
-        /// MainFrame's UI thread, and under Mono three such dialogs in a row hang or crash the test host in about
-        /// half of the runs. It runs as it stands once the program opens these dialogs on its UI thread.
-        /// </summary>
-        [Fact(Skip = "the worker's barcode dialogs hang or crash Mono's WinForms in about half of the runs")]
+        [Fact]
         public void Connect_ABarcodeLongerThanTheDevicesFieldShowsTheRetryBox_AShorterOneOnRetryIsWritten()
         {
             OnDevice((host, device) =>

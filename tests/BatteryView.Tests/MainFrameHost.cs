@@ -37,7 +37,15 @@ namespace BatteryView.Tests
                     }
                     Frame = new MainFrame();
                     Frame.Shown += (s, e) => shown.Set();
-                    Application.Run(Frame);
+                    // Program.Main's Application.Run(frame), as a loop that ends when the frame is gone: Mono now and
+                    // then loses the quit message that Application.Run waits for, and a loop left running beside the
+                    // next test's frame takes X events that frame waits for.
+                    Frame.Show();
+                    while (!Frame.IsDisposed)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(2);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -82,7 +90,11 @@ namespace BatteryView.Tests
             DateTime until = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < until)
             {
-                T form = Ui(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible));
+                T form = Ui(() =>
+                {
+                    try { return Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible); }
+                    catch (InvalidOperationException) { return null; }   // the worker thread opened or closed a form meanwhile
+                });
                 if (form != null) return form;
                 Thread.Sleep(100);
             }

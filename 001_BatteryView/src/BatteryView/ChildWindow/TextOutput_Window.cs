@@ -5,9 +5,13 @@
  * is filled on the UI thread through BeginInvoke (never Invoke: a blocking call from the serial
  * DataReceived thread can deadlock SerialPort.Close running on the UI thread). Texts that arrive
  * before the window has a handle stay in the buffer until the handle is created.
+ * While a dialog that the worker opens on its own thread (barcode, coulomb) is open, the texts wait in
+ * the buffer: on Mono's X11 driver a text box that scrolls then can wait forever for an X event that
+ * the dialog's message loop has taken, and the program stops answering.
  */
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using BatteryView.Utilities;
@@ -37,6 +41,11 @@ namespace BatteryView.ChildWindow
         /// </summary>
         private bool m_bFlushPosted = false;
 
+        /// <summary>
+        /// 其他线程的对话框打开期间，定时再试刷新
+        /// </summary>
+        private Timer m_flushRetry = new Timer { Interval = 200 };
+
         private TextBox txt_Out;
         private ContextMenuStrip contextMenuStrip1;
         private ToolStripMenuItem tlsmi_SelectAll;
@@ -57,6 +66,7 @@ namespace BatteryView.ChildWindow
             m_captionKey = captionKey;
             InitializeComponent();
             UpdateLanguage();
+            m_flushRetry.Tick += (s, e) => { m_flushRetry.Stop(); FlushPendingText(); };
         }
 
         #endregion
@@ -113,6 +123,12 @@ namespace BatteryView.ChildWindow
         /// </summary>
         private void FlushPendingText()
         {
+            if (OtherThreadHasForm())
+            {
+                m_flushRetry.Start();
+                return;
+            }
+
             string text;
             lock (m_lock)
             {
@@ -124,6 +140,21 @@ namespace BatteryView.ChildWindow
                 return;
 
             this.txt_Out.AppendText(ToTextBoxLines(text));
+        }
+
+        /// <summary>
+        /// 是否有别的线程（后台任务）打开的窗体
+        /// </summary>
+        private static bool OtherThreadHasForm()
+        {
+            try
+            {
+                return Application.OpenForms.Cast<Form>().Any(f => f.InvokeRequired);
+            }
+            catch (InvalidOperationException)
+            {
+                return true;   // 窗体列表正被别的线程改变
+            }
         }
 
         /// <summary>
