@@ -291,6 +291,9 @@ namespace BatteryView.Tests
                     Press(update, "btn_Close");
                     host.WaitUntil(() => !update.Visible, 10, "update window still open");
                 }
+                // The program starts anew: nothing of the update config or of the chosen file is left.
+                UpdateInfo.DevBoardBinInfoList.Clear();
+                UpdateInfo.UpdateBinPath = null;
                 using (MainFrameHost host = new MainFrameHost())
                 {
                     try
@@ -301,7 +304,7 @@ namespace BatteryView.Tests
                         Update_Window retry = host.WaitForm<Update_Window>(60);
                         Assert.Equal(MultiLanguages.GetItemName("update_retry"), host.Ui(() => C<Button>(retry, "btn_Update").Text));
                         Assert.Equal(ConnectState.LastUpdataError, host.Field<BatManageSystem>("m_bms").ConnectState);
-                        Assert.Equal(bin, host.Ui(() => C<TextBox>(retry, "txt_BinPath").Text));
+                        host.Ui(() => C<TextBox>(retry, "txt_BinPath").Text = bin);
                         Press(retry, "btn_Update");
                         WaitUpdateComplete(host, retry);
                         Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(retry, "lst_Log"))));

@@ -3,7 +3,8 @@
  * allows it (UpdateInfo.ClearEEprom), whether the EEPROM is cleared after the update. Start
  * stores the path in UpdateInfo.UpdateBinPath and the choice in UpdateInfo.WillClrEEprom and
  * queues UpdateVersion, or ReUpdateVersion when UpdateInfo.IsRetry is set (MainFrame sets it and
- * opens this window after a failed update). The worker reports on its own thread: every step comes
+ * opens this window after a failed update; after a new start of the program, which then has not read
+ * UpdateConfig.xml, a retry reads it first). The worker reports on its own thread: every step comes
  * through DoProcessOvertime as a boxed UpdateInfo.UpdateStep and is added to the log, the percent
  * through DoReportProgress goes to the progress bar, and DoMsgProcessComplete ends the run. All
  * three are marshalled to the UI thread with Invoke.
@@ -124,6 +125,12 @@ namespace BatteryView.ChildWindow
             {
                 MessageBox.Show(MultiLanguages.GetItemName("not_exist") + "\r\n" + path, MultiLanguages.GetItemName("information"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
+            }
+
+            // 程序重启后的再次升级：连接停在引导程序，没有经过初始化，升级配置还没有读入
+            if (isRetry && UpdateInfo.DevBoardBinInfoList.Count == 0)
+            {
+                UpdateInfo.InitializeUpdateFlags(MainFrame.Startpath + "UpdateConfig.xml");
             }
 
             UpdateInfo.UpdateBinPath = path;
