@@ -298,9 +298,7 @@ namespace BatteryView.Tests
                 {
                     try
                     {
-                        host.Click("tlsBn_Connect_Click");
-                        BatteryView.Dialogs.ConnectDialog.ConnectDialog connect = host.WaitForm<BatteryView.Dialogs.ConnectDialog.ConnectDialog>();
-                        host.Ui(() => { connect.PortName = device.PortPath; connect.DialogResult = DialogResult.OK; });
+                        host.BeginConnect(device.PortPath);
                         Update_Window retry = host.WaitForm<Update_Window>(60);
                         Assert.Equal(MultiLanguages.GetItemName("update_retry"), host.Ui(() => C<Button>(retry, "btn_Update").Text));
                         Assert.Equal(ConnectState.LastUpdataError, host.Field<BatManageSystem>("m_bms").ConnectState);
