@@ -291,9 +291,15 @@ namespace BatteryView.Tests
                     Press(update, "btn_Close");
                     host.WaitUntil(() => !update.Visible, 10, "update window still open");
                 }
-                // The program starts anew: nothing of the update config or of the chosen file is left.
+                // The program starts anew: nothing of the update config, of the chosen file or of the
+                // initialization is left; its scan logs go to a folder of their own.
                 UpdateInfo.DevBoardBinInfoList.Clear();
                 UpdateInfo.UpdateBinPath = null;
+                PwrCellInfo.IsInitialized = false;
+                string folder = Path.Combine(Path.GetTempPath(), "bvscan" + Guid.NewGuid().ToString("N"));
+                string defaultDir = DataLogInfo.DefaultDir;
+                DataLogInfo.DefaultDir = folder;
+                string debug;
                 using (MainFrameHost host = new MainFrameHost())
                 {
                     try
@@ -306,11 +312,26 @@ namespace BatteryView.Tests
                         Press(retry, "btn_Update");
                         WaitUpdateComplete(host, retry);
                         Assert.Contains(MultiLanguages.GetItemName("log_binfinished"), host.Ui(() => Read(C<ListBox>(retry, "lst_Log"))));
+                        // The finish step's shift queues the Initialize a new program needs; then scanning logs.
+                        host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized after the update");
+                        host.Ui(() => retry.Close());
+                        host.Click("tlsBn_StartScan_Click");
+                        Thread.Sleep(8000);
+                        host.Click("tlsBn_Disconnect_Click");
+                        host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
+                        debug = host.Ui(() => MainFrameHost.All(host.Field<DebugOut_Window>("m_debugoutWindow")).OfType<TextBox>().First().Text);
                     }
                     finally
                     {
                         UpdateInfo.IsRetry = false;
+                        DataLogInfo.DefaultDir = defaultDir;
                     }
+                }
+                Assert.DoesNotContain("write failed", debug);
+                Assert.Single(System.Text.RegularExpressions.Regex.Matches(debug, "the savethread quit").Cast<object>());
+                using (FileStream fs = File.OpenRead(Assert.Single(Directory.GetFiles(folder, "*.xlsx"))))
+                {
+                    Assert.True(new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheet("Module Scan data").LastRowNum >= 2, "too few scan rows");
                 }
             }
         }

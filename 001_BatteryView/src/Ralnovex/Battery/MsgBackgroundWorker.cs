@@ -4062,12 +4062,18 @@ namespace Ralnovex.Battery
 
                 bms.ConnectState = ConnectState.ConsoleConnected;
 
-                CreateExcelandWriteInfo(bms);
+                // In a program started again the connect stopped in the bootloader and nothing is
+                // initialized: the Initialize that the shift event below queues then creates the scan
+                // log and starts the save thread with its row queues.
+                if (PwrCellInfo.IsInitialized)
+                {
+                    CreateExcelandWriteInfo(bms);
 
-                _thdSaveScanData = new Thread(SaveDataWork);
-                _thdSaveScanData.IsBackground = true;
-                _thdSaveScanData.Start(bms);
-                _evtSaveLogFinished.Reset();
+                    _thdSaveScanData = new Thread(SaveDataWork);
+                    _thdSaveScanData.IsBackground = true;
+                    _thdSaveScanData.Start(bms);
+                    _evtSaveLogFinished.Reset();
+                }
 
                 bms.CurrScaningBmu.IsShifted = true;
 
