@@ -46,6 +46,11 @@ namespace BatteryView.Tests
                         Application.DoEvents();
                         Thread.Sleep(2);
                     }
+                    // As Application.Run does when its main form closes, the thread's other forms (the modeless About
+                    // and baud-rate windows) go with the frame: left open, a later frame would take them for a
+                    // worker's dialog and hold its output panes' text.
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
+                        f.Dispose();
                 }
                 catch (Exception ex)
                 {
