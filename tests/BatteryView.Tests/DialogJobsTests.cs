@@ -208,6 +208,8 @@ namespace BatteryView.Tests
                 string subResults = host.Ui(() => Read(C<ListBox>(pane, "lst_SubResult")));
                 Assert.Contains("ctrl dfet off: " + MultiLanguages.GetItemName("pass"), subResults);
                 Assert.Contains("ctrl dfet on: " + MultiLanguages.GetItemName("pass"), subResults);
+                // The item's result shows before the run ends; closing a busy pane only answers "busy".
+                host.WaitUntil(() => C<Button>(pane, "btn_Start").Enabled, 30, "the test item did not end");
                 host.Ui(() => pane.Close());
             });
         }
