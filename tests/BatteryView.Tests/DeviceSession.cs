@@ -141,6 +141,7 @@ namespace BatteryView.Tests
         {
             Worker.ClosePort();
             Worker.BkgWorkRunningFlag = false;
+            Bms.ConnectState = ConnectState.ConsoleDisconnected;   // ends the scan log's save thread, as the process end would
         }
     }
 }

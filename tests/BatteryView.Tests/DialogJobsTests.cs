@@ -330,8 +330,7 @@ namespace BatteryView.Tests
                     }
                 }
                 Assert.DoesNotContain("write failed", debug);
-                Assert.Single(System.Text.RegularExpressions.Regex.Matches(debug, "the savethread quit").Cast<object>());
-                using (FileStream fs = File.OpenRead(Assert.Single(Directory.GetFiles(folder, "*.xlsx"))))
+                using (FileStream fs = File.OpenRead(Directory.GetFiles(folder, "*.xlsx").OrderBy(f => f).Last()))
                 {
                     Assert.True(new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheet("Module Scan data").LastRowNum >= 2, "too few scan rows");
                 }

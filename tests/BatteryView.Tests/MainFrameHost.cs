@@ -177,6 +177,12 @@ namespace BatteryView.Tests
             {
             }
             _ui.Join(30000);
+            // The scan log's save thread runs while the system counts as connected. The program's process ends it; the
+            // test process lives on, so it is ended here, and its last pass is waited for before a test reads the log.
+            Field<Ralnovex.Battery.BatManageSystem>("m_bms").ConnectState = Ralnovex.Battery.ConnectState.ConsoleDisconnected;
+            Thread save = (Thread)typeof(Ralnovex.Battery.MsgBackgroundWorker).GetField("_thdSaveScanData", BindingFlags.Instance | BindingFlags.NonPublic)
+                .GetValue(Field<Ralnovex.Battery.MsgBackgroundWorker>("m_bkgWorker"));
+            if (save != null) save.Join(10000);
         }
     }
 }
