@@ -317,11 +317,7 @@ namespace BatteryView.Tests
                         // The finish step's shift queues the Initialize a new program needs; then scanning logs.
                         host.WaitUntil(() => host.Step == "Initialized", 60, "not initialized after the update");
                         host.Ui(() => retry.Close());
-                        host.Click("tlsBn_StartScan_Click");
-                        Thread.Sleep(8000);
-                        host.Click("tlsBn_Disconnect_Click");
-                        host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
-                        debug = host.Ui(() => MainFrameHost.All(host.Field<DebugOut_Window>("m_debugoutWindow")).OfType<TextBox>().First().Text);
+                        debug = ScanLogTests.ScanThenDisconnect(host);
                     }
                     finally
                     {

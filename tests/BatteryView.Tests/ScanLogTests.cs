@@ -16,6 +16,17 @@ namespace BatteryView.Tests
     /// </summary>
     public class ScanLogTests
     {
+        /// <summary>Starts scanning on a connected frame, scans until the log has several rows, disconnects
+        /// (which closes the log) and returns the Debug Output text.</summary>
+        internal static string ScanThenDisconnect(MainFrameHost host)
+        {
+            host.Click("tlsBn_StartScan_Click");
+            System.Threading.Thread.Sleep(8000);
+            host.Click("tlsBn_Disconnect_Click");
+            host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
+            return host.Ui(() => MainFrameHost.All(host.Field<DebugOut_Window>("m_debugoutWindow")).OfType<TextBox>().First().Text);
+        }
+
         /// <summary>Connects, scans until the log has several rows, disconnects (which closes the
         /// log) and returns the workbook and the Debug Output text.</summary>
         static IWorkbook Scan(DeviceLink device, bool parallel, int units, out string debugText)
@@ -28,11 +39,7 @@ namespace BatteryView.Tests
                 using (MainFrameHost host = new MainFrameHost())
                 {
                     host.ConnectTo(device.PortPath, parallel, units);
-                    host.Click("tlsBn_StartScan_Click");
-                    System.Threading.Thread.Sleep(8000);
-                    host.Click("tlsBn_Disconnect_Click");
-                    host.WaitUntil(() => host.Step == "Disconnected", 30, "not disconnected");
-                    debugText = host.Ui(() => MainFrameHost.All(host.Field<DebugOut_Window>("m_debugoutWindow")).OfType<TextBox>().First().Text);
+                    debugText = ScanThenDisconnect(host);
                 }
                 using (FileStream fs = File.OpenRead(Directory.GetFiles(folder, "*.xlsx").OrderBy(f => f).First()))
                 {
