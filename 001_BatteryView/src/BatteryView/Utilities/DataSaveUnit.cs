@@ -33,7 +33,14 @@ namespace BatteryView.Utilities
             {
                 Thread.Sleep(interval);
                 // Iterates a snapshot so elements can be removed from the list while looping.
-                foreach (DataSaveElement _dse in ToArray())
+                // The list is locked while it is copied or changed, as AddElement is called from
+                // other threads.
+                DataSaveElement[] _dses;
+                lock (this)
+                {
+                    _dses = ToArray();
+                }
+                foreach (DataSaveElement _dse in _dses)
                 {
                     // save _dse
                     _dse.DoSave();
@@ -43,7 +50,10 @@ namespace BatteryView.Utilities
                     {
                         if (_dse.WillRemove)
                         {
-                            Remove(_dse);
+                            lock (this)
+                            {
+                                Remove(_dse);
+                            }
                         }
                     }
                 }
@@ -53,7 +63,10 @@ namespace BatteryView.Utilities
 
         public void AddElement(DataSaveElement dse)
         {
-            Add(dse);
+            lock (this)
+            {
+                Add(dse);
+            }
         }
 
         public void Abort()
@@ -168,8 +181,18 @@ namespace BatteryView.Utilities
 
             public void DoSave()
             {
-                // Reopens the file on each pass when the previous pass closed it.
-                if (CreateStreamWriter())
+                // Opens the file only while rows are queued, so an idle element holds no open file,
+                // and reopens it on each such pass when the previous pass closed it. A file that
+                // cannot be opened now is tried again on the next pass.
+                bool _isOpened = false;
+                try
+                {
+                    _isOpened = !IsBufferQueueEmpty && CreateStreamWriter();
+                }
+                catch
+                {
+                }
+                if (_isOpened)
                 {
                     lock (_bufferQueue)
                     {
@@ -177,9 +200,12 @@ namespace BatteryView.Utilities
                         {
                             if (_bufferQueue.Count > 0)
                             {
-                                String _content = _bufferQueue.Dequeue();
+                                // The row leaves the queue only once it is written, so a failed
+                                // write keeps it for the next pass.
+                                String _content = _bufferQueue.Peek();
                                 _streamWriter.WriteLine(_content);
                                 _streamWriter.Flush();
+                                _bufferQueue.Dequeue();
 
                                 // Keeps the stream open while 10 or more rows remain after this
                                 // write. With 12 queued, the file stays open until the count drops
@@ -192,7 +218,7 @@ namespace BatteryView.Utilities
                         }
                         catch
                         {
-                            
+                            CloseStreamWriter();
                         }
                     }
                 }
