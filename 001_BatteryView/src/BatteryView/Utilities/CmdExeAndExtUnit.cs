@@ -674,7 +674,8 @@ namespace BatteryView.Utilities
                 int idxTitle = FindTitleLineforColStyleCommand(buffer);
                 if (-1 != idxTitle)
                 {
-                    buffer = buffer.Substring(idxTitle);
+                    // idxTitle counts non-empty lines, so the lines before the title are dropped.
+                    buffer = string.Join("\n", buffer.Split(new string[] { "\r\n", "\n\r", "\n" }, StringSplitOptions.RemoveEmptyEntries).Skip(idxTitle));
                     // _colDataRgx is built only by InitializeDataFieldInfoforColStyleCommand.
                     // Without that step, no rows are extracted and the previous list is kept.
                     if (null != _colDataRgx)
@@ -1072,10 +1073,10 @@ namespace BatteryView.Utilities
             {
                 if(true == df.IsCollection)
                 {
-                    // A collection whose value is not an IList<double> adds no header columns.
-                    if (df.Value is IList<double>)
+                    // A collection whose value is not a list adds no header columns.
+                    if (df.Value is IList)
                     {
-                        IList<double> dfCollection = (IList<double>)df.Value;
+                        IList dfCollection = (IList)df.Value;
                         for(int n = dfCollection.Count, i = 0; i < n; i++)
                         {
                             _colHeader += (df.ColName + (i + 1).ToString() + ",");
@@ -1112,21 +1113,25 @@ namespace BatteryView.Utilities
             {
                 if (true == _dataSaveElement.IsBufferQueueEmpty)
                 {
+                    _dataSaveElement.WillRemove = true;
                     _dataSaveElement = new DataSaveUnit.DataSaveElement(filName, _colHeader);
+                    _dataSaveElementUsing = _dataSaveElement;
+                    CoreDataUnit.DataSaveUnit.AddElement(_dataSaveElement);
                 }
                 else
                 {
                     _dataSaveElement.WillRemove = true;
                     // While the backup is still registered, nothing is created and the active
-                    // element stays flagged for removal.
+                    // element stays in use, so its rows are still saved.
                     if (CoreDataUnit.DataSaveUnit.Contains(_dataSaveElementBackup))
                     {
-
+                        _dataSaveElement.WillRemove = false;
                     }
                     else
                     {
                         _dataSaveElementBackup = new DataSaveUnit.DataSaveElement(filName, _colHeader);
                         _dataSaveElementUsing = _dataSaveElementBackup;
+                        CoreDataUnit.DataSaveUnit.AddElement(_dataSaveElementBackup);
                     }
 
                 }
@@ -1136,19 +1141,23 @@ namespace BatteryView.Utilities
             {
                 if (true == _dataSaveElementBackup.IsBufferQueueEmpty)
                 {
+                    _dataSaveElementBackup.WillRemove = true;
                     _dataSaveElementBackup = new DataSaveUnit.DataSaveElement(filName, _colHeader);
+                    _dataSaveElementUsing = _dataSaveElementBackup;
+                    CoreDataUnit.DataSaveUnit.AddElement(_dataSaveElementBackup);
                 }
                 else
                 {
                     _dataSaveElementBackup.WillRemove = true;
                     if (CoreDataUnit.DataSaveUnit.Contains(_dataSaveElement))
                     {
-
+                        _dataSaveElementBackup.WillRemove = false;
                     }
                     else
                     {
                         _dataSaveElement = new DataSaveUnit.DataSaveElement(filName, _colHeader);
                         _dataSaveElementUsing = _dataSaveElement;
+                        CoreDataUnit.DataSaveUnit.AddElement(_dataSaveElement);
                     }
                 }
             }
@@ -1169,8 +1178,8 @@ namespace BatteryView.Utilities
             {
                 if (true == df.IsCollection)
                 {
-                    // Only List<double> and List<string> collections are written. Other collection
-                    // types add nothing, which shifts the later columns against the header.
+                    // List<double> values are written as numbers, any other list (such as the
+                    // List<object> of a Mess field) value by value.
                     if (df.Value is List<double>)
                     {
                         List<double> dfCollection = (List<double>)df.Value;
@@ -1179,10 +1188,10 @@ namespace BatteryView.Utilities
                             str += (v.ToString() + ",");
                         }
                     }
-                    if(df.Value is List<string>)
+                    else if(df.Value is IList)
                     {
-                        List<string> dfCollection = (List<string>)df.Value;  
-                        foreach(string v in dfCollection)
+                        IList dfCollection = (IList)df.Value;  
+                        foreach(object v in dfCollection)
                         {
                             str += (v + ",");
                         }
@@ -1194,7 +1203,7 @@ namespace BatteryView.Utilities
                     str += df.Value.ToString() + ",";
                 }
             }
-            _dataSaveElement.EnqueueBuffer(str);
+            _dataSaveElementUsing.EnqueueBuffer(str);
         }
     }
 }
