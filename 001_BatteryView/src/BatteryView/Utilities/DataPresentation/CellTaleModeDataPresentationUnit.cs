@@ -318,9 +318,9 @@ namespace BatteryView.Utilities.DataPresentation
                 {
 
                 }
-                // When the row count reaches exactly Buffer+1, all rows are dropped. If one call
-                // adds several rows and jumps past that count, the table is not cleared.
-                if (DataLogInfo.Buffer + 1 == _dt.Rows.Count)
+                // When the row count reaches Buffer+1 or more, all rows are dropped, also when one
+                // call adds several rows and jumps past that count.
+                if (DataLogInfo.Buffer + 1 <= _dt.Rows.Count)
                 {
                     _dt.Rows.Clear();
                 }
@@ -338,9 +338,9 @@ namespace BatteryView.Utilities.DataPresentation
         internal void Initialize(Dictionary<string, string> attrDict)
         {
             string sourceKey = string.Empty;
-            // The two delimiters are the ASCII comma and a second comma character, so either can
+            // The two delimiters are the ASCII comma and the full-width comma, so either can
             // separate the keys.
-            string[] sArrDelimiter = new string[] { ",", "," };
+            string[] sArrDelimiter = new string[] { ",", "，" };
 
 
             //检查attrDict中的各个属性值是否为空，如果为空则运行异常。否则，赋值变量
@@ -427,12 +427,11 @@ namespace BatteryView.Utilities.DataPresentation
                 var item = _cmdUnit.ColRgxDataFieldInfoCollection[i];
                 if (item.WillShow)
                 {
-                    // Keys from the configuration that are already in the dictionary keep their
-                    // index and get no new column here. Fields not configured are added with their
-                    // own index.
-                    if (false == _colDataSourceKeyIdxDict.Keys.Contains(item.Name))
+                    // Each shown field gets its index and a column the first time its name is met,
+                    // whether its key came from the configuration (index still -1) or not.
+                    if (false == _dt.Columns.Contains(item.Name))
                     {
-                        _colDataSourceKeyIdxDict.Add(item.Name, i);
+                        _colDataSourceKeyIdxDict[item.Name] = i;
                         _dt.Columns.Add(item.Name);
                     }
                 }
