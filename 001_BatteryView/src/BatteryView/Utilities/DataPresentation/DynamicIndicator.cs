@@ -125,9 +125,8 @@ namespace BatteryView.Utilities.DataPresentation
             if (!string.IsNullOrEmpty(_devName))
             {
                 // Membership is an exact, case-sensitive match against the tokens from Device. If
-                // Device was missing or empty, _dev is still null at this point, and this call
-                // throws instead of hiding the control.
-                if (!_dev.Contains(_devName))
+                // Device was missing or empty, _dev is still null and the control is hidden.
+                if (null == _dev || !_dev.Contains(_devName))
                 {
                     return false;
                 }
@@ -169,6 +168,15 @@ namespace BatteryView.Utilities.DataPresentation
                                     {
                                         return true;
                                     }
+                                }
+                            }
+                            else if (!string.IsNullOrEmpty(this._statuskey))
+                            {
+                                // With StatusKey set, the indicator shows while the reading's text
+                                // equals it, for example "Charge".
+                                if (tmpVal.ToString() == this._statuskey)
+                                {
+                                    return true;
                                 }
                             }
                             else

@@ -8,7 +8,7 @@ namespace BatteryView.Utilities.DataPresentation
 {
     /// <summary>
     /// Holds three indicator lists read from the configuration file. General and Appendix hold
-    /// FixedIndicator items, ProtectAlarm holds DynamicIndicator items. A list stays null until its
+    /// FixedIndicator items, ProtectAlarm holds DynamicIndicator items. A list stays empty until its
     /// group appears in the file.
     /// </summary>
     public class IndicatorDataPresentationUnit : DataPresentationUnit
@@ -40,15 +40,15 @@ namespace BatteryView.Utilities.DataPresentation
         /// <summary>
         /// 常规项列表
         /// </summary>
-        private List<Indicator> _generalIndicatorList = null;
+        private List<Indicator> _generalIndicatorList = new List<Indicator>();
         /// <summary>
         /// 附加项列表
         /// </summary>
-        private List<Indicator> _appendixIndicatorList = null;
+        private List<Indicator> _appendixIndicatorList = new List<Indicator>();
         /// <summary>
         /// 保护与报警项列表
         /// </summary>
-        private List<Indicator> _protectAlarmIndicatorList = null;
+        private List<Indicator> _protectAlarmIndicatorList = new List<Indicator>();
 
         #endregion
 
@@ -119,8 +119,7 @@ namespace BatteryView.Utilities.DataPresentation
             }
 
 
-            // If the configuration has no ProtectAlarm group, the list is null and this loop
-            // throws a NullReferenceException.
+            // If the configuration has no ProtectAlarm group, the list is empty and no check runs.
             List<int> bitOffsetList = new List<int>();
             List<int> bitOffsetListWithoutDuplicates;
             //获得所有指示灯中所有（动态）指示灯，然后获得所有可能的BitOffset列表
@@ -140,14 +139,14 @@ namespace BatteryView.Utilities.DataPresentation
             foreach (int item1 in bitOffsetListWithoutDuplicates)
             {
                 // Collects the device arrays of every dynamic light that uses the current bit
-                // offset, one array per light.
+                // offset, one array per light. A light without Device has no array to compare.
                 List<string[]> deviceListArr = new List<string[]>();
                 foreach (var itemDyIndicator in _protectAlarmIndicatorList)
                 {
                     if (itemDyIndicator is DynamicIndicator)
                     {
                         var tmp = (DynamicIndicator)itemDyIndicator;
-                        if (tmp.BitOffset == item1)
+                        if (tmp.BitOffset == item1 && null != tmp.Dev)
                         {
                             deviceListArr.Add(tmp.Dev);
                         }
@@ -212,9 +211,8 @@ namespace BatteryView.Utilities.DataPresentation
         /// </summary>
         public void InitializeIndicatorDataSource()
         {
-            // All three lists must be non-null here, so InitializeInidcatorList must have loaded
-            // every group first. Each light's CmdUnitName is looked up by name, and lights with no
-            // matching unit are left unchanged.
+            // A group missing from the file leaves its list empty. Each light's CmdUnitName is
+            // looked up by name, and lights with no matching unit are left unchanged.
             foreach (var ind in _generalIndicatorList)
             {
                 int idx = CoreDataUnit.ListCmdExeAndExtUnit.FindIndex((CmdExeAndExtUnit cmdUnit) => cmdUnit.Name == ind.CmdUnitName);
