@@ -72,5 +72,20 @@ namespace BatteryView.Tests
                 Assert.Equal(0, wb.GetSheetAt(0).PhysicalNumberOfRows);
             }
         }
+
+        [Fact]
+        public void CsvSave_ResetClosesTheFileSoItOpensAgainAndKeepsItsRows()
+        {
+            string path = Path.GetTempFileName();
+            RalnovexCDController.Utilities.CSVSaveUtilities csv = new RalnovexCDController.Utilities.CSVSaveUtilities();
+            csv.CreateFile(path);
+            csv.OpenFile();
+            csv.WriteCSVRows("a,1");
+            csv.ResetCSVStatus();
+            csv.OpenFile();
+            csv.WriteCSVRows("b,2");
+            csv.CloseFile();
+            Assert.Equal(new[] { "a,1", "b,2" }, File.ReadAllLines(path));
+        }
     }
 }

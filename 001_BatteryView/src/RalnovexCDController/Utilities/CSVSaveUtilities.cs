@@ -78,7 +78,8 @@ namespace RalnovexCDController.Utilities
 
         public void ResetCSVStatus()
         {
-            // Only clears the flag; any open writer and stream stay as they are.
+            // Closes any open writer and stream, so the file can be opened again, and clears the flag.
+            CloseFile();
             _isStreamOpened = false;
         }
 
