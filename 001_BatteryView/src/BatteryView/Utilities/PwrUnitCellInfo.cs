@@ -347,7 +347,7 @@ namespace BatteryView.Utilities
 
             // 判断实际捕获情况，如果正则表达式没有起作用，则抛出异常；
             MatchCollection matches = regex.Matches(buffer);
-            if (matches.Count < 0)
+            if (matches.Count == 0)
             {
                 throw new Exception("Cell configuration is not invalid,\r\nplease configurate file:@\\Configs\\RegoutConfig.xml");
             }
@@ -388,10 +388,10 @@ namespace BatteryView.Utilities
         static void ConfigPwrRegex()
         {
             _strHVpwrRgx = string.Empty;
-                for (int i = 0; i < _regEndIndex; i++)
+                for (int i = 0; i <= _regEndIndex; i++)
                 {
                     if (!string.IsNullOrEmpty(_listRegedPwrFieldInfo.ElementAt(i).RegexStr))
-                        _strHVpwrRgx += _listRegedPwrFieldInfo.ElementAt(i).RegexStr + (i == (_regEndIndex - 1) ? "" : "\\s+");
+                        _strHVpwrRgx += _listRegedPwrFieldInfo.ElementAt(i).RegexStr + (i == _regEndIndex ? "" : "\\s+");
                            
                 }
         }
@@ -639,6 +639,8 @@ namespace BatteryView.Utilities
         {
             _listCellDataFieldInfo = new List<DataFieldInfo>();
             _listCellData = new List<object>();
+            // 静态方法 GetGetpwrFieldInfo 在最近创建的实例中检索；
+            _listGetPwrFieldInfo = this;
             
         }
         public void SetCellDataIndex()
