@@ -210,12 +210,12 @@ namespace BatteryView.Utilities
                 try
                 {
                     SerialConfig old = value;
-                    // The port is closed before BaudRate and ReadBufferSize are changed and opened
-                    // again after.
+                    // The port is closed before BaudRate, ReadBufferSize and WriteBufferSize are
+                    // changed and opened again after.
                     if (_serialport.IsOpen)
                         _serialport.Close();
-                    // Compares against the stored config, which this setter never replaces, so
-                    // later calls compare against the same original values.
+                    // Compares against the stored config, which this setter then replaces, so
+                    // later calls compare against the values last set.
                     if (_sConfig.baudrate != old.baudrate)
                     {
                         _serialport.BaudRate = old.baudrate;
@@ -224,6 +224,11 @@ namespace BatteryView.Utilities
                     {
                         _serialport.ReadBufferSize = old.readbuffersize;
                     }
+                    if (_sConfig.writebuffersize != old.writebuffersize)
+                    {
+                        _serialport.WriteBufferSize = old.writebuffersize;
+                    }
+                    _sConfig = old;
                     _serialport.Open();
                 }
                 catch
@@ -415,6 +420,10 @@ namespace BatteryView.Utilities
             _rgx = cmdUnit.Rgx;
             _strResponse = string.Empty;
             _pattern = pattern;
+            // Residue and a completion left by an earlier exchange are dropped, so they are not
+            // taken as this command's answer.
+            _rxBuffer = string.Empty;
+            _evtWaitForCmdFinish.Reset();
             // Stops echoing to the console while a command runs; the caller must restore it
             // afterwards.
             _consoleoutputcallback = null;
@@ -633,9 +642,9 @@ namespace BatteryView.Utilities
                     {
                         foreach (byte[] item in flag)
                         {
-                            // Succeeds when each byte of a flag appears anywhere in the received
-                            // data, not as a contiguous sequence.
-                            if (item.All(b => buffer.Any(a => a == b)))
+                            // Succeeds when a flag appears in the received data as a contiguous
+                            // sequence.
+                            if (Enumerable.Range(0, buffer.Count).Any(i => buffer.Skip(i).Take(item.Length).SequenceEqual(item)))
                             {
                                 _serialport.DataReceived += new SerialDataReceivedEventHandler(_serialport_DataReceived);
                                 return true;
