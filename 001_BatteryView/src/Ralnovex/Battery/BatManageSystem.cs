@@ -182,6 +182,7 @@ namespace Ralnovex.Battery
                     int nRgxMatchIndex = 0;//ensure the position
                     string strPwrData = pwrDatas[i].Value;//retrieve different unit datas
                     string strTmpVal = string.Empty;
+                    _tmpIndex = -1;//no address read for this unit yet
 
                     for (int j = 0; j < configedPwrItemsCount; j++)//read all units
                     {
@@ -241,26 +242,29 @@ namespace Ralnovex.Battery
                                     }
                                     if (dataField.DataFieldType == DataType.ADDRINDEX)
                                     {
-                                        _tmpIndex = Convert.ToInt32(dataField.Value);//the address of pwrs
-                                        if (_tmpIndex <= this._nMaxUnit && _tmpIndex != -1)
+                                        _tmpIndex = "--".Equals(dataField.Value) ? -1 : Convert.ToInt32(dataField.Value);//the address of pwrs
+                                        if (_tmpIndex >= 1 && _tmpIndex <= this._nMaxUnit)
                                         {
                                             arrPwrsIndex[_tmpIndex - 1] = dataField.Value;
                                         }
                                         else
                                         {
                                             BatteryView.Utilities.AppLogUtilites.LogUtilities.SaveLog(null, null, null, null,"In function RegoutPwrsData, the buffer is:"+strInfo+"\r\n the powerindex is out range");
+                                            _tmpIndex = -1;//the unit is not stored
                                         }
                                     }
-                                    if (dataField.DataFieldType == DataType.VOLT)
+                                    if (dataField.DataFieldType == DataType.VOLT && !"--".Equals(dataField.Value))
                                     {
                                         double volt = Convert.ToDouble(dataField.Value);
-                                        PwrCellInfo.PwrsVolt[_tmpIndex - 1] = volt;
+                                        if (_tmpIndex != -1)
+                                            PwrCellInfo.PwrsVolt[_tmpIndex - 1] = volt;
                                         totalVlot += volt;
                                     }
-                                    if (dataField.DataFieldType == DataType.CURR)
+                                    if (dataField.DataFieldType == DataType.CURR && !"--".Equals(dataField.Value))
                                     {
                                         double curr = Convert.ToDouble(dataField.Value);
-                                        PwrCellInfo.PwrsCurr[_tmpIndex - 1] = curr;
+                                        if (_tmpIndex != -1)
+                                            PwrCellInfo.PwrsCurr[_tmpIndex - 1] = curr;
                                         PwrCellInfo.TotalCurr += curr;
                                     }
                                 }
@@ -287,6 +291,8 @@ namespace Ralnovex.Battery
                         }
                         listConfigedData.Add(dataField.Value);
                     }
+                    if (_tmpIndex == -1)//no address in range: the unit is left out
+                        continue;
                     PwrCellInfo.ArrPwrsScannedData[_tmpIndex - 1] = listScanedData;
                     PwrCellInfo.ArrPwrsDisplayData[_tmpIndex - 1] = listDisplayData;
                     PwrCellInfo.ArrPwrsConfigedData[_tmpIndex - 1] = listConfigedData;

@@ -274,6 +274,8 @@ namespace Ralnovex.Battery
                 PwrCellInfo.ListDictCellScanDataFieldInfo.Add(dictTempCellData);
             }
 
+            //no cell rows: no highest or lowest cell to set
+            if (cellCount == 0) { return; }
             double hVolt = cellVolt.Max();
             double lVolt = cellVolt.Min();
 
