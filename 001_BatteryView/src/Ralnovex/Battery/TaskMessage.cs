@@ -42,7 +42,7 @@ namespace Ralnovex.Battery
 
         public string GetBuffer()
         {
-            return _response;
+            return _buffer;
         }
 
         public void ClearBuffer()
