@@ -1994,10 +1994,10 @@ namespace BatteryView
             tlsmi_About.Text = MultiLanguages.GetItemName("menu_about");
             // 正则表达式 提取当前模块编号
             string num = string.Empty;
-            // The lookbehind takes the first digit after a colon and whitespace, so "Battery
-            // module: 3" keeps 3 and the label is rebuilt in the new language. With no match, the
+            // The lookbehind takes the number after a colon and whitespace, so "Battery
+            // module: 13" keeps 13 and the label is rebuilt in the new language. With no match, the
             // number is left blank.
-            Regex regex = new Regex(@"(?<=(:\s+))\d");
+            Regex regex = new Regex(@"(?<=(:\s+))\d+");
             Match r = regex.Match(tlslbl_CurrentDev.Text);
             if (r.Success)
                 num = r.Value;
