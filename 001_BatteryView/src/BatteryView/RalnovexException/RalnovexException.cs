@@ -32,6 +32,7 @@ namespace BatteryView.RalnovexException
         /// <param name="e">待处理的异常实例</param>
         /// <param name="description">描述信息</param>
         public RalnovexException(Exception e, string description)
+            : base(description, e)
         {
             _dateTime = DateTime.Now;
             if (e != null)
