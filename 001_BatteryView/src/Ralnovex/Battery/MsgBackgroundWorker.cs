@@ -63,7 +63,7 @@ namespace Ralnovex.Battery
 
         public void ClearMessageList()
         {
-            _msgList.Clear();
+            lock (_msgList) _msgList.Clear();
         }
 
         #region Timer Callbacks
@@ -266,9 +266,7 @@ namespace Ralnovex.Battery
          */
         public Boolean SendMessage(RalnovexMessage msg, Boolean burgency)
         {
-            object lockobj = new object();
-
-            lock (lockobj)
+            lock (_msgList)
             {
                 if (_msgList.Count < _maxCount)
                 {
@@ -339,7 +337,7 @@ namespace Ralnovex.Battery
                     RalnovexMessage onMsg = _msgList.First();
                     if (onMsg == null)
                     {
-                        _msgList.Remove(onMsg);
+                        lock (_msgList) _msgList.Remove(onMsg);
                         return;
                     }
                     else
@@ -616,7 +614,7 @@ namespace Ralnovex.Battery
 
                     }// end of switch
 
-                    _msgList.Remove(onMsg);
+                    lock (_msgList) _msgList.Remove(onMsg);
 
                 }
 
@@ -1328,7 +1326,7 @@ namespace Ralnovex.Battery
                 }
 
                 #region clear the message
-                _msgList.Clear();
+                lock (_msgList) _msgList.Clear();
 
                 // finish logging
 
@@ -3455,7 +3453,7 @@ namespace Ralnovex.Battery
                 _scanTimer.Change(-1, DataLogInfo.Interval);
               
 
-               _msgList.Clear(); 
+               lock (_msgList) _msgList.Clear(); 
 
              }
 
