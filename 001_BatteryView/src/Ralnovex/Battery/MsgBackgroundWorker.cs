@@ -131,6 +131,7 @@ namespace Ralnovex.Battery
          /*
           * container to hold the rows wait to be saved 
           *  notice: in case the capacity is too large, that is maybe caused by the en/dequeue exception
+          *  the scan and the save thread lock _dataRowQueue while they en/dequeue or swap the queues
           */
          
          Queue<object[]> _dataRowQueue = new Queue<object[]>(1000);
@@ -1974,7 +1975,7 @@ namespace Ralnovex.Battery
                          * if source is not pwr mode
                          * get pwrs sts data
                          */
-                        _dataRowQueueUsing.Enqueue(PwrCellInfo.GetGetpwrDataForSave(DataLogInfo.WillSaveCellData));
+                        lock (_dataRowQueue) _dataRowQueueUsing.Enqueue(PwrCellInfo.GetGetpwrDataForSave(DataLogInfo.WillSaveCellData));
                     }
                     else
                     {
@@ -1988,7 +1989,7 @@ namespace Ralnovex.Battery
                         m_ralnovexCommand.Send("pwr", RalnovexSerialPort.ResponsePattern.Regular, bms.RegoutPwrsData, 5, 3, 3);
 
 
-                        _dataRowQueueUsing.Enqueue(PwrCellInfo.GetPwrDataForSave());
+                        lock (_dataRowQueue) _dataRowQueueUsing.Enqueue(PwrCellInfo.GetPwrDataForSave());
                     }
                     #endregion
 
@@ -2097,9 +2098,7 @@ namespace Ralnovex.Battery
 
                     _debugout("Should create new excel in scan_timer calllback.");
 
-                    Object lck = new Object();
-
-                    lock (lck)
+                    lock (_dataRowQueue)
                     {
                         if (_dataRowQueueUsing == _dataRowQueue)
                         {
@@ -2212,6 +2211,7 @@ namespace Ralnovex.Battery
                     {
                         _evtWaitSaveLastRow.WaitOne(10000);
 
+                        lock (_dataRowQueue)
                         if (_dataRowQueueRemain.Count > 0) // 如果个数不为0
                         {
                             nWorkingEndIndex = _dataRowQueueRemain.Count;
@@ -2249,6 +2249,7 @@ namespace Ralnovex.Battery
                         _npoi.OpenExcel();
                     }
 
+                    lock (_dataRowQueue)
                     if (_dataRowQueueUsing.Count > 0 && !m_createNeeFileFlag)
                     {
                         nWorkingEndIndex = _dataRowQueueUsing.Count;
