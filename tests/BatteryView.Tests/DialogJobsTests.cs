@@ -355,6 +355,21 @@ namespace BatteryView.Tests
         }
 
         [Fact]
+        public void SetBarCode_OnALostDevice_CompletesAsFailedAndTheWorkerGoesOn()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (WorkerSession session = new WorkerSession())
+            {
+                session.Connect(device.PortPath);
+                device.Stop();
+                PwrCellInfo.BarCodeSetCmd = "tbar SN0042";
+                session.Run(MsgFlag.SetBarCode);
+                Assert.False(PwrCellInfo.BarCodeSetResult);
+                Assert.True(session.Worker.IsBusy);
+            }
+        }
+
+        [Fact]
         public void Connect_ADeviceWithoutBarcodeAsksForOneAndWritesIt()
         {
             OnDevice((host, device) =>

@@ -851,10 +851,17 @@ namespace Ralnovex.Battery
             BatManageSystem bMs = msg.MsgArg as BatManageSystem;
 
             // this mehtod invokes set barcode
-            m_ralnovexCommand.Send(PwrCellInfo.BarCodeSetCmd, 5);
-            if (m_ralnovexCommand.Response.Contains(@"Test result:pass"))
+            try
             {
-                PwrCellInfo.BarCodeSetResult = true;
+                m_ralnovexCommand.Send(PwrCellInfo.BarCodeSetCmd, 5);
+                if (m_ralnovexCommand.Response.Contains(@"Test result:pass"))
+                {
+                    PwrCellInfo.BarCodeSetResult = true;
+                }
+            }
+            catch
+            {
+                PwrCellInfo.BarCodeSetResult = false;
             }
 
             msg.DoMsgProcessComplete(msg);
