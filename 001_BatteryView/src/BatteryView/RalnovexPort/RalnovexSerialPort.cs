@@ -817,6 +817,7 @@ namespace BatteryView.RalnovexPort
         {
             _pattern = ResponsePattern.Protocol;
             _strcommand = string.Empty;
+            _rxBuffer = string.Empty;
             _evtWaitForCmdFinish.Reset();
             foreach (var b in byteCmd)
             {
