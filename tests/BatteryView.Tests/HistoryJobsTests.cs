@@ -251,6 +251,28 @@ namespace BatteryView.Tests
             }
         }
 
+        /// <summary>A protocol frame's send leaves its pattern set; a regex send or wait after it matches its regex.</summary>
+        [Fact]
+        public void ARegexSendOrWait_AfterAProtocolFrame_MatchesItsRegex()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (WorkerSession session = new WorkerSession())
+            {
+                session.Connect(device.PortPath);
+                RalnovexSerialPort port = Get<RalnovexSerialPort>(session.Worker, "m_ralnovexCommand");
+                port.Send(new byte[] { 0x7E, 0x31 }, 1, false, 0);
+                port.Send(new Regex("Cell Number"), "info", 5, true);
+                port.Send(new byte[] { 0x7E, 0x31 }, 1, false, 0);
+                bool matched = false;
+                System.Threading.Thread wait = new System.Threading.Thread(() => matched = port.WaitSerialPortEvent(new Regex("Cell Number"), 5));
+                wait.Start();
+                System.Threading.Thread.Sleep(500);
+                port.SerialPort.Write("info\r");
+                wait.Join();
+                Assert.True(matched);
+            }
+        }
+
         /// <summary>Model rules the history and scan answers go through, after a parallel
         /// Initialize has loaded RegoutConfig.xml.</summary>
         [Fact]

@@ -521,6 +521,8 @@ namespace BatteryView.RalnovexPort
             _buffer = string.Empty;
             _strResponse = string.Empty;
             _endflag = endFlag;
+            _rgx = null;
+            _pattern = ResponsePattern.Regular;
             _evtWaitForCmdFinish.Reset();
             try
             {
@@ -556,6 +558,7 @@ namespace BatteryView.RalnovexPort
         {
             _strcommand = strcmd;
             _rgx = rgx;
+            _pattern = ResponsePattern.Regular;
             _strResponse = string.Empty;
             _evtWaitForCmdFinish.Reset();
             try
@@ -969,6 +972,7 @@ namespace BatteryView.RalnovexPort
         {
             _evtWaitForCmdFinish.Reset();
             _rgx = userWaitPattern;
+            _pattern = ResponsePattern.Regular;
             if (_evtWaitForCmdFinish.WaitOne(nTimeout * 1000))
                 return true;
             else
