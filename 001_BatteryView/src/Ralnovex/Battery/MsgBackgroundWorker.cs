@@ -63,7 +63,7 @@ namespace Ralnovex.Battery
 
         public void ClearMessageList()
         {
-            _msgList.Clear();
+            lock (_msgList) _msgList.Clear();
         }
 
         #region Timer Callbacks
@@ -131,6 +131,7 @@ namespace Ralnovex.Battery
          /*
           * container to hold the rows wait to be saved 
           *  notice: in case the capacity is too large, that is maybe caused by the en/dequeue exception
+          *  the scan and the save thread lock _dataRowQueue while they en/dequeue or swap the queues
           */
          
          Queue<object[]> _dataRowQueue = new Queue<object[]>(1000);
@@ -266,9 +267,7 @@ namespace Ralnovex.Battery
          */
         public Boolean SendMessage(RalnovexMessage msg, Boolean burgency)
         {
-            object lockobj = new object();
-
-            lock (lockobj)
+            lock (_msgList)
             {
                 if (_msgList.Count < _maxCount)
                 {
@@ -339,7 +338,7 @@ namespace Ralnovex.Battery
                     RalnovexMessage onMsg = _msgList.First();
                     if (onMsg == null)
                     {
-                        _msgList.Remove(onMsg);
+                        lock (_msgList) _msgList.Remove(onMsg);
                         return;
                     }
                     else
@@ -616,7 +615,7 @@ namespace Ralnovex.Battery
 
                     }// end of switch
 
-                    _msgList.Remove(onMsg);
+                    lock (_msgList) _msgList.Remove(onMsg);
 
                 }
 
@@ -852,10 +851,17 @@ namespace Ralnovex.Battery
             BatManageSystem bMs = msg.MsgArg as BatManageSystem;
 
             // this mehtod invokes set barcode
-            m_ralnovexCommand.Send(PwrCellInfo.BarCodeSetCmd, 5);
-            if (m_ralnovexCommand.Response.Contains(@"Test result:pass"))
+            try
             {
-                PwrCellInfo.BarCodeSetResult = true;
+                m_ralnovexCommand.Send(PwrCellInfo.BarCodeSetCmd, 5);
+                if (m_ralnovexCommand.Response.Contains(@"Test result:pass"))
+                {
+                    PwrCellInfo.BarCodeSetResult = true;
+                }
+            }
+            catch
+            {
+                PwrCellInfo.BarCodeSetResult = false;
             }
 
             msg.DoMsgProcessComplete(msg);
@@ -1328,7 +1334,7 @@ namespace Ralnovex.Battery
                 }
 
                 #region clear the message
-                _msgList.Clear();
+                lock (_msgList) _msgList.Clear();
 
                 // finish logging
 
@@ -1976,7 +1982,7 @@ namespace Ralnovex.Battery
                          * if source is not pwr mode
                          * get pwrs sts data
                          */
-                        _dataRowQueueUsing.Enqueue(PwrCellInfo.GetGetpwrDataForSave(DataLogInfo.WillSaveCellData));
+                        lock (_dataRowQueue) _dataRowQueueUsing.Enqueue(PwrCellInfo.GetGetpwrDataForSave(DataLogInfo.WillSaveCellData));
                     }
                     else
                     {
@@ -1990,7 +1996,7 @@ namespace Ralnovex.Battery
                         m_ralnovexCommand.Send("pwr", RalnovexSerialPort.ResponsePattern.Regular, bms.RegoutPwrsData, 5, 3, 3);
 
 
-                        _dataRowQueueUsing.Enqueue(PwrCellInfo.GetPwrDataForSave());
+                        lock (_dataRowQueue) _dataRowQueueUsing.Enqueue(PwrCellInfo.GetPwrDataForSave());
                     }
                     #endregion
 
@@ -2099,9 +2105,7 @@ namespace Ralnovex.Battery
 
                     _debugout("Should create new excel in scan_timer calllback.");
 
-                    Object lck = new Object();
-
-                    lock (lck)
+                    lock (_dataRowQueue)
                     {
                         if (_dataRowQueueUsing == _dataRowQueue)
                         {
@@ -2214,6 +2218,7 @@ namespace Ralnovex.Battery
                     {
                         _evtWaitSaveLastRow.WaitOne(10000);
 
+                        lock (_dataRowQueue)
                         if (_dataRowQueueRemain.Count > 0) // 如果个数不为0
                         {
                             nWorkingEndIndex = _dataRowQueueRemain.Count;
@@ -2251,6 +2256,7 @@ namespace Ralnovex.Battery
                         _npoi.OpenExcel();
                     }
 
+                    lock (_dataRowQueue)
                     if (_dataRowQueueUsing.Count > 0 && !m_createNeeFileFlag)
                     {
                         nWorkingEndIndex = _dataRowQueueUsing.Count;
@@ -3455,7 +3461,7 @@ namespace Ralnovex.Battery
                 _scanTimer.Change(-1, DataLogInfo.Interval);
               
 
-               _msgList.Clear(); 
+               lock (_msgList) _msgList.Clear(); 
 
              }
 
