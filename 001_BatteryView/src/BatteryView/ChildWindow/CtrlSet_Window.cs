@@ -377,8 +377,9 @@ namespace BatteryView.ChildWindow
                 // this single row and shows the AfterSingleSetting result.
                 SetStatus(GetSetNote(ControlSetStep.SingleSetting));
                 // Queued as an emergency SetProtection request; that flag is the only one whose
-                // progress DoReportProgressHandle writes into the row.
-                m_bkgWorker.SendMessage(m_msg.CreateMessage(MsgFlag.SetProtection, m_bms, MultiLanguages.GetItemName("control_set")), true);
+                // progress DoReportProgressHandle writes into the row. A busy queue shows the busy
+                // box and the Disconnect note, as the toolbar requests do.
+                SendMessage(m_msg.CreateMessage(MsgFlag.SetProtection, m_bms, MultiLanguages.GetItemName("control_set")), true);
             }
         }
 

@@ -627,17 +627,17 @@ namespace BatteryView.ChildWindow
                     currItem.SetSetVaule(obj.ToString());
                 }
 
-                // An invalid value stops before anything is sent. A valid one goes straight to the
-                // worker rather than through the SendMessage wrapper, so a refused request shows
-                // no busy box and leaves the status alone. An accepted one stores Setting, which
-                // becomes GroupSetting once progress arrives for a set-all run.
+                // An invalid value stops before anything is sent. A valid one goes through the
+                // SendMessage wrapper, so a refused request shows the busy box and leaves the
+                // status alone. An accepted one stores Setting, which becomes GroupSetting once
+                // progress arrives for a set-all run.
                 if (!currItem.CheckPattern())
                 {
                     SetStatus(GetSetNote(ParamSetStep.Invalid));
                     return;
                 }
                 //send setting command
-                if (m_bkgWorker.SendMessage(m_msg.CreateMessage(MsgFlag.SetParam, m_bms, MultiLanguages.GetItemName("parameter_set")), true)) SetStatus(GetSetNote(ParamSetStep.Setting));
+                if (SendMessage(m_msg.CreateMessage(MsgFlag.SetParam, m_bms, MultiLanguages.GetItemName("parameter_set")), true)) SetStatus(GetSetNote(ParamSetStep.Setting));
 
             }           
         }
