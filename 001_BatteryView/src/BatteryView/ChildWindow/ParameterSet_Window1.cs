@@ -890,8 +890,8 @@ namespace BatteryView.ChildWindow
                 // success; a false one counts as a failure only for an online unit, so offline
                 // units are left out. Example: three units where 1 and 3 succeed and online unit 2
                 // fails give the success list "1 3" and the failure list "2". If nothing succeeded
-                // but an online unit failed, the text is empty. If every unit is offline, none
-                // fails and the all-successful text is shown.
+                // but an online unit failed, only the failure list is shown. If every unit is
+                // offline, none fails and the all-successful text is shown.
                 case ParamSetStep.AfterGroupSet:
                     string successSetID = string.Empty;
                     string failSetID = string.Empty;
@@ -912,10 +912,10 @@ namespace BatteryView.ChildWindow
                     switch (lang)
                     {
                         case Language.CHS:
-                            note = bAllSuccessful ? "所有电池组单元参数设置成功." : string.IsNullOrEmpty(successSetID) ? "" : "电池组单元: " + successSetID.Trim() + " 参数设置成功;电池组单元: " + failSetID.Trim() + " 参数设置失败.";
+                            note = bAllSuccessful ? "所有电池组单元参数设置成功." : string.IsNullOrEmpty(successSetID) ? "电池组单元: " + failSetID.Trim() + " 参数设置失败." : "电池组单元: " + successSetID.Trim() + " 参数设置成功;电池组单元: " + failSetID.Trim() + " 参数设置失败.";
                             break;
                         case Language.EN:
-                            note = bAllSuccessful ? "All modules set paramters successfully." : string.IsNullOrEmpty(successSetID) ? "" : "Module: " + successSetID.Trim() + " set sucessfully；Module: " + failSetID.Trim() + " set failed.";
+                            note = bAllSuccessful ? "All modules set paramters successfully." : string.IsNullOrEmpty(successSetID) ? "Module: " + failSetID.Trim() + " set failed." : "Module: " + successSetID.Trim() + " set sucessfully；Module: " + failSetID.Trim() + " set failed.";
                             break;
                     }
                     break;
