@@ -176,6 +176,8 @@ namespace Ralnovex.Battery
             {
                 char[] splitChar = { ',', '，' };
                 _possibleItemNames = strvalue.Split(splitChar,StringSplitOptions.RemoveEmptyEntries);
+                _enName = _possibleItemNames.ElementAtOrDefault((int)Language.EN);
+                _chsName = _possibleItemNames.ElementAtOrDefault((int)Language.CHS);
             }
 
             //可能命名注释多语言
@@ -183,6 +185,8 @@ namespace Ralnovex.Battery
             {
                 char[] splitChar = { ',', '，' };
                 _possibleItemNotes = strvalue.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
+                _enNote = _possibleItemNotes.ElementAtOrDefault((int)Language.EN);
+                _chsNote = _possibleItemNotes.ElementAtOrDefault((int)Language.CHS);
             }
         }
 
@@ -210,10 +214,21 @@ namespace Ralnovex.Battery
             paramterItem._needCalcHighLimit = _needCalcHighLimit;
             paramterItem._needCalcLowLimit = _needCalcLowLimit;
 
-            paramterItem._possibleItemNames = new string[_possibleItemNames.Count()];
-            _possibleItemNames.CopyTo(paramterItem._possibleItemNames, 0);
-            paramterItem._possibleItemNotes = new string[_possibleItemNotes.Count()];
-            _possibleItemNotes.CopyTo(paramterItem._possibleItemNotes, 0);
+            paramterItem._enName = _enName;
+            paramterItem._chsName = _chsName;
+            paramterItem._enNote = _enNote;
+            paramterItem._chsNote = _chsNote;
+
+            if (_possibleItemNames != null)
+            {
+                paramterItem._possibleItemNames = new string[_possibleItemNames.Count()];
+                _possibleItemNames.CopyTo(paramterItem._possibleItemNames, 0);
+            }
+            if (_possibleItemNotes != null)
+            {
+                paramterItem._possibleItemNotes = new string[_possibleItemNotes.Count()];
+                _possibleItemNotes.CopyTo(paramterItem._possibleItemNotes, 0);
+            }
 
 
             return paramterItem;
