@@ -154,10 +154,16 @@ namespace Ralnovex.Battery
             controlItem._cmdHeader = _cmdHeader;
             controlItem._cmdBody = _cmdBody;
 
-            controlItem._possibleItemNames = new string[_possibleItemNames.Count()];
-            _possibleItemNames.CopyTo(controlItem._possibleItemNames, 0);
-            controlItem._possibleItemNotes = new string[_possibleItemNotes.Count()];
-            _possibleItemNotes.CopyTo(controlItem._possibleItemNotes, 0);
+            if (_possibleItemNames != null)
+            {
+                controlItem._possibleItemNames = new string[_possibleItemNames.Count()];
+                _possibleItemNames.CopyTo(controlItem._possibleItemNames, 0);
+            }
+            if (_possibleItemNotes != null)
+            {
+                controlItem._possibleItemNotes = new string[_possibleItemNotes.Count()];
+                _possibleItemNotes.CopyTo(controlItem._possibleItemNotes, 0);
+            }
 
             return controlItem;
         }
