@@ -13,7 +13,7 @@ namespace Ralnovex.Battery
         public string Category => _category;
         
         private string _category;
-        private string _command;
+        private string _command = string.Empty;
         private string _defaultCommand = string.Empty;
         private string _saveCommand = string.Empty;
 
