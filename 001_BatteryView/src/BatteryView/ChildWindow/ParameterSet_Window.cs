@@ -537,6 +537,7 @@ namespace BatteryView.ChildWindow
             {
                 MessageBox.Show(MultiLanguage.GetName(m_language, "busy"), MultiLanguage.GetName(m_language, "info"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 Table_ParameterSet.TableModel.Rows[nRowIndex].Cells[6].Data = 0;
+                return;
             }
             Table_ParameterSet.TableModel.Rows[nRowIndex].Cells[6].Data = 20;//进度条起始值
 
@@ -674,6 +675,7 @@ namespace BatteryView.ChildWindow
             {
                 MessageBox.Show(MultiLanguage.GetName(m_language, "busy"), MultiLanguage.GetName(m_language, "info"), MessageBoxButtons.OK, MessageBoxIcon.Information);
                 Table_ParameterSet.TableModel.Rows[nRowIndex].Cells[5].Data = 0;
+                return;
             }
             Table_ParameterSet.TableModel.Rows[nRowIndex].Cells[5].Data = 20;//进度条起始值
 
