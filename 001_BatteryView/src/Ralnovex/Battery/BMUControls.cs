@@ -141,8 +141,8 @@ namespace Ralnovex.Battery
         }
 
         /// <summary>
-        /// The value text depends on the version. Under PostB49, positions 0 to 4 (CHG, DSG,
-        /// BUZZCTRL, HEAT, POV) give "on" or "off", and later positions give "en" or "dis". Under
+        /// The value text depends on the version. Under PostB49, positions 0 to 3 (CHG, DSG,
+        /// BUZZCTRL, HEAT) give "on" or "off", and later positions give "en" or "dis". Under
         /// PreB49 the text is "1" or "0". Any other version gives an empty string.
         /// </summary>
         public string SetValueString
@@ -156,7 +156,7 @@ namespace Ralnovex.Battery
                     case VersionID.PostB49:
                         // The cut-off is a fixed position, so inserting or reordering items near
                         // the start changes which items use on/off.
-                        if (_index <= 4)
+                        if (_index <= 3)
                         {
                             strValue = _setvalue ? "on" : "off";
                         }
