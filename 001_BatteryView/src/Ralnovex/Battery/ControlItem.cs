@@ -124,7 +124,7 @@ namespace Ralnovex.Battery
             {
                 switch(_ctrltype)
                 {
-                    case ControlType.BALANCE:
+                    case ControlType.CHG:
                     case ControlType.DSG:
                     case ControlType.BUZZCTRL:
                     case ControlType.HEAT:
@@ -144,7 +144,7 @@ namespace Ralnovex.Battery
             {
                 switch (_ctrltype)
                 {
-                    case ControlType.BALANCE:
+                    case ControlType.CHG:
                     case ControlType.DSG:
                     case ControlType.BUZZCTRL:
                     case ControlType.HEAT:
