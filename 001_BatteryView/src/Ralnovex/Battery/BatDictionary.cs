@@ -93,7 +93,7 @@ namespace Ralnovex.Battery
                 { "UT",         2 },
                 { "LT",         1 },
                 { "HT",         1 },
-                { "UnKnown" ,   2 },
+                { "Unknown" ,   2 },
             };
 
             object[,] source = new object[,]
