@@ -158,6 +158,8 @@ namespace Ralnovex.Battery
             // Setting the resolver to null stops the reader from fetching external DTDs or
             // entities referenced by the configuration file.
             xmlReader.XmlResolver = null;
+            // Disposing the reader at the end, or when parsing throws, also closes the stream.
+            using (xmlReader)
             while (xmlReader.Read())
             {
                 int depth = xmlReader.Depth;
