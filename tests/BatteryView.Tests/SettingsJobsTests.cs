@@ -233,6 +233,56 @@ namespace BatteryView.Tests
             });
         }
 
+        /// <summary>A Set pressed while the worker's queue is full shows the busy box, in both windows.</summary>
+        [Fact]
+        public void SetWithAFullQueue_ShowsTheBusyBox()
+        {
+            OnDevice(1, host =>
+            {
+                Login(host, "user", "bv-user");
+                List<RalnovexMessage> queue = host.Field<MsgBackgroundWorker>("m_bkgWorker").MsgCount;
+                foreach (Form w in new Form[] { host.Field<ParameterSet_Window1>("m_ParameterSetWindow"), host.Field<CtrlSet_Window>("m_CtrlSetWindow") })
+                {
+                    host.WaitUntil(() => w.IsHandleCreated, 10, "the window was not shown");
+                    host.Frame.BeginInvoke(new Action(() =>
+                    {
+                        for (int i = 0; i < 10; i++) queue.Add(new RalnovexMessage(MsgFlag.None, null, "", null, null, null));
+                        Grid(w).Rows[1].Cells[SetValCol].Value = w is CtrlSet_Window ? (object)false : "3600";
+                        typeof(DataGridView).GetMethod("OnCellContentClick", Any).Invoke(Grid(w), new object[] { new DataGridViewCellEventArgs(SetBtnCol, 1) });
+                    }));
+                    host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no busy box");
+                    Form box = host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.Visible && f.GetType().Name == "MessageBoxForm"));
+                    box.BeginInvoke(new Action(() => MainFrameHost.All(box).OfType<Button>().First().PerformClick()));
+                    host.WaitUntil(() => !box.Visible && queue.Count == 0, 10, "busy box still open or queue not drained");
+                }
+            });
+        }
+
+        /// <summary>Items and groups whose configuration leaves out the optional attributes, and a set-all that fails on every unit.</summary>
+        [Fact]
+        public void ModelWithoutOptionalAttributes_AndAFailedSetAll()
+        {
+            // Items without names or notes copy; the names of an item that has them show and copy.
+            Dictionary<string, string> attrs = new Dictionary<string, string> { { "ID", "POV" }, { "Regex", "x" }, { "CmdHeader", "config" }, { "CmdBody", "pov" } };
+            Assert.Equal("null", new BMUParamterItem(attrs).Copy().PossibleItemName);
+            Assert.Equal("null", new BMUControlItem(attrs).Copy().PossibleItemNote);
+            attrs.Add("PossibleItemName", "Module OV,电池组过压");
+            Assert.Equal("Module OV", new BMUParamterItem(attrs).Copy().ItemName);
+
+            // Groups without a Command attribute have no refresh command.
+            Assert.Equal("", new BMUParamItemCollection(new Dictionary<string, string>()).GetCommand(1, SetCommandType.Refresh));
+            Assert.Equal("", new BMUContorlItemCollection(new Dictionary<string, string>()).GetCommand(1, SetCommandType.Refresh));
+
+            // A set-all that no online unit passes is reported as failed.
+            BatManageSystem bms = new BatManageSystem { MaxUnit = 2 };
+            foreach (BatManageUnit bmu in bms.Bmus) bmu.IsOnline = true;
+            using (ParameterSet_Window1 w = new ParameterSet_Window1())
+            {
+                typeof(ParameterSet_Window1).GetField("m_bms", Any).SetValue(w, bms);
+                Assert.Equal("Module: 1 2 set failed.", typeof(ParameterSet_Window1).GetMethod("GetSetNote", Any).Invoke(w, new object[] { ParamSetStep.AfterGroupSet }));
+            }
+        }
+
         /// <summary>Slips mended on these paths, each checked where it shows most plainly.</summary>
         [Fact]
         public void MendedSlips_CheckTypeItemCopiesAndExtendCmdIndicator()
