@@ -50,6 +50,7 @@ namespace BatteryView.Utilities
             _partRgx = false;
             _willSave = true;
             _key = type.ToString();
+            _multiLanguageColTexts = Enum.GetNames(typeof(Language)).Select(name => colname).ToArray();
         }
         /// <summary>
         /// Construct with attribute dictionary
@@ -113,7 +114,7 @@ namespace BatteryView.Utilities
                 char[] charSeparator = new char[] { ',' , '，' };
                 string[] temp = attrVal.Split(charSeparator, StringSplitOptions.RemoveEmptyEntries);
                 int largestEnumValue = Enum.GetValues(typeof(Language)).Cast<int>().Max();
-                if (temp.Count() < largestEnumValue)
+                if (temp.Count() <= largestEnumValue)
                 {
                     throw new Exception(attrVal + ": possible label text count is less than multi-language count");
                 }
@@ -153,8 +154,11 @@ namespace BatteryView.Utilities
             df._strRgx = this._strRgx;
             df._type = this._type;
             df._accuracy = this._accuracy;
-            df._multiLanguageColTexts = new string[_multiLanguageColTexts.Length];
-            _multiLanguageColTexts.CopyTo(df._multiLanguageColTexts, 0);
+            if (_multiLanguageColTexts != null)
+            {
+                df._multiLanguageColTexts = new string[_multiLanguageColTexts.Length];
+                _multiLanguageColTexts.CopyTo(df._multiLanguageColTexts, 0);
+            }
             df._willSave = this._willSave;
             df._willShow = this._willShow;
             df._key = this._key;
