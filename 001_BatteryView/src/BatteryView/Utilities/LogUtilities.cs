@@ -95,7 +95,8 @@ namespace BatteryView.Utilities
                         {
                             //写入日志
 
-                            string info = _bufferQueue.Dequeue();
+                            string info;
+                            lock (_bufferQueue) info = _bufferQueue.Dequeue();
                             _streamWriter.WriteLine(info);
                             _streamWriter.Close();
                             _fileWrtieStream.Close();
@@ -133,7 +134,7 @@ namespace BatteryView.Utilities
                 "Received: " + ((string.IsNullOrEmpty(received)) ? "null" : received) + "\r\n" +
                 "Other Information: " + ((arg == null) ? "null" : arg.ToString()) + "\r\n" +
                 "Record End";
-            _bufferQueue.Enqueue(strMsg);
+            lock (_bufferQueue) _bufferQueue.Enqueue(strMsg);
 
         }
         public void SaveLog(Exception e)
@@ -142,7 +143,7 @@ namespace BatteryView.Utilities
                 "Record Time: " + DateTime.Now.ToString("yy-MM-dd HH:mm:ss:fff") + "\r\n" +
                 "Exception: " + (e == null ? "null" : e.ToString()) + "\r\n" +
                 "Record End";
-            _bufferQueue.Enqueue(strMsg);
+            lock (_bufferQueue) _bufferQueue.Enqueue(strMsg);
         }
         public void SaveLog(string description)
         {
@@ -150,11 +151,11 @@ namespace BatteryView.Utilities
                 "Record Time: " + DateTime.Now.ToString("yy-MM-dd HH:mm:ss:fff") + "\r\n" +
                 "Description: " + ((description == null) ? "null" : description) + "\r\n" +
                 "Record End";
-            _bufferQueue.Enqueue(strMsg);
+            lock (_bufferQueue) _bufferQueue.Enqueue(strMsg);
         }
         public void SavepureLog(string info)
         {
-            _bufferQueue.Enqueue(info);
+            lock (_bufferQueue) _bufferQueue.Enqueue(info);
         }
         public void SaveLog(Exception e, string description)
         {
@@ -163,7 +164,7 @@ namespace BatteryView.Utilities
                 "Exception: " + (e == null ? "null" : e.ToString()) + "\r\n" +
                 "Description: " + ((string.IsNullOrEmpty(description)) ? "null" : description) + "\r\n" +
                 "Record End";
-            _bufferQueue.Enqueue(strMsg);
+            lock (_bufferQueue) _bufferQueue.Enqueue(strMsg);
         }
         public string LoadLog(string filepath)
         {
@@ -180,7 +181,7 @@ namespace BatteryView.Utilities
         }
         public void QuitLog()
         {
-            _bufferQueue.Clear();
+            lock (_bufferQueue) _bufferQueue.Clear();
             _quitFlag = true;
             if (_waitSavingFinishEvent.WaitOne(10000))
             {
@@ -241,6 +242,7 @@ namespace BatteryView.Utilities
                 {
                     // 创建目录
                     Directory.CreateDirectory(_defaultDir);
+                    _logFileFullName = _defaultDir + "\\" + _logFileName;
                 }
                 catch
                 {
