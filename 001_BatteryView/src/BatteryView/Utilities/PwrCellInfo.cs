@@ -402,7 +402,7 @@ namespace BatteryView.Utilities
             Regex configedCellRegex = new Regex(totleCellRgxStr);
 
             MatchCollection matchCollection = configedCellRegex.Matches(buffer);
-            if (matchCollection.Count < 0)
+            if (matchCollection.Count == 0)
             {
                 throw new Exception("Cell Rgx configuration is invalid,\r\nplease check corresponding configurate file:@\\Configs\\RegoutConfig.xml");
             }
@@ -414,7 +414,7 @@ namespace BatteryView.Utilities
                 if (mm.Success)
                 {
                     matchCollection = configedCellRegex.Matches(mm.Value);
-                    if (matchCollection.Count < 0)
+                    if (matchCollection.Count == 0)
                     {
                         AppLogUtilites.LogUtilities.SavepureLog(mm.Value);
                         throw new Exception("Cell rgx can not match anything in cell raw data:");
@@ -658,9 +658,9 @@ namespace BatteryView.Utilities
                 if (!_dictGetpwrSysDataKeyIndex.ContainsKey(_listConfigedGetPwrSysDataFieldInfo[i].Key))
                     _dictGetpwrSysDataKeyIndex.Add(_listConfigedGetPwrSysDataFieldInfo[i].Key, i);
             _dictPwrDataKeyIndex.Clear();
-            for (int i = 0; i < _listConfigedPwrDataFieldInfo.Count; i++)
-                if (!_dictPwrDataKeyIndex.ContainsKey(_listConfigedPwrDataFieldInfo[i].Key))
-                    _dictPwrDataKeyIndex.Add(_listConfigedPwrDataFieldInfo[i].Key, i);
+            for (int i = 0; i < _listRegedPwrsFieldInfo.Count; i++)
+                if (!_dictPwrDataKeyIndex.ContainsKey(_listRegedPwrsFieldInfo[i].Key))
+                    _dictPwrDataKeyIndex.Add(_listRegedPwrsFieldInfo[i].Key, i);
         }
 
         public static void SetGetpwrFieldVal(object key, object val)
