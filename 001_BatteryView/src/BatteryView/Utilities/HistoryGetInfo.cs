@@ -506,7 +506,8 @@ namespace BatteryView.Utilities
         }     
         public static object RetrieveHisDataItemVal(DataType type)
         {
-            return _listHisDataItemInfo.Find(field => field.DataFieldType == type).Value;
+            DataFieldInfo info = _listHisDataItemInfo.Find(field => field.DataFieldType == type);
+            return info == null ? null : info.Value;
         }
         #endregion
         #endregion
@@ -533,7 +534,7 @@ namespace BatteryView.Utilities
         public static void ConfigHisDataRegList(string buffer)
         {
             #region test
-            if (buffer.Contains(invalidFlg))
+            if (buffer.Contains(invalidFlg) || !buffer.Contains(_strHisDataTitleRowFlag))
             {
                 throw new Exception("buffer:\r\n" + buffer + "\r\n" + " contains no title row");
             }
