@@ -117,7 +117,7 @@ namespace BatteryView.Utilities
             set
             {
                 string ouputFilePath = string.Empty;
-                if (_originalLogPath != value)
+                if (_originalLogPath != value && _originalLogPath + xlsxExtendFlag != value)
                 {
                     _isLogPathChanged = true;
                 }
