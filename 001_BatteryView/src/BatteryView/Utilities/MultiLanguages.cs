@@ -84,6 +84,7 @@ namespace BatteryView.Utilities
                 }
                
             }
+            xr.Close();
         }
 
         #region 获取语言字符串
