@@ -51,6 +51,48 @@ namespace BatteryView.Tests
         }
 
         [Fact]
+        public void DataFieldInfo_KeepsTheGivenColumnName_AndCopiesAFieldWithoutLanguageTexts()
+        {
+            Assert.Equal("TotalCount", new DataFieldInfo(DataType.TOLCOUNT, "TotalCount", false).Copy().ColName);
+            Assert.Equal("Volt", new DataFieldInfo(new Dictionary<string, string> { { "Name", "Volt" } }).Copy().Name);
+        }
+
+        /// <summary>The run log goes to a log folder the program has to create, and keeps every
+        /// entry that several threads log at once.</summary>
+        [Fact]
+        public void AppLog_WritesIntoANewFolder_AndQueuesEveryEntryOfConcurrentWriters()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "bvlog" + System.Guid.NewGuid().ToString("N"));
+            string defaultDir = AppLogUtilites.DefaultDir;
+            AppLogUtilites.DefaultDir = folder;
+            try
+            {
+                AppLogUtilites.Create();
+                AppLogUtilites.LogUtilities.SaveLog("started");
+                for (int i = 0; i < 100 && !(Directory.Exists(folder) && Directory.GetFiles(folder).Length > 0); i++) System.Threading.Thread.Sleep(100);
+                Assert.Single(Directory.GetFiles(folder));
+                AppLogUtilites.LogUtilities.QuitLog();
+            }
+            finally
+            {
+                AppLogUtilites.DefaultDir = defaultDir;
+            }
+
+            // A log whose file cannot be opened keeps its entries queued.
+            LogUtilities log = new LogUtilities(Path.Combine(folder, "missing", "log.txt"));
+            System.Threading.Thread[] writers = new System.Threading.Thread[4];
+            for (int t = 0; t < writers.Length; t++)
+            {
+                writers[t] = new System.Threading.Thread(() => { for (int i = 0; i < 20000; i++) log.SavepureLog("entry"); });
+                writers[t].Start();
+            }
+            foreach (System.Threading.Thread writer in writers) writer.Join();
+            Queue<string> queue = (Queue<string>)typeof(LogUtilities).GetField("_bufferQueue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(log);
+            Assert.Equal(80000, queue.Count);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void NpoiUtilities_AppendsRowsToTheNamedSheetAcrossOpenAndClose()
         {
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");

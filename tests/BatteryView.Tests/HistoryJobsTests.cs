@@ -296,6 +296,23 @@ namespace BatteryView.Tests
                 {
                     configured.RemoveAt(1);
                 }
+
+                // A configured pwr field the answer lacks: each registered field's value is read by its key.
+                configured.Insert(0, new DataFieldInfo(new Dictionary<string, string> { { "Name", "Adv" }, { "DataType", "ADVCHGCURR" } }));
+                try
+                {
+                    PwrCellInfo.ConfigPwrsDataReg("Power Volt   Curr   Tempr  Base.St  Coulomb\r\n1     49605  2000   25000  Charge    85%\r\nCommand completed successfully\r\n");
+                    PwrCellInfo.InitialiseDict();
+                    PwrCellInfo.RetrievePwrFieldData(DataType.VOLT).Value = 49.605;
+                    Assert.Equal(49.605, PwrCellInfo.Get_PwrFieldVal("VOLT"));
+                }
+                finally
+                {
+                    configured.RemoveAt(0);
+                }
+
+                // A record field the config lacks reads as no value.
+                Assert.Null(HistoryGetInfo.RetrieveHisDataItemVal(DataType.HIGHVOLT));
             }
         }
     }
