@@ -125,7 +125,7 @@ namespace BatteryView.Utilities
 			{
 				char[] delim = { ',', '，' };
 				string[] texts = datasource.Split ( delim, StringSplitOptions.RemoveEmptyEntries );
-				int lenMutLig = Enum.GetValues ( typeof ( Language ) ).Cast<int> ( ).Max ( );
+				int lenMutLig = Enum.GetValues ( typeof ( Language ) ).Length;
 				if ( texts.Count ( ) < lenMutLig )
 				{
 					throw new Exception ( "possible label text count is less than multi-language count" );
@@ -152,12 +152,13 @@ namespace BatteryView.Utilities
 					if ( lenKeys > 0 && lenValue > 0 && lenValue >= lenKeys && lenValue % lenKeys == 0 )
 					{
 						_valTransDict = new Dictionary<string, string[ ]>();
+						int lenLan = lenValue / lenKeys;
 						for ( int i = 0; i < lenKeys; i++ )
 						{
-							string [ ] arrValue = new string [ lenKeys ];
-							for ( int j = 0; j < lenKeys; j++ )
+							string [ ] arrValue = new string [ lenLan ];
+							for ( int j = 0; j < lenLan; j++ )
 							{
-								arrValue [ j ] = _possibleInicatorText [ j + i * lenKeys ];
+								arrValue [ j ] = _possibleInicatorText [ j + i * lenLan ];
 							}
 							_valTransDict.Add ( keys [ i ], arrValue );
 						}
