@@ -191,6 +191,7 @@ namespace BatteryView.ChildWindow
 
             // 根据事件类型设置控件背景颜色
             // Event type: 0-Good, 1-Args 2-Error
+            DictEventColor.Clear();
             DictEventColor.Add(0, Color.LightGreen);
             DictEventColor.Add(1, Color.Yellow);
             DictEventColor.Add(2, Color.LightPink);
@@ -198,6 +199,7 @@ namespace BatteryView.ChildWindow
             // 预先设置文本框的背景颜色，添加颜色的时候务必添加上
             // 根据电池组状态设置对应控件的背景颜色，文本框背景颜色预先设置好，触发事件的时候执行比较方便
             // 电池组
+            DictStatusColor.Clear();
             DictStatusColor.Add("电池组上线", SystemColors.Control);
             DictStatusColor.Add("电池组下线", SystemColors.Control);
             DictStatusColor.Add("电池组正常", SystemColors.Control);
