@@ -232,6 +232,13 @@ namespace BatteryView.ChildWindow
         {
             // A failed scan adds nothing, so no point is recorded for that time on any list.
             if (!e.IsScanSuccessful) return;
+            // The lists are added to on the thread that owns the control, which paints them and
+            // clears them in ResetCurve.
+            if (this.InvokeRequired)
+            {
+                this.Invoke((MethodInvoker)(() => m_mf_RaiseScanFinishEvent(sender, e)));
+                return;
+            }
 
             BatManageSystem bms = (BatManageSystem)e.obj;
 
@@ -301,8 +308,8 @@ namespace BatteryView.ChildWindow
                 CurrList.Add(dt, dCurr);                    //Add new node into current point pair list.
             }
 
-            // Invoke runs the redraw on the thread that owns the control and waits for it to
-            // finish. The points above have already been appended on the calling thread.
+            // Here on the thread that owns the control, Invoke runs the redraw at once. The
+            // points above have already been appended on this thread.
             this.Invoke((MethodInvoker)(()=>
             {
                 DrawModuleCurveFunc();
