@@ -87,7 +87,7 @@ namespace EquipmentTest.Utilities
             {
                 char[] splitstr = new char[] { '#' };
 
-                int maxLan = Enum.GetValues(typeof(Language)).Cast<int>().Max();
+                int maxLan = Enum.GetValues(typeof(Language)).Length;
                 _possible_pre_prompts = ((string)dictsubItemsAttrs["Pre-Prompt"]).Split(splitstr, StringSplitOptions.RemoveEmptyEntries);
                 if (_possible_pre_prompts.Count() < maxLan)
                 {
@@ -99,7 +99,7 @@ namespace EquipmentTest.Utilities
             if (!string.IsNullOrEmpty((string)dictsubItemsAttrs["Post-Prompt"]))
             {
                 char[] splitstr1 = new char[] { '#' };
-                int maxLan = Enum.GetValues(typeof(Language)).Cast<int>().Max();
+                int maxLan = Enum.GetValues(typeof(Language)).Length;
                 _possible_post_prompts = ((string)dictsubItemsAttrs["Post-Prompt"]).Split(splitstr1, StringSplitOptions.RemoveEmptyEntries);
                 if (_possible_post_prompts.Count() < maxLan)
                 {
@@ -130,10 +130,12 @@ namespace EquipmentTest.Utilities
                     if (buffer.Contains("tvolt") && buffer.Contains("Diff"))
                     {
                         int nPos = buffer.IndexOf("Diff:");
+                        if (nPos < 0) return false;
                         string sTemp = buffer.Substring(nPos).Trim();
                         Regex r = new Regex("[0-9]+");
                         string strNum = r.Match(sTemp).Value;
-                        int n = Convert.ToInt32(strNum);
+                        int n;
+                        if (!int.TryParse(strNum, out n)) return false;
                         if (n > 15)
                         {
                             return false;
@@ -187,10 +189,12 @@ namespace EquipmentTest.Utilities
         private static bool Cellvolt(string buffer)
         {
             int nPos = buffer.IndexOf("Diff:");  // 找到diff：这个位置
+            if (nPos < 0) return false;
             string sTemp = buffer.Substring(nPos).Trim();
             Regex r = new Regex("[0-9]+");
             string strNum = r.Match(sTemp).Value;
-            int n = Convert.ToInt32(strNum);
+            int n;
+            if (!int.TryParse(strNum, out n)) return false;
             if (n > 10)
             {
                 return false;
