@@ -15,7 +15,7 @@ namespace EquipmentTest.Utilities
         {
             char[] splitstr = new char[] { '#' };
             string[] possibleItems = testItemName.Split(splitstr, StringSplitOptions.RemoveEmptyEntries);
-            int maxLan = Enum.GetValues(typeof(Language)).Cast<int>().Max();
+            int maxLan = Enum.GetValues(typeof(Language)).Length;
             if (possibleItems.Count() < maxLan)
             {
                 throw new Exception("possible label text count is less than multi-language count");
@@ -23,7 +23,7 @@ namespace EquipmentTest.Utilities
             _possibleTestItemNames = possibleItems;
 
             string[] possibleDescription = description.Split(splitstr, StringSplitOptions.RemoveEmptyEntries);
-            if (possibleItems.Count() < maxLan)
+            if (possibleDescription.Count() < maxLan)
             {
                 throw new Exception("possible label text count is less than multi-language count");
             }
