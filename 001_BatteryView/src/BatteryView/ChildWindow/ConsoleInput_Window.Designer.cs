@@ -111,6 +111,7 @@ namespace BatteryView.ChildWindow
                 if (!(ConnectState.ConsoleConnected == this.m_bms.ConnectState))
                 {
                     MessageBox.Show(MultiLanguages.GetItemName("disconnect"), "information", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
+                    str = string.Empty;  //  清空缓存
                     return;
                 }
                 m_bms.strCommand = str.Trim(new char[]{' ', '\r', '\n'});
