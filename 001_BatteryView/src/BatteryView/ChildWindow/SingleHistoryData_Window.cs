@@ -625,12 +625,13 @@ namespace BatteryView.ChildWindow
                     HistoryGetInfo.HisDataXlsxPath = FilePath;
                     //发送数据并跳出提示.  
                     RalnovexMessage msgSaveHisData = new RalnovexMessage(MsgFlag.SaveHisData, tbHisData, "save history data", DoHisDataSaveComplete, null, DoHisDataSaveProgress, null);
-                    SendMessage(msgSaveHisData, true);
+                    if (!SendMessage(msgSaveHisData, true))
+                        BnHistorySave.Enabled = true;
                 }
                 else
                 {
-                    // On cancel the button is enabled again. On OK it stays disabled until save
-                    // progress reaches 100 or the save completes.
+                    // On cancel, or when the worker refuses the save, the button is enabled again.
+                    // Otherwise it stays disabled until save progress reaches 100 or the save completes.
                     BnHistorySave.Enabled = true;
                 }
             }
