@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using BatteryView.Utilities;
+using EquipmentTest.Utilities;
 using NPOI.XSSF.UserModel;
 using Xunit;
 using XmlUtilities;
@@ -48,6 +50,19 @@ namespace BatteryView.Tests
             Assert.Equal("Connect", MultiLanguages.GetItemName(Language.EN, "menu_connect"));
             Assert.Equal("连接", MultiLanguages.GetItemName(Language.CHS, "menu_connect"));
             Assert.Equal("Unknown input string:no_such_key", MultiLanguages.GetItemName(Language.EN, "no_such_key"));
+        }
+
+        /// <summary>The control pane's test items: a description needs a text in each language, and
+        /// a cell voltage answer without its difference fails the test.</summary>
+        [Fact]
+        public void TestItems_NeedADescriptionPerLanguage_AndFailACellVoltAnswerWithoutItsDiff()
+        {
+            Assert.Throws<Exception>(() => new TestItem("Cells#电芯", "Cell voltages"));
+            SubTestItem.PareItemName = "电池电压采样测试";
+            TestItem item = null;
+            Assert.False(SubTestItem.GetResult(PassType.Calc, "tvolt\r\nralnovex>", null, ref item));
+            Assert.False(SubTestItem.GetResult(PassType.Calc, "tvolt\r\nDiff: --\r\nralnovex>", null, ref item));
+            Assert.True(SubTestItem.GetResult(PassType.Calc, "tvolt\r\nDiff: 8\r\nralnovex>", null, ref item));
         }
 
         [Fact]

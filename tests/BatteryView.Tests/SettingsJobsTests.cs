@@ -212,6 +212,29 @@ namespace BatteryView.Tests
             });
         }
 
+        /// <summary>A line entered while disconnected is dropped, not put before the next command.</summary>
+        [Fact]
+        public void Console_ALineEnteredWhileDisconnected_IsNotSentWithTheNextCommand()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                ConsoleInput_Window w = host.Field<ConsoleInput_Window>("m_ConsoleInputWindow");
+                MethodInfo keyPress = typeof(ConsoleInput_Window).GetMethod("textBox5_KeyPress", Any);
+                Action<string> type = text => host.Frame.BeginInvoke(new Action(() =>
+                {
+                    foreach (char c in text) keyPress.Invoke(w, new object[] { w, new KeyPressEventArgs(c) });
+                }));
+                type("info\r");
+                host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no disconnect notice");
+                host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").DialogResult = DialogResult.OK);
+                host.ConnectTo(device.PortPath);
+                type("ctrl buzz\r");
+                BatManageSystem bms = host.Field<BatManageSystem>("m_bms");
+                host.WaitUntil(() => bms.strCommand == "ctrl buzz", 10, "the line entered while disconnected went with the command");
+            }
+        }
+
         [Fact]
         public void MainWindowIndicators_ShowEachScansValuesAndStates()
         {

@@ -1,7 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using BatteryView.ChildWindow;
+using BatteryView.Utilities;
 using Ralnovex.Battery;
 using Xunit;
 
@@ -169,6 +174,65 @@ namespace BatteryView.Tests
                 // Event record 3 of unit 1: volt 49000 + 10*3 mV, 2000 mA, 25000 + 100*3 m°C, 50 + 3 %, event "DOC".
                 Assert.Equal(string.Join("|", 3, 3.0, "24-01-01 00:15:00", 49.03, 2.0, 25.3, "53%", "DOC"), Row(host, records, 0));
                 Assert.Equal("Time", host.Ui(() => records.Columns[2].HeaderText));
+            }
+        }
+
+        /// <summary>A Save that the busy worker refuses leaves the Save button enabled for a retry.</summary>
+        [Fact]
+        public void HistorySave_RefusedByTheBusyWorker_LeavesSaveEnabled()
+        {
+            using (DeviceLink device = new DeviceLink(1, 15))
+            using (MainFrameHost host = new MainFrameHost())
+            {
+                host.ConnectTo(device.PortPath);
+                host.Click("tlsmi_HistoryDataWnd_Click");
+                SingleHistoryData_Window w = host.Field<SingleHistoryData_Window>("m_singleHistoryDataWindow");
+                host.WaitUntil(() => w.Visible, 10, "history window not shown");
+                MsgBackgroundWorker busy = new MsgBackgroundWorker(s => { });
+                Priv<List<RalnovexMessage>>(busy, "_msgList").AddRange(new RalnovexMessage[8]);
+                typeof(SingleHistoryData_Window).GetField("m_bkgWorker", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(w, busy);
+                DataTable table = Priv<DataTable>(w, "m_dtHistoryData");
+                host.Ui(() => { if (table.Columns.Count == 0) table.Columns.Add("Index"); table.Rows.Add(table.NewRow()); });
+                MethodInfo save = typeof(SingleHistoryData_Window).GetMethod("BnHistorySave_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+                host.Frame.BeginInvoke(new Action(() => save.Invoke(w, new object[] { w, EventArgs.Empty })));
+                host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.Modal), 20, "no save dialog");
+                host.Ui(() =>
+                {
+                    Form dialog = Application.OpenForms.Cast<Form>().First(f => f.Visible && f.Modal);
+                    MainFrameHost.All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(Path.GetTempPath(), "bv_refused.xlsx");
+                    MainFrameHost.All(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                });
+                host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no busy notice");
+                host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").DialogResult = DialogResult.OK);
+                host.WaitUntil(() => Priv<ToolStripButton>(w, "BnHistorySave").Enabled, 10, "Save stays disabled");
+            }
+        }
+
+        /// <summary>Possible values with their texts in each language translate a value into the
+        /// indicator text of the chosen language.</summary>
+        [Fact]
+        public void MainWindowIndicator_TranslatesEachPossibleValueIntoEachLanguage()
+        {
+            MainWinShowInfo info = new MainWinShowInfo(new Dictionary<string, string> {
+                { "DataSource", "getpwr" }, { "Key", "MOS" }, { "PossibleVal", "0,1,2" },
+                { "PossibleIndicatorText", "Off,关,On,开,Fault,故障" } });
+            Dictionary<string, string[]> texts = Priv<Dictionary<string, string[]>>(info, "_valTransDict");
+            Assert.Equal(new[] { "Fault", "故障" }, texts["2"]);
+        }
+
+        /// <summary>A second status panel loads over the shared maps the first one filled, and
+        /// starts with its indicators off.</summary>
+        [Fact]
+        public void SystemStatusPanel_ASecondOneLoads_WithItsIndicatorsOff()
+        {
+            MethodInfo load = typeof(SystemStatus_Window).GetMethod("SystemStatus_Window_Load", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = 0; i < 2; i++)
+            {
+                using (SystemStatus_Window w = new SystemStatus_Window())
+                {
+                    load.Invoke(w, new object[] { w, EventArgs.Empty });
+                    Assert.False(Priv<TextBox>(w, "tbxChg").Enabled);
+                }
             }
         }
 
