@@ -598,7 +598,7 @@ namespace BatteryView.ChildWindow
         /// <summary>
         /// Runs only when no fetch holds the Get button disabled and there are rows to save. A copy
         /// is sent so that a later fetch clearing m_dtHistoryData cannot change the data being
-        /// written. The path goes through HistoryGetInfo.HisDataPath. The file name defaults to the
+        /// written. The path goes through HistoryGetInfo.HisDataXlsxPath. The file name defaults to the
         /// combo text.
         /// </summary>
         private void BnHistorySave_Click(object sender, EventArgs e)
