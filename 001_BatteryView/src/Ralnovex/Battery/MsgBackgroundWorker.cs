@@ -335,7 +335,8 @@ namespace Ralnovex.Battery
                 if (_msgList.Count > 0)    // there exits message to be processed
                 {
 
-                    RalnovexMessage onMsg = _msgList.First();
+                    RalnovexMessage onMsg;
+                    lock (_msgList) onMsg = _msgList.First();
                     if (onMsg == null)
                     {
                         lock (_msgList) _msgList.Remove(onMsg);
