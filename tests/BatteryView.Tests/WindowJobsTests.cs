@@ -199,12 +199,14 @@ namespace BatteryView.Tests
                 host.Ui(() =>
                 {
                     Form dialog = Application.OpenForms.Cast<Form>().First(f => f.Visible && f.Modal);
-                    MainFrameHost.All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(Path.GetTempPath(), "bv_refused.xlsx");
+                    MainFrameHost.All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(Path.GetTempPath(), "bv_refused_" + Guid.NewGuid().ToString("N") + ".xlsx");
                     MainFrameHost.All(dialog).OfType<Button>().First(b => b.Text == "Save").PerformClick();
                 });
                 host.WaitUntil(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 10, "no busy notice");
                 host.Ui(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").DialogResult = DialogResult.OK);
                 host.WaitUntil(() => Priv<ToolStripButton>(w, "BnHistorySave").Enabled, 10, "Save stays disabled");
+                // The chosen path is static: later fetches would save to it on their own.
+                HistoryGetInfo.HisDataXlsxPath = null;
             }
         }
 
