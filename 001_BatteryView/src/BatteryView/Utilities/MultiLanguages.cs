@@ -45,8 +45,8 @@ namespace BatteryView.Utilities
    
         public void LoadXmlDoc()
         {
-            Stream reader = this.GetType().Assembly.GetManifestResourceStream("BatteryView.Multilanguage.xml");
-            XmlTextReader xr = new XmlTextReader(reader);
+            using (Stream reader = this.GetType().Assembly.GetManifestResourceStream("BatteryView.Multilanguage.xml"))
+            using (XmlTextReader xr = new XmlTextReader(reader))
             while (xr.Read())
             {
                 int deph = xr.Depth;
@@ -84,7 +84,6 @@ namespace BatteryView.Utilities
                 }
                
             }
-            xr.Close();
         }
 
         #region 获取语言字符串
