@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using System.Drawing.Drawing2D;
 
 namespace Indicator
 {

@@ -5,7 +5,6 @@
  */
 using System.Drawing;
 using System.Windows.Forms;
-using System.Drawing.Drawing2D;
 using Indicator.Properties;
 
 namespace Indicator
