@@ -22,29 +22,29 @@ namespace BatteryView.Utilities
 
             //加载配置文件，
             XmlUtilities.XmlUtilities.LoadXmlFile(filename);
-            List<Dictionary<string, string>> _listDict = new List<Dictionary<string, string>>();
+            List<Dictionary<string, string>> listConnInfoAttrs = new List<Dictionary<string, string>>();
             //分析ConnInfo节点信息
-            XmlUtilities.XmlUtilities.GetNodesAttrInfos("ConnInfo", "Item", ref _listDict);
-            Dictionary<string, string> Dictitem = _listDict[0];
+            XmlUtilities.XmlUtilities.GetNodesAttrInfos("ConnInfo", "Item", ref listConnInfoAttrs);
+            Dictionary<string, string> connInfoAttrs = listConnInfoAttrs[0];
             string tempStr = string.Empty;
             //通过字典去匹配各项属性，想属性字段写入预设系统配置对象
-            if (XmlUtilities.XmlUtilities.CheckAttriVal(Dictitem, "IsNeedCmdQuit", out tempStr, true))
+            if (XmlUtilities.XmlUtilities.CheckAttriVal(connInfoAttrs, "IsNeedCmdQuit", out tempStr, true))
                 IsNeedCmdQuit = bool.Parse(tempStr);
             else
                 IsNeedCmdQuit = true;
             #region 波特率转换、需要发送的数据
-            if (XmlUtilities.XmlUtilities.CheckAttriVal(Dictitem, "IsNeedShift", out tempStr, true))
+            if (XmlUtilities.XmlUtilities.CheckAttriVal(connInfoAttrs, "IsNeedShift", out tempStr, true))
                 IsNeedShift = bool.Parse(tempStr);
             else
                 IsNeedShift = false;
             if (IsNeedShift)//如果需要发送MII形式转换并设置波特率为
             {
-                if (XmlUtilities.XmlUtilities.CheckAttriVal(Dictitem, "ShiftBaud", out tempStr, true))
+                if (XmlUtilities.XmlUtilities.CheckAttriVal(connInfoAttrs, "ShiftBaud", out tempStr, true))
                     ShiftBaud = int.Parse(tempStr);
                 else
                     ShiftBaud = 1200;
 
-                if (XmlUtilities.XmlUtilities.CheckAttriVal(Dictitem, "ShiftSeq", out tempStr, true))
+                if (XmlUtilities.XmlUtilities.CheckAttriVal(connInfoAttrs, "ShiftSeq", out tempStr, true))
                 {
                     string[] arrSeq = tempStr.Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
                     ShiftSeq = new byte[arrSeq.Length];
@@ -64,7 +64,7 @@ namespace BatteryView.Utilities
 
             #region 
             //设备状态连接成功之后会返回特定的标识
-            if (XmlUtilities.XmlUtilities.CheckAttriVal(Dictitem, "ConnectedFlag", out tempStr, true))
+            if (XmlUtilities.XmlUtilities.CheckAttriVal(connInfoAttrs, "ConnectedFlag", out tempStr, true))
                 ConnectedFlag = (tempStr);
             else
                 ConnectedFlag = "ralnovex";
@@ -72,14 +72,14 @@ namespace BatteryView.Utilities
 
             #region DevRef
             {
-                Dictionary<string, string> dict = new Dictionary<string, string>();
+                Dictionary<string, string> devRefAttrs = new Dictionary<string, string>();
                 //到<DevRef>   </DevRef>中查找<Item>中的属性
-                XmlUtilities.XmlUtilities.GetNodesAttrInfos("DevRef", ref dict);
+                XmlUtilities.XmlUtilities.GetNodesAttrInfos("DevRef", ref devRefAttrs);
 
                 //获得设备名称的关键字匹配
-                string stempRef = string.Empty;
-                if (XmlUtilities.XmlUtilities.CheckAttriVal(dict, "NameKey", out stempRef, true))
-                    NameKeyString = stempRef;
+                string strNameKey = string.Empty;
+                if (XmlUtilities.XmlUtilities.CheckAttriVal(devRefAttrs, "NameKey", out strNameKey, true))
+                    NameKeyString = strNameKey;
                 else
                     NameKeyString = "Device name";
             }

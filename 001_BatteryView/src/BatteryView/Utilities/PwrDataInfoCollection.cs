@@ -10,9 +10,9 @@ namespace BatteryView.Utilities
         public void InitializePwrDataInfo(string xmlFilePath)
         {
             XmlUtilities.XmlUtilities.LoadXmlFile(xmlFilePath);
-            List<Dictionary<string, string>> el = new List<Dictionary<string, string>>();
-            XmlUtilities.XmlUtilities.GetNodesAttrInfos("Pwr", "Item", ref el);
-            foreach (Dictionary<string, string> dict in el)
+            List<Dictionary<string, string>> listItemAttrs = new List<Dictionary<string, string>>();
+            XmlUtilities.XmlUtilities.GetNodesAttrInfos("Pwr", "Item", ref listItemAttrs);
+            foreach (Dictionary<string, string> dict in listItemAttrs)
             {
                 DataFieldInfo field = new DataFieldInfo(dict);
                 this.Add(field); 
