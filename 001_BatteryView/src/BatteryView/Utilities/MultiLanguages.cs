@@ -30,11 +30,11 @@ namespace BatteryView.Utilities
 
         private static void AddItem(string item, string[] values)
         {
-	        string[] temp = new string[LanguageNum];
-            Array.Copy(values,1,temp, 0, LanguageNum);
+	        string[] langTexts = new string[LanguageNum];
+            Array.Copy(values,1,langTexts, 0, LanguageNum);
             if (!_dictMultiLanguage.ContainsKey(item))
             {
-                _dictMultiLanguage.Add(item, temp);
+                _dictMultiLanguage.Add(item, langTexts);
             }
         }
         public MultiLanguages()
@@ -45,13 +45,13 @@ namespace BatteryView.Utilities
    
         public void LoadXmlDoc()
         {
-            using (Stream reader = this.GetType().Assembly.GetManifestResourceStream("BatteryView.Multilanguage.xml"))
-            using (XmlTextReader xr = new XmlTextReader(reader))
+            using (Stream resourceStream = this.GetType().Assembly.GetManifestResourceStream("BatteryView.Multilanguage.xml"))
+            using (XmlTextReader xr = new XmlTextReader(resourceStream))
             while (xr.Read())
             {
-                int deph = xr.Depth;
+                int depth = xr.Depth;
                 XmlNodeType nodeType = xr.NodeType;
-                switch (deph)
+                switch (depth)
                 {              
                     case 0:
                         break;
@@ -90,27 +90,27 @@ namespace BatteryView.Utilities
         public static string GetItemName(Language language, string str)
         {
             if (string.IsNullOrEmpty(str)) return "input string is Null";
-            string[] ss = { "Unknown input string", "未知字符串" };
-            if (_dictMultiLanguage.TryGetValue(str, out ss))
-                return ss[(int)language];
+            string[] langTexts = { "Unknown input string", "未知字符串" };
+            if (_dictMultiLanguage.TryGetValue(str, out langTexts))
+                return langTexts[(int)language];
             else
             {
-                string[] s = { "Unknown input string",
+                string[] unknownTexts = { "Unknown input string",
                         "未知字符串" };
-                return s[(int)language] + ":" + str;
+                return unknownTexts[(int)language] + ":" + str;
             }
         }
         public static string GetItemName(string str)
         {
             if (string.IsNullOrEmpty(str)) return "input string is Null";
-            string[] ss = { "Unknown input string", "未知字符串" };
-            if (_dictMultiLanguage.TryGetValue(str, out ss))
-                return ss[(int)_language];
+            string[] langTexts = { "Unknown input string", "未知字符串" };
+            if (_dictMultiLanguage.TryGetValue(str, out langTexts))
+                return langTexts[(int)_language];
             else
             {
-                string[] s = {"Unknown input string",
+                string[] unknownTexts = {"Unknown input string",
                                  "未知字符串" };
-                return s[(int)_language] + ":" + str;
+                return unknownTexts[(int)_language] + ":" + str;
             }
         }
         #endregion
