@@ -112,14 +112,14 @@ namespace BatteryView.Utilities
             if (XmlUtilities.XmlUtilities.CheckAttriVal(attrDict, "Multilanguage", out attrVal, false))
             {
                 char[] charSeparator = new char[] { ',' , '，' };
-                string[] temp = attrVal.Split(charSeparator, StringSplitOptions.RemoveEmptyEntries);
+                string[] colTexts = attrVal.Split(charSeparator, StringSplitOptions.RemoveEmptyEntries);
                 int largestEnumValue = Enum.GetValues(typeof(Language)).Cast<int>().Max();
-                if (temp.Count() <= largestEnumValue)
+                if (colTexts.Count() <= largestEnumValue)
                 {
                     throw new Exception(attrVal + ": possible label text count is less than multi-language count");
                 }
 
-                _multiLanguageColTexts = temp;
+                _multiLanguageColTexts = colTexts;
             }
 
             if (XmlUtilities.XmlUtilities.CheckAttriVal(attrDict, "WillShow", out attrVal, true))
@@ -148,23 +148,23 @@ namespace BatteryView.Utilities
         /// <returns>Data field information copy</returns>
         public DataFieldInfo Copy() 
         {
-            DataFieldInfo df = new DataFieldInfo();
-            df._name = this._name;
-            df._dataType = _dataType;
-            df._strRgx = this._strRgx;
-            df._type = this._type;
-            df._accuracy = this._accuracy;
+            DataFieldInfo copy = new DataFieldInfo();
+            copy._name = this._name;
+            copy._dataType = _dataType;
+            copy._strRgx = this._strRgx;
+            copy._type = this._type;
+            copy._accuracy = this._accuracy;
             if (_multiLanguageColTexts != null)
             {
-                df._multiLanguageColTexts = new string[_multiLanguageColTexts.Length];
-                _multiLanguageColTexts.CopyTo(df._multiLanguageColTexts, 0);
+                copy._multiLanguageColTexts = new string[_multiLanguageColTexts.Length];
+                _multiLanguageColTexts.CopyTo(copy._multiLanguageColTexts, 0);
             }
-            df._willSave = this._willSave;
-            df._willShow = this._willShow;
-            df._key = this._key;
-            df._partRgx = this._partRgx;
-            df._isMatched = this._isMatched;
-            return df;
+            copy._willSave = this._willSave;
+            copy._willShow = this._willShow;
+            copy._key = this._key;
+            copy._partRgx = this._partRgx;
+            copy._isMatched = this._isMatched;
+            return copy;
         }
         /// <summary>
         /// Gets the data field name

@@ -80,7 +80,7 @@ namespace BatteryView.Utilities
 
             return true;
         }
-        private void SaveDataWork(object text)
+        private void SaveDataWork(object state)
         {
 
             while (true)
