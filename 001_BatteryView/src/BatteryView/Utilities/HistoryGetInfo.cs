@@ -140,20 +140,20 @@ namespace BatteryView.Utilities
         /// </summary>
         public static string GetCmdForTotalHistoryCount()
         {
-            string str = string.Empty;
+            string strCmd = string.Empty;
             switch (_dataType)
             {
                 case HistoryDataType.Event:
-                    str = "data event";
+                    strCmd = "data event";
                     break;
                 case HistoryDataType.History:
-                    str = "data history";
+                    strCmd = "data history";
                     break;
                 case HistoryDataType.Misc:
-                    str = "data misc";
+                    strCmd = "data misc";
                     break;
             }
-            return str;
+            return strCmd;
         }
         //初始化获得每段数据的获取方式包括：获得数目
         /// <summary>
@@ -541,9 +541,9 @@ namespace BatteryView.Utilities
             #endregion
 
             #region field
-            string sTemp = string.Empty;
+            string sTitleRow = string.Empty;
             string[] arrDeli = new string[] {"\r\n", "\n\r", "\n"};
-            string[] cols = new string[] {" "};
+            string[] arrColDeli = new string[] {" "};
 
 
             string[] arrBuf = buffer.Split(arrDeli, StringSplitOptions.RemoveEmptyEntries);
@@ -564,24 +564,23 @@ namespace BatteryView.Utilities
             {
                 if (arrBuf[i].Contains(_strHisDataTitleRowFlag))
                 {
-                    sTemp = arrBuf[i];
+                    sTitleRow = arrBuf[i];
                     break;
                 }
             }
             //去掉每一行的行尾可能的\r\n
-            string[] arrNow = sTemp.Trim(new char[] {'\r', '\n'}).Split(cols, StringSplitOptions.RemoveEmptyEntries);
+            string[] arrTitleCols = sTitleRow.Trim(new char[] {'\r', '\n'}).Split(arrColDeli, StringSplitOptions.RemoveEmptyEntries);
             #endregion
             #region 检测标题各项是否存在，暂时默认设置成不同的if判断，有别于配置文件的处理
             int nRegedFieldCnts = _listConfigedHisDataFieldInfo.Count;
-            for (int i = 0; i < arrNow.Length; i++)
+            for (int i = 0; i < arrTitleCols.Length; i++)
             {
                 bool isContain = false;
                 //列名只可以在配置文件更改
                 for (int j = 0; j < nRegedFieldCnts; j++)
                 {
                     DataFieldInfo field = _listConfigedHisDataFieldInfo[j];
-                    string tempField = field.Name;
-                    if (arrNow[i].Trim() == tempField)
+                    if (arrTitleCols[i].Trim() == field.Name)
                     {
                         isContain = true;
                         //过滤出获取所需要的历史列
@@ -596,7 +595,7 @@ namespace BatteryView.Utilities
                 if (!isContain)
                 {
                     _listRegoutedHisDataFieldInfo.Clear();
-                    throw new Exception("the column of  '" + arrNow[i] +
+                    throw new Exception("the column of  '" + arrTitleCols[i] +
                                         " ' of datalist  commandline is not contained in config file,\r\n" +
                                         "please configurate file:@\\Configs\\RegoutConfig.xml"
                         );
