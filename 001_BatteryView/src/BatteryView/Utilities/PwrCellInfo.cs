@@ -260,22 +260,22 @@ namespace BatteryView.Utilities
             int configedPwrDataFieldCount = _listConfigedPwrDataFieldInfo.Count;
             bool hasVolResult = false;
             bool hasCurrResult = false;
-            string startFlag = string.Empty;
-            string[] lines = { System.Environment.NewLine, "\n\r", "\n" };
+            string titleRow = string.Empty;
+            string[] lineSeparators = { System.Environment.NewLine, "\n\r", "\n" };
             string[] separators = { " " };
-            string[] pwrRowBeginFlagsLines = buffer.Split(lines, StringSplitOptions.RemoveEmptyEntries);
+            string[] bufferLines = buffer.Split(lineSeparators, StringSplitOptions.RemoveEmptyEntries);
             _listRegedPwrsFieldInfo.Clear();
             int nextRowIndex = -1;
-            for (int i = 0; i < pwrRowBeginFlagsLines.Length; i++)
+            for (int i = 0; i < bufferLines.Length; i++)
             {
                 for (int j = 0; j < _strPwrsRegStartFlag.Length; j++)
                 {
-                    if (pwrRowBeginFlagsLines[i].Contains(_strPwrsRegStartFlag[j]))
+                    if (bufferLines[i].Contains(_strPwrsRegStartFlag[j]))
                     {
                         hasVolResult = true;
-                        startFlag = pwrRowBeginFlagsLines[i];
+                        titleRow = bufferLines[i];
                         RealPwrsRegStartFlag = _strPwrsRegStartFlag[j];
-                        if (i + 1 < pwrRowBeginFlagsLines.Length)
+                        if (i + 1 < bufferLines.Length)
                         {
                             nextRowIndex = i + 1;
                         }
@@ -288,24 +288,24 @@ namespace BatteryView.Utilities
                 }
             }
 
-            string[] voltValRawArr = startFlag.Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
+            string[] titleCols = titleRow.Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
 
-            if (voltValRawArr.Length == 0)
+            if (titleCols.Length == 0)
             {
                 throw new Exception("the program can not find a line that contains:\r\n"
                     + string.Join(", ", _strPwrsRegStartFlag) + ", in " + buffer);
             }
             if (-1 != nextRowIndex)
             {
-                string[] thirdRowArray = null;
+                string[] rowCols = null;
                 int headerIndex = -1;
-                for (int i = nextRowIndex; i < pwrRowBeginFlagsLines.Length; i++)
+                for (int i = nextRowIndex; i < bufferLines.Length; i++)
                 {
-                    thirdRowArray = pwrRowBeginFlagsLines[i].Split(separators, StringSplitOptions.RemoveEmptyEntries);
-                    int temTpLen = thirdRowArray.Length;
-                    if (temTpLen > 2)
+                    rowCols = bufferLines[i].Split(separators, StringSplitOptions.RemoveEmptyEntries);
+                    int colCount = rowCols.Length;
+                    if (colCount > 2)
                     {
-                        if (thirdRowArray[temTpLen - 1].Trim() != "-" && thirdRowArray[temTpLen - 2].Trim() != "-")
+                        if (rowCols[colCount - 1].Trim() != "-" && rowCols[colCount - 2].Trim() != "-")
                         {
                             headerIndex = i;
                             break;
@@ -314,13 +314,13 @@ namespace BatteryView.Utilities
                 }
                 if (-1 != headerIndex)
                 {
-                    for (int i = nextRowIndex; i < pwrRowBeginFlagsLines.Length; i++)
+                    for (int i = nextRowIndex; i < bufferLines.Length; i++)
                     {
-                        thirdRowArray = pwrRowBeginFlagsLines[i].Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
-                        int temTpLen = thirdRowArray.Length;
-                        if (temTpLen > 3)
+                        rowCols = bufferLines[i].Trim().Split(separators, StringSplitOptions.RemoveEmptyEntries);
+                        int colCount = rowCols.Length;
+                        if (colCount > 3)
                         {
-                            if (thirdRowArray[temTpLen - 1].Trim() == "-" && thirdRowArray[temTpLen - 2].Trim() == "-" && thirdRowArray[temTpLen - 3].Trim() != "-")
+                            if (rowCols[colCount - 1].Trim() == "-" && rowCols[colCount - 2].Trim() == "-" && rowCols[colCount - 3].Trim() != "-")
                             {
                                 hasCurrResult = true;
                             }
@@ -333,7 +333,7 @@ namespace BatteryView.Utilities
             _listConfigedPwrDataFieldInfo.CopyTo(arrCfgPwrDataField);
             List<int> matchedIndexList = new List<int>();
             int regedFieldIndex = -1;
-            for (int i = 0; i < (hasCurrResult ? voltValRawArr.Length - 2 : voltValRawArr.Length); i++)
+            for (int i = 0; i < (hasCurrResult ? titleCols.Length - 2 : titleCols.Length); i++)
             {
                 bool matched = false;
                 for (int j = 0; j < configedPwrDataFieldCount; j++)
@@ -342,7 +342,7 @@ namespace BatteryView.Utilities
                     string dataClmName = field.Name;
                     if (field.PartRgx && !string.IsNullOrEmpty(dataClmName))
                     {
-                        if (voltValRawArr[i].Trim() == dataClmName)
+                        if (titleCols[i].Trim() == dataClmName)
                         {
                             matched = true;
                             regedFieldIndex = j;
@@ -370,7 +370,7 @@ namespace BatteryView.Utilities
                 }
                 if (!matched)
                 {
-                    throw new Exception("the column of  '" + voltValRawArr[i] + " ' of pwr commandline is not contained in config file,\r\nplease configurate file:@\\Configs\\RegoutConfig.xml");
+                    throw new Exception("the column of  '" + titleCols[i] + " ' of pwr commandline is not contained in config file,\r\nplease configurate file:@\\Configs\\RegoutConfig.xml");
                 }
             }
 
@@ -382,12 +382,12 @@ namespace BatteryView.Utilities
                 _listConfigedPwrDataFieldInfo[matchedIndexList[i]] = arrCfgPwrDataField[arrMatIndex[i]];
             }
             ConfigPwrRegex(_listRegedPwrsFieldInfo);
-            string ou = string.Empty;
-            string inou = string.Empty;
+            string configedNames = string.Empty;
+            string copiedNames = string.Empty;
             for (int i = 0; i < _listConfigedPwrDataFieldInfo.Count; i++)
             {
-                ou = ou + (i + 1).ToString() + ":" + _listConfigedPwrDataFieldInfo[i].Name + "\r\n";
-                inou = inou + (i + 1).ToString() + ":" + arrCfgPwrDataField[i].Name + "\r\n";
+                configedNames = configedNames + (i + 1).ToString() + ":" + _listConfigedPwrDataFieldInfo[i].Name + "\r\n";
+                copiedNames = copiedNames + (i + 1).ToString() + ":" + arrCfgPwrDataField[i].Name + "\r\n";
             }
         }
         public static void VerifyCellDataRgx(string buffer)
@@ -410,13 +410,13 @@ namespace BatteryView.Utilities
             if (fieldInfo != null)
             {
                 Regex reCellRawData = new Regex(fieldInfo.RegexStr);
-                Match mm = reCellRawData.Match(buffer);
-                if (mm.Success)
+                Match cellRawMatch = reCellRawData.Match(buffer);
+                if (cellRawMatch.Success)
                 {
-                    matchCollection = configedCellRegex.Matches(mm.Value);
+                    matchCollection = configedCellRegex.Matches(cellRawMatch.Value);
                     if (matchCollection.Count == 0)
                     {
-                        AppLogUtilites.LogUtilities.SavepureLog(mm.Value);
+                        AppLogUtilites.LogUtilities.SavepureLog(cellRawMatch.Value);
                         throw new Exception("Cell rgx can not match anything in cell raw data:");
                     }
                     else
@@ -510,8 +510,7 @@ namespace BatteryView.Utilities
 
         public static DataFieldInfo RetrievePwrFieldData(DataType type)
         {
-            DataFieldInfo info = _listRegedPwrsFieldInfo.Find(field => field.DataFieldType == type);
-            return info == null ? null : info;
+            return _listRegedPwrsFieldInfo.Find(field => field.DataFieldType == type);
         }
 
         public static DataFieldInfo RetrieveGetPwrSysFieldData(DataType datatype)
@@ -576,30 +575,30 @@ namespace BatteryView.Utilities
         public static object[] GetPwrDataForSave()
         {
             int lenArr = _arrPwrsScannedData.Length;
-            object[] obj = new object[lenArr];
+            object[] pwrRows = new object[lenArr];
             for (int i = 0; i < lenArr; i++)
             {
-                object o = _arrPwrsScannedData[i];
-                if (o != null)
+                object scannedRow = _arrPwrsScannedData[i];
+                if (scannedRow != null)
                 {
-                    object[] arr = ((List<object>)o).ToArray();
-                    if (arr != null)
+                    object[] rowValues = ((List<object>)scannedRow).ToArray();
+                    if (rowValues != null)
                     {
-                        object[] objarr = new object[arr.Length];
+                        object[] rowCopy = new object[rowValues.Length];
 
-                        arr.CopyTo(objarr, 0);
-                        obj[i] = objarr;
+                        rowValues.CopyTo(rowCopy, 0);
+                        pwrRows[i] = rowCopy;
                     }
                     else
                     {
-                        obj[i] = null;
+                        pwrRows[i] = null;
                     }
                 }
                 else
 
-                    obj[i] = null;
+                    pwrRows[i] = null;
             }
-            return obj;
+            return pwrRows;
         }
 
         public static List<object> GetPwrDataHeaderTitles()
@@ -630,25 +629,25 @@ namespace BatteryView.Utilities
         {
             int lenSysData = _listConfigedGetPwrSysDataFieldInfo.Count;
             int lenCellData = _listDictCellScanDataFieldInfo.Count;
-            object[] obj = new object[willSaveCellData ? lenSysData + lenCellData : lenSysData];
+            object[] saveValues = new object[willSaveCellData ? lenSysData + lenCellData : lenSysData];
             for (int i = 0; i < lenSysData; i++)
             {
-                obj[i] = _listConfigedGetPwrSysDataFieldInfo[i].Value;
+                saveValues[i] = _listConfigedGetPwrSysDataFieldInfo[i].Value;
             }
             if (willSaveCellData)
             {
                 for (int j = lenSysData; j < lenSysData + lenCellData; j++)
                 {
-                    Dictionary<DataType, object> dict = _listDictCellScanDataFieldInfo[j - lenSysData];
-                    string str = string.Empty;
-                    for (int k = 0; k < dict.Count; k++)
+                    Dictionary<DataType, object> cellData = _listDictCellScanDataFieldInfo[j - lenSysData];
+                    string cellText = string.Empty;
+                    for (int k = 0; k < cellData.Count; k++)
                     {
-                        str = str + (dict.ElementAt(k).Value.ToString() + (k == dict.Count - 1 ? "" : "/"));
+                        cellText = cellText + (cellData.ElementAt(k).Value.ToString() + (k == cellData.Count - 1 ? "" : "/"));
                     }
-                    obj[j] = str;
+                    saveValues[j] = cellText;
                 }
             }
-            return obj;
+            return saveValues;
         }
 
         public static void InitialiseDict()
