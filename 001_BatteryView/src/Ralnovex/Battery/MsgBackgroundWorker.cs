@@ -58,7 +58,7 @@ namespace Ralnovex.Battery
         Timer _getHistoryTimer;
         Timer _getHisItemTimer;
 
-        XModemData xd;
+        XModemData _xmodemData;
         IAsyncResult iar;
 
         public void ClearMessageList()
@@ -731,9 +731,9 @@ namespace Ralnovex.Battery
 
                 Boolean bSucc = true;
 
-                Int32 i, j;
+                Int32 i, nTotalVolt;
                 
-                j = 0;
+                nTotalVolt = 0;
 
                 for (i = 0; i < mcGroup.Count; i++)
                 {
@@ -741,20 +741,20 @@ namespace Ralnovex.Battery
 
                     if (mc.Success)
                     {
-                        Int32 temp = -1;
-                        if (Int32.TryParse(mc.Value, out temp))
+                        Int32 nCellVolt = -1;
+                        if (Int32.TryParse(mc.Value, out nCellVolt))
                         {
-                            if (temp >= 4200)
+                            if (nCellVolt >= 4200)
                             {
                                 bSucc = false;
                                 bms.SetMosCtlRltForDlg = MultiLanguages.GetItemName("mosfail_condnotfit")
-                                    + ":\r\n" + i.ToString() + "(mV): " + temp.ToString();
+                                    + ":\r\n" + i.ToString() + "(mV): " + nCellVolt.ToString();
                                 msg.DoMsgProcessComplete(msg);
                                 return;
                             }
                             else
                             {
-                                j += temp;
+                                nTotalVolt += nCellVolt;
                             }
                         }
                         else
@@ -780,10 +780,10 @@ namespace Ralnovex.Battery
                      * total volt less than 60V(60000mV)
                     */
                     
-                    if (j >= 60000)
+                    if (nTotalVolt >= 60000)
                     {
                         bSucc = false;
-                        bms.SetMosCtlRltForDlg = MultiLanguages.GetItemName("mosfail_condnotfit") + ":\r\nVoltage(mV): " + j.ToString();
+                        bms.SetMosCtlRltForDlg = MultiLanguages.GetItemName("mosfail_condnotfit") + ":\r\nVoltage(mV): " + nTotalVolt.ToString();
                         
                         msg.DoMsgProcessComplete(msg);
                         return;
@@ -1731,7 +1731,7 @@ namespace Ralnovex.Battery
         {
             BatManageSystem bms = (BatManageSystem)msg.MsgArg;
 
-            Boolean bFlag = false;
+            Boolean bShifted = false;
 
 
             while (ntrytimes-- > 0)
@@ -1756,11 +1756,11 @@ namespace Ralnovex.Battery
                 Thread.Sleep(interval * 1000);
 
                 //ShifttoConsole线程内部已经进行异常处理了一些try catch，所以不用再次进行捕捉异常
-                 bFlag = ShifttoConsole(msg,ntrytimes == 0, shift2Master);
+                 bShifted = ShifttoConsole(msg,ntrytimes == 0, shift2Master);
 
                  if (bms.ConnectState == ConnectState.LastUpdataError) return false;
 
-                 if (!bFlag)
+                 if (!bShifted)
                  {
                  }
                  else
@@ -1769,7 +1769,7 @@ namespace Ralnovex.Battery
                  }
                 
             }
-            return bFlag;
+            return bShifted;
         }
 
 
@@ -1922,7 +1922,7 @@ namespace Ralnovex.Battery
 
         #region get pwrs
 
-        int i = 0,index = 0,progress = 0;
+        int nRetrievedPages = 0,nDatalistStartIndex = 0,progress = 0;
 
 
         #region 【警告】本线程目前只有在扫描的时候才使用，所以传入参数中的ScanPage没有使用到，如果其他线程中使用改方法，那么需要注意!
@@ -2193,9 +2193,9 @@ namespace Ralnovex.Battery
           * the queue is empty: save device information
           * while the queue is not empty: and _saverunenning flag is true:save data in to excel; else return
         */ 
-        void SaveDataWork(Object obj)
+        void SaveDataWork(Object state)
         {
-            BatManageSystem bms = (BatManageSystem)obj;
+            BatManageSystem bms = (BatManageSystem)state;
             BatManageUnit bmu = bms.CurrScaningBmu;
             Int32 nWorkingEndIndex = 0;
             Boolean bSkipFlag = false;
@@ -2386,20 +2386,20 @@ namespace Ralnovex.Battery
         #endregion
 
         #region login
-        public void Login(BatManageSystem bms, Int32 i)
+        public void Login(BatManageSystem bms, Int32 nDeviceIndex)
         {
             String setcmd = string.Empty;
-            if (i < bms.MaxUnit)
+            if (nDeviceIndex < bms.MaxUnit)
             {
                 try
                 {
-                    if (bms.Bmus[i].IsOnline && !bms.Bmus[i].IsLogin)
+                    if (bms.Bmus[nDeviceIndex].IsOnline && !bms.Bmus[nDeviceIndex].IsLogin)
                     {
-                        setcmd = "login " + (i + 1).ToString() + " debug";
+                        setcmd = "login " + (nDeviceIndex + 1).ToString() + " debug";
                         m_ralnovexCommand.Send(setcmd, RalnovexSerialPort.ResponsePattern.Regular, 5, 1);
                         if (m_ralnovexCommand.Response.Contains("_debug"))
                         {
-                            bms.Bmus[i].IsLogin = true;
+                            bms.Bmus[nDeviceIndex].IsLogin = true;
                         }
                     }
                 }
@@ -3045,14 +3045,14 @@ namespace Ralnovex.Battery
 
             try
             {
-                 m_ralnovexCommand.Send(sti.StrCommand + index.ToString(), RalnovexSerialPort.ResponsePattern.History, sti.nTime);
+                 m_ralnovexCommand.Send(sti.StrCommand + nDatalistStartIndex.ToString(), RalnovexSerialPort.ResponsePattern.History, sti.nTime);
                  ds_user_data.SaveTextData(m_ralnovexCommand.Response, HistoryGetInfo.UserDefDataPath);
 
                 do
                 {
 
 
-                    i++;
+                    nRetrievedPages++;
                     sti.IsFinished = true;
 
                     RoutineProgressBar(Progress.SubItemFinished);
@@ -3078,7 +3078,7 @@ namespace Ralnovex.Battery
         void GetDetailedHisData(RalnovexMessage msg, String cmd, Int32 total)
         {
             Int32 nCurrentBlockCount = 0;
-            Regex rg = new Regex("Press \\[Enter\\] to be continued,other key to exit");
+            Regex rgContinue = new Regex("Press \\[Enter\\] to be continued,other key to exit");
             Regex rgEof = new Regex(@"ralnovex_debug>");
 
             try
@@ -3115,7 +3115,7 @@ namespace Ralnovex.Battery
                     }
 
 
-                } while (rg.Match(m_ralnovexCommand.Response).Success);
+                } while (rgContinue.Match(m_ralnovexCommand.Response).Success);
 
             }
             catch (Exception e)
@@ -3486,7 +3486,7 @@ namespace Ralnovex.Battery
 
 
             // transfer .bin content to xmodem frme mode
-            xd = new XModemData();
+            _xmodemData = new XModemData();
 
             String strDevName = String.Empty;
 
@@ -3524,7 +3524,7 @@ namespace Ralnovex.Battery
             }
              String strErrorInfo = String.Empty;
 
-            if (!xd.Fill(strUpdateBinFilePath, strBoardName, strDevName, ref strErrorInfo))
+            if (!_xmodemData.Fill(strUpdateBinFilePath, strBoardName, strDevName, ref strErrorInfo))
             {
                 UpdateInfo.UpdateErrorInfo = strErrorInfo;
                 msg.DoProcessOvertime(UpdateInfo.UpdateStep.Fail, msg);
@@ -3540,7 +3540,7 @@ namespace Ralnovex.Battery
              */
 
 
-            Int32 nCount = xd.Xmodem.Count();
+            Int32 nCount = _xmodemData.Xmodem.Count();
 
             UpdateInfo.pktNum = nCount;
 
@@ -3608,7 +3608,7 @@ namespace Ralnovex.Battery
 
 
             // transfer .bin content to xmodem frme mode
-            xd = new XModemData();
+            _xmodemData = new XModemData();
 
             m_ralnovexCommand.Send("info", RalnovexSerialPort.ResponsePattern.Regular,
                 bms.CurrScaningBmu.RegoutDeviceInfo, 5, 3);
@@ -3651,7 +3651,7 @@ namespace Ralnovex.Battery
 
             String strErrorInfo = String.Empty;
 
-            if (!xd.Fill(strUpdateBinFilePath, strBoardName, strDevName, ref strErrorInfo))
+            if (!_xmodemData.Fill(strUpdateBinFilePath, strBoardName, strDevName, ref strErrorInfo))
             {
                 UpdateInfo.UpdateErrorInfo = strErrorInfo;
                 msg.DoProcessOvertime(UpdateInfo.UpdateStep.Fail, msg);
@@ -3665,7 +3665,7 @@ namespace Ralnovex.Battery
             /*
              * package count of the firmware
              */
-            Int32 nCount = xd.Xmodem.Count();
+            Int32 nCount = _xmodemData.Xmodem.Count();
             msg.DoReportProgress(msg, 0);
             
             System.Threading.Thread.Sleep(1000);
@@ -3688,13 +3688,13 @@ namespace Ralnovex.Battery
         /// not same as device, bms contains private protocol
         /// do with the Xmodem data content, send the data content to the BMS
         /// </summary>
-        /// <param name="n"></param>
+        /// <param name="nPacketCount"></param>
         /// <returns></returns>
-        private UpdateInfo.BinTransFlag TransBinFile(RalnovexMessage msg, Int32 n)
+        private UpdateInfo.BinTransFlag TransBinFile(RalnovexMessage msg, Int32 nPacketCount)
         {
             UpdateInfo.PackageTransFlag packageFlag = UpdateInfo.PackageTransFlag.ACK;
 
-            for (int i = 0; i < n; i++)
+            for (int i = 0; i < nPacketCount; i++)
             {
                 if (i == 1)        // update indicator
                 {
@@ -3703,9 +3703,9 @@ namespace Ralnovex.Battery
             
 
                 // get frame
-                byte[] frame = xd.Xmodem[i].Frame;
+                byte[] frame = _xmodemData.Xmodem[i].Frame;
 
-                progress = (((i + 1) * 70) / n);
+                progress = (((i + 1) * 70) / nPacketCount);
 
                 System.Threading.Thread.Sleep(10);
 
@@ -3745,22 +3745,22 @@ namespace Ralnovex.Battery
 
 
                  {
-                     UpdateInfo.PackageTransFlag temp_packageFlag = UpdateInfo.PackageTransFlag.NAK;
+                     UpdateInfo.PackageTransFlag resendFlag = UpdateInfo.PackageTransFlag.NAK;
                      do
                      {
-                         temp_packageFlag = SendPackage(msg, frame, UpdateInfo.WaitPacketTimeout);
+                         resendFlag = SendPackage(msg, frame, UpdateInfo.WaitPacketTimeout);
                          
-                         if (temp_packageFlag == UpdateInfo.PackageTransFlag.UpdateAgain)
+                         if (resendFlag == UpdateInfo.PackageTransFlag.UpdateAgain)
                          {
                              msg.DoProcessOvertime(UpdateInfo.UpdateStep.ErrorRetry, msg);
                              return UpdateInfo.BinTransFlag.Unknown;
                          }
-                         if (temp_packageFlag == UpdateInfo.PackageTransFlag.BackSystem)
+                         if (resendFlag == UpdateInfo.PackageTransFlag.BackSystem)
                          {
                              msg.DoProcessOvertime(UpdateInfo.UpdateStep.BacktoSystem, msg);
                              return UpdateInfo.BinTransFlag.Unknown;
                          }
-                         if (temp_packageFlag == UpdateInfo.PackageTransFlag.PortError)
+                         if (resendFlag == UpdateInfo.PackageTransFlag.PortError)
                          {
                              msg.DoProcessOvertime(UpdateInfo.UpdateStep.Fail, msg);
                              return UpdateInfo.BinTransFlag.Unknown;
@@ -3783,11 +3783,11 @@ namespace Ralnovex.Battery
                             
                              msg.DoProcessOvertime(UpdateInfo.UpdateStep.ReSend, msg);
                          }
-                     } while (temp_packageFlag != UpdateInfo.PackageTransFlag.ACK);
+                     } while (resendFlag != UpdateInfo.PackageTransFlag.ACK);
                  }
 
               
-            }//for (int i = 0; i < n; i++)
+            }//for (int i = 0; i < nPacketCount; i++)
             // send eot
             try
             {
