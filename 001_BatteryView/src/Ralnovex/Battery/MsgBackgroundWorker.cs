@@ -2191,7 +2191,7 @@ namespace Ralnovex.Battery
          /*
           * save data to excel,device information: then dell data
           * the queue is empty: save device information
-          * while the queue is not empty: and _saverunenning flag is true:save data in to excel; else return
+          * while the queue is not empty: and the console is connected:save data in to excel; else return
         */ 
         void SaveDataWork(Object state)
         {
@@ -3174,7 +3174,7 @@ namespace Ralnovex.Battery
         }
 
         /// <summary>
-        /// test for history item
+        /// get one block of history data (15 items)
         /// </summary>
         /// <param name="msg"></param>
         void OnGetHistoryData(RalnovexMessage msg)
@@ -3361,7 +3361,7 @@ namespace Ralnovex.Battery
 
         #region Get History Data Number
         /// <summary>
-        /// get history data
+        /// get the total count of the unit's history data items
         /// </summary>
         /// <param name="msg"></param>
         void OnGetHistoryTotalCount(RalnovexMessage msg)
@@ -3722,11 +3722,8 @@ namespace Ralnovex.Battery
 
                 #region satistic
 
-                var str_reponse = m_ralnovexCommand.Response;
-                var str_residue = m_ralnovexCommand.Residue;
-
-                _debugout(str_reponse);
-                _debugout(str_residue);
+                _debugout(m_ralnovexCommand.Response);
+                _debugout(m_ralnovexCommand.Residue);
 
                 #endregion
 
