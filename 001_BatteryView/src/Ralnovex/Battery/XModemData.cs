@@ -52,13 +52,13 @@ namespace Ralnovex.Battery
                 }
                 return false;
             }
-            for (int offset = 0, n = 1; offset < content.Length; offset += BlockSize, n++)
+            for (int offset = 0, packetNumber = 1; offset < content.Length; offset += BlockSize, packetNumber++)
             {
                 byte[] data = Enumerable.Repeat(PadByte, BlockSize).ToArray();
                 Array.Copy(content, offset, data, 0, Math.Min(BlockSize, content.Length - offset));
                 XmodemFrame frame = new XmodemFrame();
-                frame._pktNum = (byte)n;
-                frame._pktNumCp = (byte)(255 - (byte)n);
+                frame._pktNum = (byte)packetNumber;
+                frame._pktNumCp = (byte)(255 - (byte)packetNumber);
                 frame._pktData = data;
                 frame.chksum = (byte)data.Sum(b => b);
                 _xmodem.Add(frame);

@@ -15,8 +15,7 @@ namespace Ralnovex.Battery
         {
             get
             {
-                var buf = new[] { _soh }.Concat(new[] { _pktNum }).Concat(new[] { _pktNumCp }).Concat(_pktData).Concat(_pktData.Length == 128 ? new byte[] { chksum } : crc16).ToArray();
-                return buf;
+                return new[] { _soh }.Concat(new[] { _pktNum }).Concat(new[] { _pktNumCp }).Concat(_pktData).Concat(_pktData.Length == 128 ? new byte[] { chksum } : crc16).ToArray();
             }
         }
     }
