@@ -147,8 +147,8 @@ namespace BatteryView.ChildWindow
             }
             while (dataGridView1.Rows.Count < rowCount)
             {
-                int n = dataGridView1.Rows.Add();
-                dataGridView1.Rows[n].Cells[index_col].Value = n.ToString();
+                int newRow = dataGridView1.Rows.Add();
+                dataGridView1.Rows[newRow].Cells[index_col].Value = newRow.ToString();
             }
         }
 

@@ -142,8 +142,8 @@ namespace BatteryView.ChildWindow
             dataGridView2.Rows.Clear();
             foreach (DataFieldInfo cellField in HistoryGetInfo.ListHisDataItemCellInfo)
             {
-                int n = dataGridView2.Columns.Add("cell" + dataGridView2.Columns.Count.ToString(), "");
-                dataGridView2.Columns[n].SortMode = DataGridViewColumnSortMode.NotSortable;
+                int colIndex = dataGridView2.Columns.Add("cell" + dataGridView2.Columns.Count.ToString(), "");
+                dataGridView2.Columns[colIndex].SortMode = DataGridViewColumnSortMode.NotSortable;
             }
             splitContainer1.Panel2Collapsed = HistoryGetInfo.ListHisDataItemCellInfo.Count == 0;
 
@@ -325,8 +325,8 @@ namespace BatteryView.ChildWindow
             List<object[]> cells = new List<object[]>();
             foreach (object cellRow in HistoryGetInfo.ListHisDataCellsInfo)
             {
-                object[] arr = cellRow as object[];
-                if (arr != null && arr.Length > 0) cells.Add((object[])arr.Clone());
+                object[] cellValues = cellRow as object[];
+                if (cellValues != null && cellValues.Length > 0) cells.Add((object[])cellValues.Clone());
             }
             m_listItemCells.Add(cells);
 
