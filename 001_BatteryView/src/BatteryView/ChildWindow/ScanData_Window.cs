@@ -98,7 +98,7 @@ namespace BatteryView.ChildWindow
             if (m_bms.RealParallel == true)
             {
                 dataGridView1.DataSource = arrPwrsTable[e.nNodeIndex];
-                nModuleIndex = Convert.ToInt32(e.nNodeIndex);
+                nModuleIndex = e.nNodeIndex;
                 for (int i = 0; i < dataGridView1.Rows.Count; i++)
                 {
                     if (i % 2 == 0)
@@ -127,15 +127,15 @@ namespace BatteryView.ChildWindow
 
                             DataRow newRow = arrPwrsTable[i].NewRow();
 
-                            object objArray = PwrCellInfo.ArrPwrsDisplayData[i];
-                            if (objArray != null)
+                            object unitData = PwrCellInfo.ArrPwrsDisplayData[i];
+                            if (unitData != null)
                             {
-                                object[] joinObjArray = ((List<object>)objArray).ToArray();
-                                if (joinObjArray != null)
+                                object[] rowValues = ((List<object>)unitData).ToArray();
+                                if (rowValues != null)
                                 {
                                     // ItemArray fills columns in order and must not hold more
                                     // values than the table has columns.
-                                    newRow.ItemArray = joinObjArray;
+                                    newRow.ItemArray = rowValues;
                                 }
                             }
                             arrPwrsTable[i].Rows.Add(newRow);
@@ -158,20 +158,20 @@ namespace BatteryView.ChildWindow
         {
             // Index of the newest row; on an empty grid this is -1, setting the scroll index fails
             // and the catch ignores it.
-            int rowCnt = dataGridView1.Rows.Count - 1;
+            int lastRow = dataGridView1.Rows.Count - 1;
             try
             {
-                dataGridView1.FirstDisplayedScrollingRowIndex = rowCnt;
+                dataGridView1.FirstDisplayedScrollingRowIndex = lastRow;
             }
             catch
             {
 
             }
-            // Shades even-indexed rows to match the node-select handler: with 5 rows rowCnt is 4
+            // Shades even-indexed rows to match the node-select handler: with 5 rows lastRow is 4
             // and that row turns light green, while -1 is skipped because -1 % 2 is -1.
-            if (rowCnt % 2 == 0)
+            if (lastRow % 2 == 0)
             {
-                dataGridView1.Rows[rowCnt].DefaultCellStyle.BackColor = Color.LightGreen;
+                dataGridView1.Rows[lastRow].DefaultCellStyle.BackColor = Color.LightGreen;
             }
             dataGridView1.Refresh();
 
@@ -196,7 +196,7 @@ namespace BatteryView.ChildWindow
         /// Rebuilds the column layout; the bParallel argument picks the mode, and the per-unit
         /// table count comes from m_bms.MaxUnit.
         /// </summary>
-        public void InitialTables(bool bParallel, int n, BatManageSystem bms)
+        public void InitialTables(bool bParallel, int maxUnits, BatManageSystem bms)
         {
             dataGridView1.DataSource = null;
             listShowedDataFieldInfo.Clear();
