@@ -417,14 +417,14 @@ namespace BatteryView.ChildWindow
             {
 
                 string key = indicator.Key;
-                int i = -1, j = -1;
+                int fieldIndex = -1, categoryIndex = -1;
                 switch (indicator.DataSource)
                 {
                     case DataSource.getpwr:
-                        i = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(field => field.Key == key);
-                        if (-1 != i)
+                        fieldIndex = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(field => field.Key == key);
+                        if (-1 != fieldIndex)
                         {
-                            indicator.Index = i;
+                            indicator.Index = fieldIndex;
                         }
                         else
                         {
@@ -438,15 +438,15 @@ namespace BatteryView.ChildWindow
                         // key within that category's field list. With a category at position 1 and
                         // a key at position 3, CommandCategoryIndex becomes 1 and Index 3; a
                         // missing category sets both to -1.
-                        j = PwrCellInfo.CommandDataFieldListInfoList.FindIndex(cmdField => cmdField.Category == indicator.CommandCategory);
-                        if (-1 != j)
+                        categoryIndex = PwrCellInfo.CommandDataFieldListInfoList.FindIndex(cmdField => cmdField.Category == indicator.CommandCategory);
+                        if (-1 != categoryIndex)
                         {
-                            indicator.CommandCategoryIndex = j;
-                            CommandDataFieldListInfo cmdFieldListInfo = PwrCellInfo.CommandDataFieldListInfoList[j];
-                            i = cmdFieldListInfo.DataFieldInfoList.FindIndex(field => field.Key == key);
-                            if (-1 != i)
+                            indicator.CommandCategoryIndex = categoryIndex;
+                            CommandDataFieldListInfo cmdFieldListInfo = PwrCellInfo.CommandDataFieldListInfoList[categoryIndex];
+                            fieldIndex = cmdFieldListInfo.DataFieldInfoList.FindIndex(field => field.Key == key);
+                            if (-1 != fieldIndex)
                             {
-                                indicator.Index = i;
+                                indicator.Index = fieldIndex;
                             }
                             else
                             {
@@ -460,10 +460,10 @@ namespace BatteryView.ChildWindow
                         }
                         break;
                     case DataSource.pwrs:
-                        i = PwrCellInfo.ListConfigedPwrDataFieldInfo.FindIndex(field => field.Key == key);
-                        if (-1 != i)
+                        fieldIndex = PwrCellInfo.ListConfigedPwrDataFieldInfo.FindIndex(field => field.Key == key);
+                        if (-1 != fieldIndex)
                         {
-                            indicator.Index = i;
+                            indicator.Index = fieldIndex;
                         }
                         else
                         {
@@ -483,20 +483,20 @@ namespace BatteryView.ChildWindow
         /// sets only CommandCategoryIndex to -1 and leaves Index as it was. A pwrs key that is not
         /// found throws instead of storing -1.
         /// </summary>
-        private void InitializeIndicatorValueIndex(List<DynStatusShow> listGeneralIndtrs)
+        private void InitializeIndicatorValueIndex(List<DynStatusShow> listSysStatIndtrs)
         {
-            foreach (MainWinShowInfo indicator in listGeneralIndtrs)
+            foreach (MainWinShowInfo indicator in listSysStatIndtrs)
             {
 
                 string key = indicator.Key;
-                int i = -1, j = -1;
+                int fieldIndex = -1, categoryIndex = -1;
                 switch (indicator.DataSource)
                 {
                     case DataSource.getpwr:
-                        i = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(field => field.Key == key);
-                        if (-1 != i)
+                        fieldIndex = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(field => field.Key == key);
+                        if (-1 != fieldIndex)
                         {
-                            indicator.Index = i;
+                            indicator.Index = fieldIndex;
                         }
                         else
                         {
@@ -506,15 +506,15 @@ namespace BatteryView.ChildWindow
                     case DataSource.celldata:
                         break;
                     case DataSource.extendcmd:
-                        j = PwrCellInfo.CommandDataFieldListInfoList.FindIndex(cmdField => cmdField.Category == indicator.CommandCategory);
-                        if (-1 != j)
+                        categoryIndex = PwrCellInfo.CommandDataFieldListInfoList.FindIndex(cmdField => cmdField.Category == indicator.CommandCategory);
+                        if (-1 != categoryIndex)
                         {
-                            indicator.CommandCategoryIndex = j;
-                            CommandDataFieldListInfo cmdFieldListInfo = PwrCellInfo.CommandDataFieldListInfoList[j];
-                            i = cmdFieldListInfo.DataFieldInfoList.FindIndex(field => field.Key == key);
-                            if (-1 != i)
+                            indicator.CommandCategoryIndex = categoryIndex;
+                            CommandDataFieldListInfo cmdFieldListInfo = PwrCellInfo.CommandDataFieldListInfoList[categoryIndex];
+                            fieldIndex = cmdFieldListInfo.DataFieldInfoList.FindIndex(field => field.Key == key);
+                            if (-1 != fieldIndex)
                             {
-                                indicator.Index = i;
+                                indicator.Index = fieldIndex;
                             }
                             else
                             {
@@ -527,10 +527,10 @@ namespace BatteryView.ChildWindow
                         }
                         break;
                     case DataSource.pwrs:
-                        i = PwrCellInfo.ListConfigedPwrDataFieldInfo.FindIndex(field => field.Key == key);
-                        if (-1 != i)
+                        fieldIndex = PwrCellInfo.ListConfigedPwrDataFieldInfo.FindIndex(field => field.Key == key);
+                        if (-1 != fieldIndex)
                         {
-                            indicator.Index = i;
+                            indicator.Index = fieldIndex;
                         }
                         else
                         {
@@ -752,10 +752,10 @@ namespace BatteryView.ChildWindow
                     else
                     {
                         string key = mainWinShowInfo.Key;
-                        int i = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(dfi => dfi.Key == key);
-                        if (i != -1)
+                        int fieldIndex = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(dfi => dfi.Key == key);
+                        if (fieldIndex != -1)
                         {
-                            mainWinShowInfo.Index = i;
+                            mainWinShowInfo.Index = fieldIndex;
                         }
                         else
                         {
@@ -773,10 +773,10 @@ namespace BatteryView.ChildWindow
                     if (mainWinShowInfo.OnlyForSingle)
                     {
                         string key = mainWinShowInfo.Key;
-                        int i = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(dfi => dfi.Key == key);
-                        if (i != -1)
+                        int fieldIndex = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.FindIndex(dfi => dfi.Key == key);
+                        if (fieldIndex != -1)
                         {
-                            mainWinShowInfo.Index = i;
+                            mainWinShowInfo.Index = fieldIndex;
                         }
                         else
                         {
@@ -787,10 +787,10 @@ namespace BatteryView.ChildWindow
                     else
                     {
                         string key = mainWinShowInfo.Key;
-                        int i = PwrCellInfo.ListRegedPwrsDataFieldInfo.FindIndex(dfi => dfi.Key == key);
-                        if (i != -1)
+                        int fieldIndex = PwrCellInfo.ListRegedPwrsDataFieldInfo.FindIndex(dfi => dfi.Key == key);
+                        if (fieldIndex != -1)
                         {
-                            mainWinShowInfo.Index = i;
+                            mainWinShowInfo.Index = fieldIndex;
                         }
                         else
                         {
@@ -810,12 +810,12 @@ namespace BatteryView.ChildWindow
         private void SetIndicatorStyle(TableLayoutPanel panel)
         {
             Set_ProtAlmTableLayoutPanelStyle(panel, m_listSysStatIndtrs.Count + 2);
-            Font rsfont = new Font("宋体", 12, FontStyle.Bold | FontStyle.Italic); ContentAlignment rsalice = ContentAlignment.MiddleCenter;
+            Font rsfont = new Font("宋体", 12, FontStyle.Bold | FontStyle.Italic); ContentAlignment rsAlign = ContentAlignment.MiddleCenter;
             for (int i = 0; i < m_listSysStatIndtrs.Count; i++)
             {
                 DynStatusShow sStatInd = m_listSysStatIndtrs[i];
                 sStatInd.LblGrd.Name = (i + m_listSysStatIndtrs.Count).ToString();
-                SetGradientStyle(sStatInd.LblGrd, sStatInd.LblGrd.Name, "", rsfont, rsalice, 
+                SetGradientStyle(sStatInd.LblGrd, sStatInd.LblGrd.Name, "", rsfont, rsAlign, 
                     60, 180, Color.Gray, Color.Gray);
             }
         }
@@ -829,10 +829,10 @@ namespace BatteryView.ChildWindow
         {
             SetTableLayoutPanelStyle(panel, listIndicators.Count * 2);
             Font labelFont = new Font("宋体", 10, FontStyle.Regular); 
-            ContentAlignment alice1 = ContentAlignment.MiddleCenter;
+            ContentAlignment labelAlign = ContentAlignment.MiddleCenter;
 
             Font gFont = new Font("宋体", 12, FontStyle.Bold | FontStyle.Italic); 
-            ContentAlignment gAlice = ContentAlignment.MiddleCenter;
+            ContentAlignment gAlign = ContentAlignment.MiddleCenter;
 
             panel.Controls.Clear();
 
@@ -843,7 +843,7 @@ namespace BatteryView.ChildWindow
                 {
                     // The Fill docking set here is replaced by TableLayoutPanel_Add_Control, so
                     // the label keeps its 45×150 size anchored bottom-left in its cell.
-                    SetLabelStyle(indicator.LabelIndtr, indicator.LabelIndtr.Name, indicator.PossibleLableText, labelFont, alice1, nIndicatorHeight, nIndicatorWidth);
+                    SetLabelStyle(indicator.LabelIndtr, indicator.LabelIndtr.Name, indicator.PossibleLableText, labelFont, labelAlign, nIndicatorHeight, nIndicatorWidth);
 
                     TableLayoutPanel_Add_Control(panel, indicator.LabelIndtr);
 
@@ -854,7 +854,7 @@ namespace BatteryView.ChildWindow
                     indicator.LblGrd.Name = i.ToString();
                     // Shows "0.000" on a green gradient until the first successful scan calls
                     // ShowVal.
-                    SetGradientStyle(indicator.LblGrd, indicator.LblGrd.Name, "0.000", gFont, gAlice, 
+                    SetGradientStyle(indicator.LblGrd, indicator.LblGrd.Name, "0.000", gFont, gAlign, 
                         nIndicatorHeight, nIndicatorWidth, Color.LightGreen, Color.Green);
                     TableLayoutPanel_Add_Control(panel, indicator.LblGrd);
                 }
