@@ -12,7 +12,7 @@ namespace BatteryView.ChildWindow
     {
         #region   " Fields "
 
-        private string str = string.Empty;
+        private string m_strInput = string.Empty;
        
         private BatManageSystem m_bms = null;
         private RalnovexMessage msg = null;
@@ -55,8 +55,8 @@ namespace BatteryView.ChildWindow
                 MultiLanguages.GetItemName("user_input"),                          // 输出信息
                 new RalnovexMessage.MsgProcessComplete(ConsoleFinish),                           // 完成处理
                 new delegateResponseOutput(GetConsoleOutput),                            // 输出响应
-                (RalnovexMessage.ReportProgress)null,                                     // 报告进度
-                (RalnovexMessage.MsgProcessOvertime)null);                                // 超时处理
+                null,                                     // 报告进度
+                null);                                // 超时处理
         }
         #endregion
 
@@ -95,14 +95,13 @@ namespace BatteryView.ChildWindow
         {
             if (e.KeyChar != '\b') // 如果是退格键，退格不叠加
             {
-                str += e.KeyChar.ToString();
+                m_strInput += e.KeyChar.ToString();
             }
             else   // 退格控制
             {
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(m_strInput))
                 {
-                    int m = str.Length;
-                    str = str.Remove(m - 1, 1);
+                    m_strInput = m_strInput.Remove(m_strInput.Length - 1, 1);
                 }
             }
 
@@ -111,23 +110,23 @@ namespace BatteryView.ChildWindow
                 if (!(ConnectState.ConsoleConnected == this.m_bms.ConnectState))
                 {
                     MessageBox.Show(MultiLanguages.GetItemName("disconnect"), "information", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
-                    str = string.Empty;  //  清空缓存
+                    m_strInput = string.Empty;  //  清空缓存
                     return;
                 }
-                m_bms.strCommand = str.Trim(new char[]{' ', '\r', '\n'});
+                m_bms.strCommand = m_strInput.Trim(new char[]{' ', '\r', '\n'});
 
                 if (!m_bkgWorker.SendMessage(msg, false))
                 {
                     MessageBox.Show(MultiLanguages.GetItemName("busy"), "information", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk);
                 }
-                str = string.Empty;  //  清空缓存  
+                m_strInput = string.Empty;  //  清空缓存  
                 
             }
             else
             {
-                if (e.KeyChar == '\b' && str.Length > 1)  // 退格处理
+                if (e.KeyChar == '\b' && m_strInput.Length > 1)  // 退格处理
                 {
-                    str.Remove(str.Length - 1, 1);
+                    m_strInput.Remove(m_strInput.Length - 1, 1);
                     return;
                 }
             }      
