@@ -119,28 +119,28 @@ namespace BatteryView.ChildWindow
         {
             // The node index is used directly as the module index, so it must be below the length
             // given to InitialLines. This handler also relies on the parallel arrays existing.
-            int n = e.nNodeIndex;
-            nLineIndex = n;
+            int moduleIndex = e.nNodeIndex;
+            nLineIndex = moduleIndex;
 
             // Clear the curve list
             zedGraphControl1.GraphPane.CurveList.Clear(); 
 
             // Set the title of graph
-            zedGraphControl1.GraphPane.Title.Text = m_rm.GetString("module")+ (n+1).ToString()+m_rm.GetString("curve");
+            zedGraphControl1.GraphPane.Title.Text = m_rm.GetString("module")+ (moduleIndex+1).ToString()+m_rm.GetString("curve");
             // Add voltage and current lines to the corresponding index
-            ArrVoltLineItem[n] = zedGraphControl1.GraphPane.AddCurve(m_rm.GetString("volt"), ArrVoltList[n], System.Drawing.Color.Blue, SymbolType.Diamond);
+            ArrVoltLineItem[moduleIndex] = zedGraphControl1.GraphPane.AddCurve(m_rm.GetString("volt"), ArrVoltList[moduleIndex], System.Drawing.Color.Blue, SymbolType.Diamond);
             // Volt is always added before curr here and in every other place that builds curves,
             // which UpdateUILanguage depends on when it relabels CurveList[0] and CurveList[1].
-            ArrCurrLineItem[n] = zedGraphControl1.GraphPane.AddCurve(m_rm.GetString("curr"), ArrCurrList[n], System.Drawing.Color.Red, SymbolType.Circle);
+            ArrCurrLineItem[moduleIndex] = zedGraphControl1.GraphPane.AddCurve(m_rm.GetString("curr"), ArrCurrList[moduleIndex], System.Drawing.Color.Red, SymbolType.Circle);
 
             // Set the width of the curves
-            ArrVoltLineItem[n].Line.Width = 2.5F;
-            // The history already gathered for module n appears at once, because the new curves
+            ArrVoltLineItem[moduleIndex].Line.Width = 2.5F;
+            // The history already gathered for the selected module appears at once, because the new curves
             // wrap the same lists that the scan handler has been filling.
-            ArrCurrLineItem[n].Line.Width = 2.5F;
+            ArrCurrLineItem[moduleIndex].Line.Width = 2.5F;
 
             // Current used to be left axis while volt used to be right axis,swap it!
-            ArrCurrLineItem[n].IsY2Axis = true;  
+            ArrCurrLineItem[moduleIndex].IsY2Axis = true;  
 
             // Recomputes the automatic X range for the newly bound data. The Y ranges stay fixed
             // because their auto flags were turned off in CreateModuleDataGraph.
@@ -152,28 +152,28 @@ namespace BatteryView.ChildWindow
         /// Create a curve list instance per module index(for parallel mode).
         /// Create a curve list instance only for single module(for hybrid mode).
         /// </summary>
-        /// <param name="n">Count of the total modules(for parallel mode)</param>
+        /// <param name="nModules">Count of the total modules(for parallel mode)</param>
         /// <param name="bParallel">True:Parallel mode;Flase:Hybrid mode</param>
-        public void InitialLines(int n,bool bParallel)
+        public void InitialLines(int nModules,bool bParallel)
         {
             // This argument decides which structures get built. It does not set the field used by
             // the scan handler, so callers must also set Parallel.
             if (bParallel)
             {
-                // n must be at least bms.MaxUnit, because the scan handler writes to index i for
+                // nModules must be at least bms.MaxUnit, because the scan handler writes to index i for
                 // every unit up to MaxUnit minus one.
-                ArrVoltList = new PointPairList[n];
-                ArrCurrList = new PointPairList[n];
-                ArrVoltLineItem = new LineItem[n];
-                ArrCurrLineItem = new LineItem[n];
+                ArrVoltList = new PointPairList[nModules];
+                ArrCurrList = new PointPairList[nModules];
+                ArrVoltLineItem = new LineItem[nModules];
+                ArrCurrLineItem = new LineItem[nModules];
 
-                for (int i = 0; i < n; i++)
+                for (int i = 0; i < nModules; i++)
                 {
                     ArrVoltList[i] = new PointPairList();
                     ArrCurrList[i] = new PointPairList();
 
                     // Each pass clears the pane, so after the loop only the curves of the last
-                    // module remain attached. For n = 4, the pane shows module index 3 until a
+                    // module remain attached. For nModules = 4, the pane shows module index 3 until a
                     // node is selected or DefaultLine runs.
                     zedGraphControl1.GraphPane.CurveList.Clear();
                     zedGraphControl1.GraphPane.CurveList.Clear();
