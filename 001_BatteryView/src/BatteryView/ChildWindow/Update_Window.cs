@@ -137,8 +137,8 @@ namespace BatteryView.ChildWindow
             UpdateInfo.WillClrEEprom = chk_ClearEEprom.Enabled && chk_ClearEEprom.Checked;
             UpdateInfo.UpdateErrorInfo = string.Empty;
 
-            MsgFlag flag = isRetry ? MsgFlag.ReUpdateVersion : MsgFlag.UpdateVersion;
-            if (!m_bkgWorker.SendMessage(m_msg.CreateMessage(flag, m_bms, btn_Update.Text), false))
+            MsgFlag updateFlag = isRetry ? MsgFlag.ReUpdateVersion : MsgFlag.UpdateVersion;
+            if (!m_bkgWorker.SendMessage(m_msg.CreateMessage(updateFlag, m_bms, btn_Update.Text), false))
             {
                 MessageBox.Show(MultiLanguages.GetItemName("busy"), MultiLanguages.GetItemName("information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
