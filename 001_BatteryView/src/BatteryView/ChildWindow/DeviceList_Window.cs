@@ -138,7 +138,7 @@ namespace BatteryView.ChildWindow
         #region   " Tree building "
 
         /// <summary>
-        /// 连接前重建设备树：并联时nMaxUnits个模组节点，否则一个；所有模组离线
+        /// 连接前重建设备树：并联时maxUnits个模组节点，否则一个；所有模组离线
         /// </summary>
         public void InitialTreeView(int maxUnits, bool isParallel)
         {

@@ -182,7 +182,7 @@ namespace BatteryView.ChildWindow
             zgc.BorderStyle = BorderStyle.Fixed3D;
             #endregion
 
-            // Volt is added before curr; UpdateUILanguage relies on that order.
+            // Volt is added before curr.
             VoltLineItem = zgc.GraphPane.AddCurve("", VoltList, Color.Blue, SymbolType.Diamond);
             CurrLineItem = zgc.GraphPane.AddCurve("", CurrList, Color.Red, SymbolType.Circle);
             VoltLineItem.Line.Width = 2.5F;
