@@ -105,7 +105,7 @@ namespace Ralnovex.Battery
                 { 4,  EventSource.ModuleTemperature },
             };
 
-            string[,] sendsor = new string[,]
+            string[,] sensor = new string[,]
             {
                 {"0"  ,"Normal"},
                 {"1"  ,"Input reverse"},
@@ -152,9 +152,9 @@ namespace Ralnovex.Battery
                 _batDictEventSource.Add((int)source[i, 0], (EventSource)source[i, 1]);
             }
 
-            for (int i = 0; i < sendsor.GetLength(0); i++)
+            for (int i = 0; i < sensor.GetLength(0); i++)
             {
-                _batDictEventSensor.Add(sendsor[i, 0], sendsor[i, 1]);
+                _batDictEventSensor.Add(sensor[i, 0], sensor[i, 1]);
             }
 
             for (int i = 0; i < chsSource.GetLength(0); i++)
@@ -183,8 +183,8 @@ namespace Ralnovex.Battery
 
         static public int GetEventLevel(string str)
         {
-            int evel = 0;
-            return _batDictEventLevel.TryGetValue(str, out evel) ? evel : -1;
+            int level = 0;
+            return _batDictEventLevel.TryGetValue(str, out level) ? level : -1;
         }
 
         static public EventSource GetMdlEventSource(int n)

@@ -165,7 +165,7 @@ namespace Ralnovex.Battery
             MatchCollection pwrDatas = rgx.Matches(strInfo);//strInfo is the buffer
             PwrCellInfo.ResetPwrsDataArr();//
             this._scanIndex++;
-            int _tmpIndex = -1;
+            int pwrAddr = -1;
             PwrCellInfo.TotalCurr = 0;
             PwrCellInfo.AvgVolt = 0;
             double totalVlot = 0;
@@ -182,7 +182,7 @@ namespace Ralnovex.Battery
                     int nRgxMatchIndex = 0;//ensure the position
                     string strPwrData = pwrDatas[i].Value;//retrieve different unit datas
                     string strTmpVal = string.Empty;
-                    _tmpIndex = -1;//no address read for this unit yet
+                    pwrAddr = -1;//no address read for this unit yet
 
                     for (int j = 0; j < configedPwrItemsCount; j++)//read all units
                     {
@@ -220,16 +220,16 @@ namespace Ralnovex.Battery
                                     nRgxMatchIndex = itemMatch.Index + itemMatch.Length;
                                     if (dataField.Type == typeof(double) || dataField.Type == typeof(int))
                                     {
-                                        double tmpVal = 0;
-                                        double val = dataField.Accuracy;
+                                        double numVal = 0;
+                                        double accuracy = dataField.Accuracy;
 
-                                        if (double.TryParse(itemMatch.Value, out tmpVal))
+                                        if (double.TryParse(itemMatch.Value, out numVal))
                                         {
-                                            if (val != 1)
+                                            if (accuracy != 1)
                                             {
-                                                tmpVal /= val;
+                                                numVal /= accuracy;
                                             }
-                                            dataField.Value = tmpVal;
+                                            dataField.Value = numVal;
                                         }
                                         else//if the value read from the buffer equals '-'
                                         {
@@ -242,29 +242,29 @@ namespace Ralnovex.Battery
                                     }
                                     if (dataField.DataFieldType == DataType.ADDRINDEX)
                                     {
-                                        _tmpIndex = "--".Equals(dataField.Value) ? -1 : Convert.ToInt32(dataField.Value);//the address of pwrs
-                                        if (_tmpIndex >= 1 && _tmpIndex <= this._nMaxUnit)
+                                        pwrAddr = "--".Equals(dataField.Value) ? -1 : Convert.ToInt32(dataField.Value);//the address of pwrs
+                                        if (pwrAddr >= 1 && pwrAddr <= this._nMaxUnit)
                                         {
-                                            arrPwrsIndex[_tmpIndex - 1] = dataField.Value;
+                                            arrPwrsIndex[pwrAddr - 1] = dataField.Value;
                                         }
                                         else
                                         {
                                             BatteryView.Utilities.AppLogUtilites.LogUtilities.SaveLog(null, null, null, null,"In function RegoutPwrsData, the buffer is:"+strInfo+"\r\n the powerindex is out range");
-                                            _tmpIndex = -1;//the unit is not stored
+                                            pwrAddr = -1;//the unit is not stored
                                         }
                                     }
                                     if (dataField.DataFieldType == DataType.VOLT && !"--".Equals(dataField.Value))
                                     {
                                         double volt = Convert.ToDouble(dataField.Value);
-                                        if (_tmpIndex != -1)
-                                            PwrCellInfo.PwrsVolt[_tmpIndex - 1] = volt;
+                                        if (pwrAddr != -1)
+                                            PwrCellInfo.PwrsVolt[pwrAddr - 1] = volt;
                                         totalVlot += volt;
                                     }
                                     if (dataField.DataFieldType == DataType.CURR && !"--".Equals(dataField.Value))
                                     {
                                         double curr = Convert.ToDouble(dataField.Value);
-                                        if (_tmpIndex != -1)
-                                            PwrCellInfo.PwrsCurr[_tmpIndex - 1] = curr;
+                                        if (pwrAddr != -1)
+                                            PwrCellInfo.PwrsCurr[pwrAddr - 1] = curr;
                                         PwrCellInfo.TotalCurr += curr;
                                     }
                                 }
@@ -291,11 +291,11 @@ namespace Ralnovex.Battery
                         }
                         listConfigedData.Add(dataField.Value);
                     }
-                    if (_tmpIndex == -1)//no address in range: the unit is left out
+                    if (pwrAddr == -1)//no address in range: the unit is left out
                         continue;
-                    PwrCellInfo.ArrPwrsScannedData[_tmpIndex - 1] = listScanedData;
-                    PwrCellInfo.ArrPwrsDisplayData[_tmpIndex - 1] = listDisplayData;
-                    PwrCellInfo.ArrPwrsConfigedData[_tmpIndex - 1] = listConfigedData;
+                    PwrCellInfo.ArrPwrsScannedData[pwrAddr - 1] = listScanedData;
+                    PwrCellInfo.ArrPwrsDisplayData[pwrAddr - 1] = listDisplayData;
+                    PwrCellInfo.ArrPwrsConfigedData[pwrAddr - 1] = listConfigedData;
                 }
                 PwrCellInfo.AvgVolt = totalVlot / (pwrDatas.Count);
                 #endregion}
@@ -309,18 +309,18 @@ namespace Ralnovex.Battery
             //------------发布查找事件
             for (int i = 0; i < this._nMaxUnit; i++)
             {
-                object oal = arrPwrsIndex[i];
-                object oab = arrPrePwrsIndex[i];
-                if (oal != oab)
+                object curAddr = arrPwrsIndex[i];
+                object preAddr = arrPrePwrsIndex[i];
+                if (curAddr != preAddr)
                 {
-                    if (oal != null && oab == null)
+                    if (curAddr != null && preAddr == null)
                     {
-                        OnRaiseBatteryEvent(new BatteryEventArgs(0, EventSource.OnLine, oal.ToString(), "电池组上线", "电池组上线"));
+                        OnRaiseBatteryEvent(new BatteryEventArgs(0, EventSource.OnLine, curAddr.ToString(), "电池组上线", "电池组上线"));
                         _bmus[i].IsOnline = true;
                     }
-                    else if (oal == null && oab != null) 
+                    else if (curAddr == null && preAddr != null) 
                     {
-                        OnRaiseBatteryEvent(new BatteryEventArgs(0, EventSource.OffLine, oab.ToString(), "电池组下线", "电池组下线"));
+                        OnRaiseBatteryEvent(new BatteryEventArgs(0, EventSource.OffLine, preAddr.ToString(), "电池组下线", "电池组下线"));
                         _bmus[i].IsOnline=false;
                     }
                 }
