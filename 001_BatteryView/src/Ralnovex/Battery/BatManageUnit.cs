@@ -84,16 +84,16 @@ namespace Ralnovex.Battery
         }
         public void RegoutDeviceInfo(string strInfo)
         {
-            int test = 0;
+            int matchStart = 0;
             for (int i = 0; i < PwrCellInfo.ListDevInfoDataFieldInfo.Count; i++)
             {
                 DataFieldInfo info = PwrCellInfo.ListDevInfoDataFieldInfo[i];
                 info.Value = null;
                 Regex re = new Regex(info.RegexStr);
-                Match m = re.Match(strInfo, test);
+                Match m = re.Match(strInfo, matchStart);
                 if (m.Success)
                 {
-                    test = m.Index + m.Length;
+                    matchStart = m.Index + m.Length;
 
                     info.Value = m.Value;
                 }
@@ -185,7 +185,7 @@ namespace Ralnovex.Battery
             strInfo = strInfo.Substring(0, parameterInfoIndicator);
 
             string strCellInfo = String.Empty;
-            int test = 0;
+            int matchStart = 0;
             Regex reCellIndex = new Regex(@"[a-zA-Z0-9-\s]{1,}(?=((\s+)?#))");
             MatchCollection cellIndexes;
             int orgCellVolateCount = PwrCellInfo.ListConfigedCellDataFieldInfo.Count;
@@ -197,7 +197,7 @@ namespace Ralnovex.Battery
             getpwrFieldDataInfoScanIndex.Value=++_scanIndex;
             DataFieldInfo getpwrFieldDataInfoScanTime = PwrCellInfo.RetrieveGetPwrSysFieldData(DataType.SCANTIME);
             getpwrFieldDataInfoScanTime.Value = DateTime.Now.ToString("yy-MM-dd HH:mm:ss:fff");
-            test = 0;
+            matchStart = 0;
             for (int i = 0; i < PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo.Count; i++)
             {
                 DataFieldInfo info = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo[i];
@@ -206,11 +206,11 @@ namespace Ralnovex.Battery
                     Regex re = new Regex(info.RegexStr);
                     Match m;
 
-                    m = re.Match(strInfo, test);
+                    m = re.Match(strInfo, matchStart);
 
                     if (m.Success)
                     {
-                        test = m.Index + m.Length;
+                        matchStart = m.Index + m.Length;
                         string matchValue = m.Value;
                         if (info.Type == typeof(double) || info.Type == typeof(int))
                         {
@@ -254,20 +254,20 @@ namespace Ralnovex.Battery
                 Dictionary<DataType, object> dictTempCellData = new Dictionary<DataType, object>();
                 for (int j = 0; j < orgCellVolateCount; j++)
                 {
-                    DataFieldInfo temp = PwrCellInfo.ListConfigedCellDataFieldInfo[j];
-                    string regValueStr = cellIndexes[indexGroup * orgCellVolateCount + temp.Index].Value;
-                    if (temp.Type == typeof(double) || temp.Type == typeof(int))
+                    DataFieldInfo cellField = PwrCellInfo.ListConfigedCellDataFieldInfo[j];
+                    string regValueStr = cellIndexes[indexGroup * orgCellVolateCount + cellField.Index].Value;
+                    if (cellField.Type == typeof(double) || cellField.Type == typeof(int))
                     {
                         int valueFromMatch = int.MaxValue;//special
-                        double valueAccuracy = temp.Accuracy;
+                        double valueAccuracy = cellField.Accuracy;
                         int.TryParse(regValueStr, out valueFromMatch);
-                        temp.Value = valueFromMatch / valueAccuracy;
+                        cellField.Value = valueFromMatch / valueAccuracy;
                     }
                     else
                     {
-                        temp.Value = regValueStr.Trim();
+                        cellField.Value = regValueStr.Trim();
                     }
-                    dictTempCellData.Add(temp.DataFieldType, temp.Value);
+                    dictTempCellData.Add(cellField.DataFieldType, cellField.Value);
                 }
                 cellVolt[indexGroup] = Convert.ToDouble(dictTempCellData[DataType.VOLT]);
                 cellTemper[indexGroup] = Convert.ToDouble(dictTempCellData[DataType.TEMPR]);
@@ -429,14 +429,14 @@ namespace Ralnovex.Battery
                     
                     Object[] arrHistoryDetailRecord = new Object[countDataItemCellToGet];
 
-                    int indexMoveMatchIndexMove = 0;
+                    int cellMatchStart = 0;
                     for (int j = 0; j < countDataItemCellToGet; j++)
                     {
                         DataFieldInfo tempInfo = HistoryGetInfo.ListHisDataItemCellInfo[j];
                         Regex re = new Regex(tempInfo.RegexStr);
-                        Match m = re.Match(msRecordCells[i].Value, indexMoveMatchIndexMove);
-                        indexMoveMatchIndexMove = m.Index + m.Length;
-                        Object objTemp = null;
+                        Match m = re.Match(msRecordCells[i].Value, cellMatchStart);
+                        cellMatchStart = m.Index + m.Length;
+                        Object cellValue = null;
                         if (m.Success)
                         {
                             if (tempInfo.Type == typeof(int))
@@ -444,19 +444,19 @@ namespace Ralnovex.Battery
                                 double volNum = double.MaxValue;
                                 double tempAccur = tempInfo.Accuracy;
                                 double.TryParse(m.Value, out volNum);
-                                objTemp = Math.Round(volNum / tempAccur,3);
+                                cellValue = Math.Round(volNum / tempAccur,3);
                             }
                             else
                             {
-                                objTemp = m.Value;
+                                cellValue = m.Value;
                             }
                         }
                         else 
                         {
-                            objTemp = "fail to get";
+                            cellValue = "fail to get";
                         }
-                        tempInfo.Value = objTemp;
-                        arrHistoryDetailRecord[j] = objTemp;
+                        tempInfo.Value = cellValue;
+                        arrHistoryDetailRecord[j] = cellValue;
                     }
                     HistoryGetInfo.ListHisDataCellsInfo.Add(arrHistoryDetailRecord);
                 }
@@ -464,9 +464,9 @@ namespace Ralnovex.Battery
         }
         public BatManageUnit RegoutParamters(string strInfo, int category)
         {
-            BMUParamItemCollection BMUParamItemCollections = this._bmuParams[category];
-            for (int i = 0; i < BMUParamItemCollections.Count; i++)
-                BMUParamItemCollections[i].RegoutParamValue(strInfo);
+            BMUParamItemCollection paramCollection = this._bmuParams[category];
+            for (int i = 0; i < paramCollection.Count; i++)
+                paramCollection[i].RegoutParamValue(strInfo);
             return this;
         }
         private double GetParamThreshold(string strlimit, BMUParamterItem paramitem)
@@ -481,39 +481,39 @@ namespace Ralnovex.Battery
             Match resultMin = reMin.Match(strlimit);
             Match resultSimple = reSimple.Match(strlimit);
 
-            double _thredholdvalue = double.MaxValue;
-            double _thredholdvaluemax = double.MaxValue;
-            double _thredholdvaluemin = double.MaxValue;
+            double threshold = double.MaxValue;
+            double firstThreshold = double.MaxValue;
+            double secondThreshold = double.MaxValue;
             if (resultMax.Success)
             {
                 string strvalue = resultMax.Value;
-                if (!double.TryParse(strvalue, out _thredholdvaluemax))
+                if (!double.TryParse(strvalue, out firstThreshold))
                 {
                     beNegtive = strvalue.StartsWith("-");
                     if (beNegtive) strvalue = strvalue.Remove(0, 1);
                     Enum.TryParse<ParamType>(strvalue, true, out paramType);
-                    _thredholdvaluemax = paramitem.OriginalItemValue;
-                    if (beNegtive) _thredholdvaluemax = -_thredholdvaluemax;
+                    firstThreshold = paramitem.OriginalItemValue;
+                    if (beNegtive) firstThreshold = -firstThreshold;
                 }
                 if (resultMin.Success)
                 {
                     string strvalue2 = resultMin.Value;
-                    if (!double.TryParse(strvalue2, out _thredholdvaluemin))
+                    if (!double.TryParse(strvalue2, out secondThreshold))
                     {
                         beNegtive = strvalue2.StartsWith("-");
                         if (beNegtive) strvalue2 = strvalue2.Remove(0, 1);
                         Enum.TryParse<ParamType>(strvalue2, true, out paramType);
-                        _thredholdvaluemin = paramitem.OriginalItemValue;
-                        if (beNegtive) _thredholdvaluemin = -_thredholdvaluemin;
+                        secondThreshold = paramitem.OriginalItemValue;
+                        if (beNegtive) secondThreshold = -secondThreshold;
                     }
                 }
                 if (strlimit.Contains("max"))
                 {
-                    return Math.Max(_thredholdvaluemax, _thredholdvaluemin);
+                    return Math.Max(firstThreshold, secondThreshold);
                 }
                 else if (strlimit.Contains("min"))
                 {
-                    return Math.Min(_thredholdvaluemax, _thredholdvaluemin);
+                    return Math.Min(firstThreshold, secondThreshold);
                 }
                 else
                     return double.MaxValue;
@@ -525,9 +525,9 @@ namespace Ralnovex.Battery
                 if (beNegtive) str = str.Remove(0, 1);
                 Enum.TryParse<ParamType>(str, true, out paramType);
 
-                _thredholdvalue = paramitem.OriginalItemValue;
-                if (beNegtive) _thredholdvalue = -_thredholdvalue;
-                return _thredholdvalue;
+                threshold = paramitem.OriginalItemValue;
+                if (beNegtive) threshold = -threshold;
+                return threshold;
             }
             else
                 return double.MaxValue;
@@ -535,9 +535,9 @@ namespace Ralnovex.Battery
         }
         public BatManageUnit RegoutControls(string strInfo, int category)
         {
-            BMUContorlItemCollection BMUControlItemCollections = this._bmuControls[category];
-            for (int i = 0; i < BMUControlItemCollections.Count; i++)
-                BMUControlItemCollections[i].GetParamValue(strInfo);
+            BMUContorlItemCollection controlCollection = this._bmuControls[category];
+            for (int i = 0; i < controlCollection.Count; i++)
+                controlCollection[i].GetParamValue(strInfo);
             return this;
         }
         public void DoNothing()
