@@ -106,7 +106,7 @@ namespace Ralnovex.Battery
 
         public BMUControlItem GetControlItem(int index)
         {
-            int i = 0, indexlength = 0;
+            int groupIndex = 0, indexlength = 0;
             int j = 0;
             int subindex = 0;
             int itemIndex = -1;
@@ -117,12 +117,12 @@ namespace Ralnovex.Battery
                     subindex += this[j - 1].Count;
                 if (index < indexlength)
                 {
-                    i = j; itemIndex = index - subindex;
+                    groupIndex = j; itemIndex = index - subindex;
                     break;
                 }
             }
             this._index = index;
-            this._currentSettingItem = this[i][itemIndex];
+            this._currentSettingItem = this[groupIndex][itemIndex];
             return this._currentSettingItem;
         }
         private void InitializeBmuControlOperations()//used to record the control operations successful or not. 

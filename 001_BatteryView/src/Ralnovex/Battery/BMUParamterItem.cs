@@ -393,9 +393,9 @@ namespace Ralnovex.Battery
                     {
                         if (_paramtype != ParamType.RECINV)
                         {
-                            double cv = double.Parse(_itemvalue) / _acurracy;
-                            _numsetvalue = cv;
-                            _itemvalue = cv.ToString();
+                            double scaledValue = double.Parse(_itemvalue) / _acurracy;
+                            _numsetvalue = scaledValue;
+                            _itemvalue = scaledValue.ToString();
                         }
                     }
                 }
