@@ -243,17 +243,17 @@ namespace Ralnovex.Battery
         public string GetSetNote(Language language, ParamSetStep step)
         {
             CurrSetStep = step;
-            int i = 0;
+            int titleIndex = 0;
             switch (language)
             {
                 case Language.CHS:
-                    i = 0;
+                    titleIndex = 0;
                     break;
                 case Language.EN:
-                    i = 1;
+                    titleIndex = 1;
                     break;
             }
-            string title = _dictParamItems.ElementAt(_index).Value.MultiLanguage[i];
+            string title = _dictParamItems.ElementAt(_index).Value.MultiLanguage[titleIndex];
             string res = string.Empty;
             switch (step)
             {

@@ -184,7 +184,7 @@ namespace Ralnovex.Battery
 
                             // Attributes go into the shared static DictTempParamAttr, which
                             // InitializeBMUParamterItem presumably reads from, so that dictionary
-                            // has to be filled before the call at 182. An attribute missing from
+                            // has to be filled before the call below. An attribute missing from
                             // one element keeps the value left by the previous element.
                             foreach (string key in BMUParamterItem.ParamItemAttr)
                             {
