@@ -322,7 +322,7 @@ namespace Ralnovex.Battery
             }
             else if (HistoryGetInfo.DtlsMode)
             {
-                HistoryGetInfo.CountGotten += 15;
+                HistoryGetInfo.CountGotten += HistoryGetInfo.nOnceGetCount;
             }
             else 
             {
