@@ -134,7 +134,7 @@ namespace BatteryView.ChildWindow
             dtgdv.Columns.Add(new DataGridViewProgressColumn()); //增加DataGridViewProgressColumn
             dtgdv.Columns.Add(new DataGridViewTextBoxColumn()); //增加DataGridViewTextBoxColumn
             // Index 6 is setprog_col, so only the progress column gets the green background.
-            dtgdv.Columns[6].DefaultCellStyle.BackColor = Color.LightGreen;
+            dtgdv.Columns[setprog_col].DefaultCellStyle.BackColor = Color.LightGreen;
             for (int i = 0; i < dtgdv.Columns.Count; i++)
             {
                 dtgdv.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable; //均不可排序
@@ -209,10 +209,10 @@ namespace BatteryView.ChildWindow
             }
             dtgdv.Rows.Clear();        //先清除行
             DataGridViewRow newRow = null;
-            int heigh = 0;
-            // Group i adds Count rows, and heigh is the total row count of the groups before it,
-            // so row = heigh + j. With groups of 3 and 4 items, group 0 fills rows 0 to 2, and
-            // group 1 (heigh = 3) fills rows 3 to 6; the index column shows 1 to 7.
+            int rowOffset = 0;
+            // Group i adds Count rows, and rowOffset is the total row count of the groups before it,
+            // so row = rowOffset + j. With groups of 3 and 4 items, group 0 fills rows 0 to 2, and
+            // group 1 (rowOffset = 3) fills rows 3 to 6; the index column shows 1 to 7.
             for (int i = 0; i < listCount; i++)
             {
                 int count = ltcoll[i].Count;
@@ -221,7 +221,7 @@ namespace BatteryView.ChildWindow
                 dtgdv.Rows.Add(count);
                 if (i != 0)
                 {
-                    heigh += ltcoll[i - 1].Count;
+                    rowOffset += ltcoll[i - 1].Count;
                 }
                 for (int j = 0; j < count; j++)
                 {
@@ -231,7 +231,7 @@ namespace BatteryView.ChildWindow
                     }
                     else
                     {
-                        index = heigh + j;
+                        index = rowOffset + j;
                     }
 
                     newRow = dtgdv.Rows[index];
@@ -504,10 +504,10 @@ namespace BatteryView.ChildWindow
                 SetStatus(GetSetNote(ControlSetStep.GroupSetting));
             }
             //只有在设置单个值时才进行进度的显示
-            MsgFlag mf = msg.MsgFlag;
+            MsgFlag msgFlag = msg.MsgFlag;
             // Refresh, default and other requests update the status only; the row progress bar
             // moves only for SetProtection messages.
-            if (mf != MsgFlag.SetProtection) return;
+            if (msgFlag != MsgFlag.SetProtection) return;
             // Writes into the row saved by the last click. The progress value goes straight into
             // the progress column's cell.
             dataGridView1[setprog_col, m_rowindex].Value = progress;
@@ -556,7 +556,7 @@ namespace BatteryView.ChildWindow
             int listCount = ltcoll.Count;
             BMUControlItem ci = null;
             int index = 0;
-            int heigh = 0;
+            int rowOffset = 0;
             if (listCount <= 0)
             {
                 return;
@@ -567,7 +567,7 @@ namespace BatteryView.ChildWindow
             {
                 if (i != 0)
                 {
-                    heigh += ltcoll[i - 1].Count;
+                    rowOffset += ltcoll[i - 1].Count;
                 }
                 int count = bmu.BmuControls[i].Count;
                 for (int j = 0; j < count; j++)
@@ -578,7 +578,7 @@ namespace BatteryView.ChildWindow
                     }
                     else
                     {
-                        index = heigh + j;
+                        index = rowOffset + j;
                     }
                     DataGridViewRow newRow = dataGridView1.Rows[index];
                     ci = ltcoll[i][j];
@@ -1058,7 +1058,7 @@ namespace BatteryView.ChildWindow
             {
                 return;
             }
-            int heigh = 0;
+            int rowOffset = 0;
             // Uses the same flattened row formula as InitializeControlView. Index, name, button
             // and note cells are rewritten, while value, set-value and progress cells are left as
             // they are.
@@ -1067,7 +1067,7 @@ namespace BatteryView.ChildWindow
                 int count = bmu.BmuControls[i].Count;
                 if (i != 0)
                 {
-                    heigh += bmu.BmuControls[i - 1].Count;
+                    rowOffset += bmu.BmuControls[i - 1].Count;
                 }
                 for (int j = 0; j < count; j++)
                 {
@@ -1077,7 +1077,7 @@ namespace BatteryView.ChildWindow
                     }
                     else
                     {
-                        index = heigh + j;
+                        index = rowOffset + j;
                     }
                     DataGridViewRow newRow = dataGridView1.Rows[index];
                     ci = bmu.BmuControls[i][j];
