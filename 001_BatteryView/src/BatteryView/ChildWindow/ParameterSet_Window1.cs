@@ -187,8 +187,8 @@ namespace BatteryView.ChildWindow
         }
 
         /// <summary>
-        /// Rebuilds all rows from the current unit's categories. Row i holds item k of category j,
-        /// where i is the count of all earlier categories' items plus k. For categories of 3 and 5
+        /// Rebuilds all rows from the current unit's categories. Row rowIndex holds item k of category j,
+        /// where rowIndex is the count of all earlier categories' items plus k. For categories of 3 and 5
         /// items, item 2 of category 1 lands on row 3 + 2 = 5 and shows index 6. With no categories
         /// it returns before clearing, so any old rows stay.
         /// </summary>
@@ -197,7 +197,7 @@ namespace BatteryView.ChildWindow
             BatManageUnit bmu = bms.CurrScaningBmu;
             int categoryCount = bms.CurrScaningBmu.BmuParams.Count;
             BMUParamterItem bmuPItem = null;
-            int i = 0;
+            int rowIndex = 0;
             if (categoryCount <= 0)
             {
                 return;
@@ -223,17 +223,17 @@ namespace BatteryView.ChildWindow
                 {
                     if (j == 0)
                     {
-                        i = k;
+                        rowIndex = k;
                     }
                     else
                     {
-                        i = prevCateCount + k;
+                        rowIndex = prevCateCount + k;
                     }
-                    dr = dtgdv.Rows[i];
+                    dr = dtgdv.Rows[rowIndex];
                     bmuPItem = bmu.BmuParams[j][k];
                     // Stripes follow the flat row index, not the position inside a category, so
                     // the alternation continues across category borders.
-                    if (i % 2 == 0)
+                    if (rowIndex % 2 == 0)
                     {
                         dr.DefaultCellStyle.BackColor = Color.LightYellow;
                     }
@@ -241,7 +241,7 @@ namespace BatteryView.ChildWindow
                     {
                         dr.DefaultCellStyle.BackColor = Color.LightSteelBlue;
                     }
-                    dr.Cells[index_col].Value = i + 1;
+                    dr.Cells[index_col].Value = rowIndex + 1;
                     dr.Cells[name_col].Value = bmuPItem.PossibleItemName;
                     dr.Cells[value_col].Value = bmuPItem.Itemvalue;
                     // Each row starts with no typed value, an unchecked set-all box and zero
@@ -271,7 +271,7 @@ namespace BatteryView.ChildWindow
 
             int categoryCount = bParamCol.Count;
             BMUParamterItem bmuPItem = null;
-            int k = 0;
+            int rowIndex = 0;
             int prevCateCount = 0;
             if (categoryCount <= 0)
             {
@@ -289,13 +289,13 @@ namespace BatteryView.ChildWindow
                 {
                     if (j == 0)
                     {
-                        k = i;
+                        rowIndex = i;
                     }
                     else
                     {
-                        k = prevCateCount + i;
+                        rowIndex = prevCateCount + i;
                     }
-                    DataGridViewRow dr = this.dataGridView1.Rows[k];
+                    DataGridViewRow dr = this.dataGridView1.Rows[rowIndex];
                     bmuPItem = bmu.BmuParams[j][i];
                     dr.Cells[value_col].Value = bmuPItem.Itemvalue;
                     // Typed setting values are cleared only after a user refresh, whose step is
@@ -520,7 +520,7 @@ namespace BatteryView.ChildWindow
             DataGridView dtgdv = (DataGridView)sender;
             int rowidx = e.RowIndex;
             if (rowidx < 0) return;
-            DataGridViewCell dgc = dtgdv.Rows[e.RowIndex].Cells[setval_col];
+            DataGridViewCell setValCell = dtgdv.Rows[e.RowIndex].Cells[setval_col];
 
             BatManageUnit bmu = m_bms.CurrScaningBmu;
             BMUParamCollection bpc = bmu.BmuParams;
@@ -548,23 +548,23 @@ namespace BatteryView.ChildWindow
             {
                 if (m_bms.Parallel)// if is multiple units mode
                 {
-                    DataGridViewCell dgc1 = dtgdv.Rows[e.RowIndex].Cells[setallchk_col];
+                    DataGridViewCell setAllCell = dtgdv.Rows[e.RowIndex].Cells[setallchk_col];
                     if (!currItem.IsSupportUnit)
                     {
-                        dgc1.Value = false;
+                        setAllCell.Value = false;
                         SetStatus(GetSetNote(ParamSetStep.NotSupport));
                     }
-                    dgc1.ReadOnly = !currItem.IsSupportUnit;
+                    setAllCell.ReadOnly = !currItem.IsSupportUnit;
                 }                
             }
 
             if (e.ColumnIndex == setbtn_col)
             {
-                // Reads the committed text from the setting cell of the same row (dgc), not from
+                // Reads the committed text from the setting cell of the same row (setValCell), not from
                 // the clicked button cell.
-                object obj = string.Empty;
-                obj = dgc.Value;
-                if (obj == null || string.IsNullOrEmpty(obj.ToString()))
+                object inputValue = string.Empty;
+                inputValue = setValCell.Value;
+                if (inputValue == null || string.IsNullOrEmpty(inputValue.ToString()))
                 {
                     // An empty input is refused except for TIME items. Those get the current local
                     // time as two-digit year, month, day, hour, minute and second, separated by
@@ -576,19 +576,19 @@ namespace BatteryView.ChildWindow
                     }
                     else
                     {
-                        obj = DateTime.Now.ToString("yy MM dd HH mm ss");
+                        inputValue = DateTime.Now.ToString("yy MM dd HH mm ss");
                     }
 
                 }                
 
                 if (m_bms.Parallel)// if is multiple units mode
                 {
-                    DataGridViewCell dgc1 = dtgdv.Rows[e.RowIndex].Cells[setallchk_col];
+                    DataGridViewCell setAllCell = dtgdv.Rows[e.RowIndex].Cells[setallchk_col];
                     if (!currItem.IsSupportUnit)
                     {
-                        dgc1.Value = false;
+                        setAllCell.Value = false;
                     }
-                    dgc1.ReadOnly = !currItem.IsSupportUnit;
+                    setAllCell.ReadOnly = !currItem.IsSupportUnit;
  
                     // bool.TryParse turns a checked box into true and anything else into false,
                     // including a null value first turned into an empty string. The result goes
@@ -613,18 +613,18 @@ namespace BatteryView.ChildWindow
 
                             bpc.ParamOpType = ParamOperationType.Set;
                             bpc.OperateResult = false;
-                            currItem.SetSetVaule(obj.ToString());                                
+                            currItem.SetSetVaule(inputValue.ToString());                                
                         }
                     }
                     else
                     {
-                        currItem.SetSetVaule(obj.ToString());
+                        currItem.SetSetVaule(inputValue.ToString());
                     }
 
                 }
                 else//single unit mode
                 {
-                    currItem.SetSetVaule(obj.ToString());
+                    currItem.SetSetVaule(inputValue.ToString());
                 }
 
                 // An invalid value stops before anything is sent. A valid one goes through the
@@ -1247,7 +1247,7 @@ namespace BatteryView.ChildWindow
 
             int categoryCount = bpc.Count;
             BMUParamterItem bmuPItem = null;
-            int k = 0;
+            int rowIndex = 0;
             int prevCateCount = 0;
             if (categoryCount <= 0)
             {
@@ -1266,15 +1266,15 @@ namespace BatteryView.ChildWindow
                 {
                     if (j == 0)
                     {
-                        k = i;
+                        rowIndex = i;
                     }
                     else
                     {
-                        k = prevCateCount + i;
+                        rowIndex = prevCateCount + i;
                     }
-                    DataGridViewRow dr = this.dataGridView1.Rows[k];
+                    DataGridViewRow dr = this.dataGridView1.Rows[rowIndex];
                     bmuPItem = bmu.BmuParams[j][i];
-                    dr.Cells[index_col].Value = k + 1;
+                    dr.Cells[index_col].Value = rowIndex + 1;
                     dr.Cells[name_col].Value = bmuPItem.PossibleItemName;                 
                     dr.Cells[setbtn_col].Value = MultiLanguages.GetItemName("set");
                     dr.Cells[note_col].Value = bmuPItem.PossibleItemNote;
