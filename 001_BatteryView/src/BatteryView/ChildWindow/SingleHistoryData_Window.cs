@@ -235,8 +235,7 @@ namespace BatteryView.ChildWindow
             CheckBox chkbox = (CheckBox)sender;
             if (chkbox.Checked)
             {
-                string tmpPath = @"C:\Log";
-                DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+                DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
                 // The folder is created first so that the dialog's InitialDirectory points at a
                 // folder that exists.
                 if (!dirs.Exists)
@@ -247,8 +246,7 @@ namespace BatteryView.ChildWindow
                 saveFileDialog1.Filter = "text files (*.txt)|*.txt|All files (*.*)|*.*";
                 if (DialogResult.OK == saveFileDialog1.ShowDialog())
                 {
-                    string FilePath = saveFileDialog1.FileName;
-                    HistoryGetInfo.HisDataTxtPath = FilePath;
+                    HistoryGetInfo.HisDataTxtPath = saveFileDialog1.FileName;
                     HistoryGetInfo.WillGetDetail = true;
                 }
                 else
@@ -490,7 +488,7 @@ namespace BatteryView.ChildWindow
             }
         }
 
-        private void DoHistoryGetTimeout(object obj, RalnovexMessage msg)
+        private void DoHistoryGetTimeout(object msgArg, RalnovexMessage msg)
         {
             this.Invoke((MethodInvoker)(() =>
             {
@@ -610,8 +608,7 @@ namespace BatteryView.ChildWindow
                 DataTable tbHisData = new DataTable();
                 tbHisData = m_dtHistoryData.Copy();
 
-                string tmpPath = @"C:\Log";
-                DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+                DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
                 if (!dirs.Exists)
                 {
                     dirs.Create();
@@ -621,8 +618,7 @@ namespace BatteryView.ChildWindow
                 saveFileDialog1.Filter = "Excel files (*.xlsx)|*.xlsx|All files (*.*)|*.*";
                 if (DialogResult.OK == saveFileDialog1.ShowDialog())
                 {
-                    string FilePath = saveFileDialog1.FileName;
-                    HistoryGetInfo.HisDataXlsxPath = FilePath;
+                    HistoryGetInfo.HisDataXlsxPath = saveFileDialog1.FileName;
                     //发送数据并跳出提示.  
                     RalnovexMessage msgSaveHisData = new RalnovexMessage(MsgFlag.SaveHisData, tbHisData, "save history data", DoHisDataSaveComplete, null, DoHisDataSaveProgress, null);
                     if (!SendMessage(msgSaveHisData, true))
@@ -851,8 +847,7 @@ namespace BatteryView.ChildWindow
                 return;
             }
             tlsbtn_Get_user_defined_data.Enabled = false;
-            string tmpPath = @"C:\Log";
-            DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+            DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
             if (!dirs.Exists)
             {
                 dirs.Create();
@@ -873,8 +868,7 @@ namespace BatteryView.ChildWindow
             saveFileDialog1.Filter = "text files (*.txt)|*.txt|All files (*.*)|*.*";
             if (DialogResult.OK == saveFileDialog1.ShowDialog())
             {
-                string FilePath = saveFileDialog1.FileName;
-                HistoryGetInfo.UserDefDataPath = FilePath;
+                HistoryGetInfo.UserDefDataPath = saveFileDialog1.FileName;
             }
             else
             {
@@ -945,8 +939,7 @@ namespace BatteryView.ChildWindow
         private void tlsbtn_GetDetailedData_Click(object sender, EventArgs e)
         {
             tlsbtn_GetDetailedData.Enabled = false;
-            string tmpPath = @"C:\Log";
-            DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+            DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
             if (!dirs.Exists)
             {
                 dirs.Create();
@@ -955,8 +948,7 @@ namespace BatteryView.ChildWindow
             saveFileDialog1.Filter = "text files (*.txt)|*.txt|All files (*.*)|*.*";
             if (DialogResult.OK == saveFileDialog1.ShowDialog())
             {
-                string FilePath = saveFileDialog1.FileName;
-                HistoryGetInfo.DetailHisDataPath = FilePath;
+                HistoryGetInfo.DetailHisDataPath = saveFileDialog1.FileName;
             }
             else
             {
@@ -965,8 +957,8 @@ namespace BatteryView.ChildWindow
                 return;
             }
 
-            RalnovexMessage msgGetUserdef = m_msg.CreateMessage(MsgFlag.GetDetailedHisData, m_bms, MultiLanguages.GetItemName("get_detail_history"));
-            if (m_bkgWorker.SendMessage(msgGetUserdef, true))
+            RalnovexMessage msgGetDetailed = m_msg.CreateMessage(MsgFlag.GetDetailedHisData, m_bms, MultiLanguages.GetItemName("get_detail_history"));
+            if (m_bkgWorker.SendMessage(msgGetDetailed, true))
             {
                 //开始获取.
                 SetStatus(GetNote(HistoryDataGetStep.UserDataGetting));
@@ -993,8 +985,7 @@ namespace BatteryView.ChildWindow
             }
             HistoryGetInfo.DtlsMode = true;
             tlsbn_HistoryData.Enabled = false;
-            string tmpPath = @"C:\Log";
-            DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+            DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
             if (!dirs.Exists)
             {
                 dirs.Create();
@@ -1058,8 +1049,7 @@ namespace BatteryView.ChildWindow
             }
             HistoryGetInfo.DtlsMode = true;
             tlsbn_EventData.Enabled = false;
-            string tmpPath = @"C:\Log";
-            DirectoryInfo dirs = new DirectoryInfo(tmpPath);
+            DirectoryInfo dirs = new DirectoryInfo(@"C:\Log");
             if (!dirs.Exists)
             {
                 dirs.Create();
