@@ -28,7 +28,7 @@ namespace EquipmentTest.Utilities
         private const string strNocommand = "ralnovex>";
         private const string strRst = "@";
 
-        private string _subItemName;
+        private string _parentItemName;
         private PassType _passtype;
         private string _strcommand;
         private Regex _rgx;
@@ -134,9 +134,9 @@ namespace EquipmentTest.Utilities
                         string sTemp = buffer.Substring(nPos).Trim();
                         Regex r = new Regex("[0-9]+");
                         string strNum = r.Match(sTemp).Value;
-                        int n;
-                        if (!int.TryParse(strNum, out n)) return false;
-                        if (n > 15)
+                        int nDiff;
+                        if (!int.TryParse(strNum, out nDiff)) return false;
+                        if (nDiff > 15)
                         {
                             return false;
                         }
@@ -193,9 +193,9 @@ namespace EquipmentTest.Utilities
             string sTemp = buffer.Substring(nPos).Trim();
             Regex r = new Regex("[0-9]+");
             string strNum = r.Match(sTemp).Value;
-            int n;
-            if (!int.TryParse(strNum, out n)) return false;
-            if (n > 10)
+            int nDiff;
+            if (!int.TryParse(strNum, out nDiff)) return false;
+            if (nDiff > 10)
             {
                 return false;
             }
@@ -386,7 +386,7 @@ namespace EquipmentTest.Utilities
             }
             return true;
         }
-        public string ParentItemName { get { return _subItemName; } set { _subItemName = value; } }
+        public string ParentItemName { get { return _parentItemName; } set { _parentItemName = value; } }
         public TestItem Parent { get; set; }
         public PassType PassType { get { return _passtype; } set { _passtype = value; } }
         public string StrCommand { get { return _strcommand; } set { _strcommand = value; } }
