@@ -132,10 +132,10 @@ namespace BatteryView.Utilities.DataPresentation
             // The CmdUnit attribute is read first because its unit decides the display style.
             XmlUtilities.XmlUtilities.CheckAttriVal(eleAttr.AttrValDict, NameofCmdUnitNameAttribute, out _cmdUnitName, string.Empty, false);
 
-            CmdExeAndExtUnit check = CoreDataUnit.RetrieveCmdExeAndExtUnit(_cmdUnitName);
-            if (check != null)
+            CmdExeAndExtUnit cmdUnit = CoreDataUnit.RetrieveCmdExeAndExtUnit(_cmdUnitName);
+            if (cmdUnit != null)
             {
-                CmdDispStyle dispModeIndeed = check.DispStyle;
+                CmdDispStyle dispModeIndeed = cmdUnit.DispStyle;
                 // A unit with Mess, Row or Col style overrides the element's CmdDispStyle
                 // attribute; only other styles read it from XML.
                 if (dispModeIndeed == CmdDispStyle.Mess || dispModeIndeed == CmdDispStyle.Row || dispModeIndeed == CmdDispStyle.Col)

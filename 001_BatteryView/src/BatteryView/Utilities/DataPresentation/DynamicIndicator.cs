@@ -20,7 +20,7 @@ namespace BatteryView.Utilities.DataPresentation
             CmdExeAndExtUnit cmdExeAndExtUnit = CoreDataUnit.RetrieveCmdExeAndExtUnit(this._cmdUnitName);
             if (null != cmdExeAndExtUnit)
             {
-                CmdDispStyle dispStyle = (CmdDispStyle)cmdExeAndExtUnit.DispStyle;
+                CmdDispStyle dispStyle = cmdExeAndExtUnit.DispStyle;
                 // For the Mess, Row and Col styles, the style comes from the command unit and
                 // overrides any CmdDispStyle attribute. For every other style, the attribute is
                 // read instead and defaults to None.
@@ -148,21 +148,21 @@ namespace BatteryView.Utilities.DataPresentation
                     }
                     else
                     {
-                        object tmpVal = _dfCollection[_fieldIndex].Value;
-                        if (tmpVal != null)
+                        object fieldVal = _dfCollection[_fieldIndex].Value;
+                        if (fieldVal != null)
                         {
                             if (-1 != _bitOffset)
                             {
                                 // Only a boxed double is tested. A reading of any other type skips
                                 // the test and falls through to false without setting info or the
                                 // invalid text.
-                                if (tmpVal is double)
+                                if (fieldVal is double)
                                 {
-                                    Int64 intVal = Convert.ToInt64(tmpVal);
+                                    Int64 intVal = Convert.ToInt64(fieldVal);
 
                                     // Tests bit _bitOffset of the reading; for example, with a
                                     // reading of 5.0 and an offset of 2, 5 & (1 << 2) = 4, so the
-                                    // indicator shows. An offset of 63 or more wraps, because C#
+                                    // indicator shows. An offset of 64 or more wraps, because C#
                                     // masks a long shift count to six bits.
                                     if (0 != (intVal & (1L << this._bitOffset)))
                                     {
@@ -174,7 +174,7 @@ namespace BatteryView.Utilities.DataPresentation
                             {
                                 // With StatusKey set, the indicator shows while the reading's text
                                 // equals it, for example "Charge".
-                                if (tmpVal.ToString() == this._statuskey)
+                                if (fieldVal.ToString() == this._statuskey)
                                 {
                                     return true;
                                 }

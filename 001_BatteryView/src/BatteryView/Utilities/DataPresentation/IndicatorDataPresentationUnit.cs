@@ -127,8 +127,8 @@ namespace BatteryView.Utilities.DataPresentation
             {
                 if (item is DynamicIndicator)
                 {
-                    var tmp = (DynamicIndicator)item;
-                    bitOffsetList.Add(tmp.BitOffset);
+                    var dynIndicator = (DynamicIndicator)item;
+                    bitOffsetList.Add(dynIndicator.BitOffset);
                 }
             }
             //对bitOffsetList去重
@@ -136,7 +136,7 @@ namespace BatteryView.Utilities.DataPresentation
             //按照去重后的bitOffset列表，分别找到动态指示灯中指定bitOffset的灯，分别获得他们的Device集合；然后检查
             //如果有一个bitOffset的多个灯关联的Device相同，或者一个bitOffset的多个灯关联的Device有重复
             //则抛出异常
-            foreach (int item1 in bitOffsetListWithoutDuplicates)
+            foreach (int bitOffset in bitOffsetListWithoutDuplicates)
             {
                 // Collects the device arrays of every dynamic light that uses the current bit
                 // offset, one array per light. A light without Device has no array to compare.
@@ -145,10 +145,10 @@ namespace BatteryView.Utilities.DataPresentation
                 {
                     if (itemDyIndicator is DynamicIndicator)
                     {
-                        var tmp = (DynamicIndicator)itemDyIndicator;
-                        if (tmp.BitOffset == item1 && null != tmp.Dev)
+                        var dynIndicator = (DynamicIndicator)itemDyIndicator;
+                        if (dynIndicator.BitOffset == bitOffset && null != dynIndicator.Dev)
                         {
-                            deviceListArr.Add(tmp.Dev);
+                            deviceListArr.Add(dynIndicator.Dev);
                         }
                     }
                 }
@@ -167,8 +167,8 @@ namespace BatteryView.Utilities.DataPresentation
                 // compared with themselves, so a name repeated inside one array is not caught.
                 for (int i = 0; i < deviceListArr.Count; i++)
                 {
-                    var tmp = deviceListArr[i];
-                    foreach (var item in tmp)
+                    var devices = deviceListArr[i];
+                    foreach (var item in devices)
                     {
                         for (int j = 0; j < deviceListArr.Count; j++)
                         {
@@ -307,19 +307,19 @@ namespace BatteryView.Utilities.DataPresentation
         /// </summary>
         public void ShowIndicator()
         {
-            string str = string.Empty;
+            string info = string.Empty;
             foreach (var item in _generalIndicatorList)
             {
                 if (item is FixedIndicator)
                 {
-                    var tmp = (FixedIndicator)item;
+                    var fixedIndicator = (FixedIndicator)item;
                     // The text returned through out is discarded.
-                    tmp.Show(out str);
+                    fixedIndicator.Show(out info);
                 }
                 else if (item is DynamicIndicator)
                 {
-                    var tmp = (DynamicIndicator)item;
-                    tmp.Show(out str);
+                    var dynIndicator = (DynamicIndicator)item;
+                    dynIndicator.Show(out info);
                 }
                 else
                 {
@@ -330,13 +330,13 @@ namespace BatteryView.Utilities.DataPresentation
             {
                 if (item is FixedIndicator)
                 {
-                    var tmp = (FixedIndicator)item;
-                    tmp.Show(out str);
+                    var fixedIndicator = (FixedIndicator)item;
+                    fixedIndicator.Show(out info);
                 }
                 else if (item is DynamicIndicator)
                 {
-                    var tmp = (DynamicIndicator)item;
-                    tmp.Show(out str);
+                    var dynIndicator = (DynamicIndicator)item;
+                    dynIndicator.Show(out info);
                 }
                 else
                 {
@@ -350,23 +350,23 @@ namespace BatteryView.Utilities.DataPresentation
         /// <param name="tlpPanel">指示灯显示控件TableLayoutPanel容器</param>
         public void AddOrRemoveIndicator(TableLayoutPanel tlpPanel)
         {
-            string str = string.Empty;
+            string info = string.Empty;
             foreach (var item in _protectAlarmIndicatorList)
             {
                 if (item is DynamicIndicator)
                 {
-                    var tmp = (DynamicIndicator)item;
-                    if (tmp.WillShow(out str))
+                    var dynIndicator = (DynamicIndicator)item;
+                    if (dynIndicator.WillShow(out info))
                     {
                         // Adding a control that is already in the container moves it to the end,
                         // so a light that stays visible can change position on each call.
-                        tlpPanel.Controls.Add(tmp.LblGrd);
+                        tlpPanel.Controls.Add(dynIndicator.LblGrd);
                     }
                     else
                     {
                         // Removing a control that is not in the container does nothing, so calling
                         // this for hidden lights is harmless.
-                        tlpPanel.Controls.Remove(tmp.LblGrd);
+                        tlpPanel.Controls.Remove(dynIndicator.LblGrd);
                     }
                 }
                 else
