@@ -382,8 +382,8 @@ namespace BatteryView.Utilities
                 string[] arrsplit = { " " };
                 // Blank lines are dropped, so the returned index counts only non-empty lines.
                 // Callers must split the buffer the same way for the index to line up.
-                string[] arrayTmp = buffer.Split(arrrowBuffer, StringSplitOptions.RemoveEmptyEntries);
-                int lineCount = arrayTmp.Length;
+                string[] arrLines = buffer.Split(arrrowBuffer, StringSplitOptions.RemoveEmptyEntries);
+                int lineCount = arrLines.Length;
                 int[] arrItmeCount = new int[lineCount];
 
                 // 数组置0
@@ -395,7 +395,7 @@ namespace BatteryView.Utilities
                 // 找到包含colConfigDataFieldInfo的最多行
                 for(int i = 0; i < lineCount; i++)
                 {
-                    string[] arrbufItem = arrayTmp[i].Trim().Split(arrsplit, StringSplitOptions.RemoveEmptyEntries);
+                    string[] arrbufItem = arrLines[i].Trim().Split(arrsplit, StringSplitOptions.RemoveEmptyEntries);
                     for(int j = 0; j < arrbufItem.Length; j++)
                     {
                         for(int n=_colConfigedDataFieldInfoColletion.Count, idx = 0; idx < n; idx++)
@@ -432,7 +432,7 @@ namespace BatteryView.Utilities
         private void InitializeDataFieldInfoforColStyleCommand(string buffer)
         {
             _colRgxDataFieldInfoCollection = new DataFieldCollection("");
-            if (2 == (2 & (int)_dispStyle))
+            if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
             {
                 string[] arrRowTmp = { "\r\n", "\n\r", "\n" };
                 string[] arrSpace = { " " };
@@ -669,7 +669,7 @@ namespace BatteryView.Utilities
         /// </summary>
         private void ExtractDataFieldInfoforColStyleCommand(string buffer)
         {
-            if (2 == (2 & (int)_dispStyle))
+            if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
             {
                 int idxTitle = FindTitleLineforColStyleCommand(buffer);
                 if (-1 != idxTitle)
@@ -760,7 +760,7 @@ namespace BatteryView.Utilities
         /// </summary>
         private void PreExtractDataFieldInfoforColStyleCommand(string buffer)
         {
-            if (2 == (2 & (int)_dispStyle))
+            if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
             {
                 // 使用空格将新获取到的内容 分割成行
                 if (null != _colDataRgx)
@@ -823,7 +823,7 @@ namespace BatteryView.Utilities
             // Mess cannot be combined with the Row (4) or Col (2) bits, which the mask 6 covers.
             // Mess initialises and extracts in one step. Row and Col build their lists first and
             // then extract through the shared path.
-            if((int)CmdDispStyle.Mess == (8 & (int)_dispStyle))
+            if((int)CmdDispStyle.Mess == ((int)CmdDispStyle.Mess & (int)_dispStyle))
             {
                 if((6 & (int)_dispStyle) != 0)
                 {
@@ -836,14 +836,14 @@ namespace BatteryView.Utilities
             else
             {                
                 // 行颗粒度美化
-                if ((int)CmdDispStyle.Row == (4 & (int)_dispStyle))
+                if ((int)CmdDispStyle.Row == ((int)CmdDispStyle.Row & (int)_dispStyle))
                 {
                     // Row is initialised before Col, and both may run when both bits are set.
                     InitializeDataFieldInfoforRowStyleCommand(buffer);
                 }
 
                 // 列颗粒度美化
-                if ((int)CmdDispStyle.Col == (2 & (int)_dispStyle))
+                if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
                 {
                     InitializeDataFieldInfoforColStyleCommand(buffer);
                 }
@@ -865,13 +865,13 @@ namespace BatteryView.Utilities
             else
             {
                 // 行颗粒度美化
-                if ((int)CmdDispStyle.Row == (4 & (int)_dispStyle))
+                if ((int)CmdDispStyle.Row == ((int)CmdDispStyle.Row & (int)_dispStyle))
                 {
                     ExtractDataFieldInfoforRowStyleCommand(buffer);
                 }
 
                 // 列颗粒度美化
-                if ((int)CmdDispStyle.Col == (2 & (int)_dispStyle))
+                if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
                 {
                     ExtractDataFieldInfoforColStyleCommand(buffer);
                 }
@@ -890,13 +890,13 @@ namespace BatteryView.Utilities
             else
             {
                 // 行颗粒度美化
-                if((int)CmdDispStyle.Row == (4 & (int)_dispStyle))
+                if((int)CmdDispStyle.Row == ((int)CmdDispStyle.Row & (int)_dispStyle))
                 {
                     ExtractDataFieldInfoforRowStyleCommand(buffer);
                 }
 
                 // 列颗粒度美化
-                if((int)CmdDispStyle.Col == (2 & (int)_dispStyle))
+                if((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)_dispStyle))
                 {
                     ExtractDataFieldInfoforColStyleCommand(buffer);
                 }
@@ -1022,40 +1022,40 @@ namespace BatteryView.Utilities
         /// <returns>解析结果</returns>
         public string   GetDataFieldInfoString()
         {
-            string str = string.Empty;
-            DataFieldCollection dataFieldInfo = null;
+            string strInfo = string.Empty;
+            DataFieldCollection dataFieldCollection = null;
             
             // Text is produced only when the style is exactly Row. Any other style, including Row
             // combined with Col, returns an empty string.
             if (CmdDispStyle.Row == DispStyle)
             {
-                dataFieldInfo = _rowRgxDataFieldInfoCollection;
+                dataFieldCollection = _rowRgxDataFieldInfoCollection;
             }
 
             try
             {
-                if (null != dataFieldInfo)
+                if (null != dataFieldCollection)
                 {
-                    for (int i = 0; i < dataFieldInfo.Count; i++)
+                    for (int i = 0; i < dataFieldCollection.Count; i++)
                     {
-                        DataFieldInfo df = dataFieldInfo[i];
+                        DataFieldInfo df = dataFieldCollection[i];
                         if (df.ValueValid && df.WillShow)
                         {
                             // Only string and double values are listed, one "Name:Value" line
                             // each. Collection values are skipped.
                             if (df.Value is string || df.Value is double)
-                                str += df.Name + @":" + df.Value.ToString() + "\r\n";
+                                strInfo += df.Name + @":" + df.Value.ToString() + "\r\n";
                         }
                     }
-                    str += "\r\n";
+                    strInfo += "\r\n";
                 }
             }
             catch
             {
                 // Any failure while building the text replaces the whole result with this message.
-                str = "error when get info";
+                strInfo = "error when get info";
             }
-            return str;
+            return strInfo;
         }
 
        
@@ -1173,7 +1173,7 @@ namespace BatteryView.Utilities
         /// </summary>
         public void DoSave()
         {
-            string str = string.Empty;
+            string strRow = string.Empty;
             foreach (DataFieldInfo df in _listSavedDataFieldInfo)
             {
                 if (true == df.IsCollection)
@@ -1185,7 +1185,7 @@ namespace BatteryView.Utilities
                         List<double> dfCollection = (List<double>)df.Value;
                         foreach(double v in dfCollection)
                         {
-                            str += (v.ToString() + ",");
+                            strRow += (v.ToString() + ",");
                         }
                     }
                     else if(df.Value is IList)
@@ -1193,17 +1193,17 @@ namespace BatteryView.Utilities
                         IList dfCollection = (IList)df.Value;  
                         foreach(object v in dfCollection)
                         {
-                            str += (v + ",");
+                            strRow += (v + ",");
                         }
                     }
                 }
                 else
                 {
                     // A null Value throws here and aborts the whole row.
-                    str += df.Value.ToString() + ",";
+                    strRow += df.Value.ToString() + ",";
                 }
             }
-            _dataSaveElementUsing.EnqueueBuffer(str);
+            _dataSaveElementUsing.EnqueueBuffer(strRow);
         }
     }
 }
