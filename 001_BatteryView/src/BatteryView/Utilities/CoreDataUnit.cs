@@ -72,7 +72,7 @@ namespace BatteryView.Utilities
                         // Bit 2 and bit 4 both set means a unit that shows rows and columns at
                         // once, so each field goes to the side named by its own DispStyle. A field
                         // matching neither Col nor Row is dropped.
-                        if (2 == (2 & (int)cmdUnit.DispStyle) && 4 == (4 & (int)cmdUnit.DispStyle))
+                        if ((int)CmdDispStyle.Col == ((int)CmdDispStyle.Col & (int)cmdUnit.DispStyle) && (int)CmdDispStyle.Row == ((int)CmdDispStyle.Row & (int)cmdUnit.DispStyle))
                         {
                             if (CmdDispStyle.Col == dataFieldInfo.DispStyle)
                             {
