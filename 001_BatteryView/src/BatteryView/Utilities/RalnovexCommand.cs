@@ -209,26 +209,26 @@ namespace BatteryView.Utilities
             {
                 try
                 {
-                    SerialConfig old = value;
+                    SerialConfig newConfig = value;
                     // The port is closed before BaudRate, ReadBufferSize and WriteBufferSize are
                     // changed and opened again after.
                     if (_serialport.IsOpen)
                         _serialport.Close();
                     // Compares against the stored config, which this setter then replaces, so
                     // later calls compare against the values last set.
-                    if (_sConfig.baudrate != old.baudrate)
+                    if (_sConfig.baudrate != newConfig.baudrate)
                     {
-                        _serialport.BaudRate = old.baudrate;
+                        _serialport.BaudRate = newConfig.baudrate;
                     }
-                    if (_sConfig.readbuffersize != old.readbuffersize)
+                    if (_sConfig.readbuffersize != newConfig.readbuffersize)
                     {
-                        _serialport.ReadBufferSize = old.readbuffersize;
+                        _serialport.ReadBufferSize = newConfig.readbuffersize;
                     }
-                    if (_sConfig.writebuffersize != old.writebuffersize)
+                    if (_sConfig.writebuffersize != newConfig.writebuffersize)
                     {
-                        _serialport.WriteBufferSize = old.writebuffersize;
+                        _serialport.WriteBufferSize = newConfig.writebuffersize;
                     }
-                    _sConfig = old;
+                    _sConfig = newConfig;
                     _serialport.Open();
                 }
                 catch
@@ -672,9 +672,9 @@ namespace BatteryView.Utilities
         public void Send(byte[] byteCmd)
         {
             _strcommand = string.Empty;
-            foreach (byte i in byteCmd)
+            foreach (byte cmdByte in byteCmd)
             {
-                _strcommand += i.ToString("X2");
+                _strcommand += cmdByte.ToString("X2");
             }
             _strResponse = string.Empty;
             try
@@ -696,9 +696,9 @@ namespace BatteryView.Utilities
         public void Send(byte[] byteCmd, ResponsePattern responsePattern, int ntimeout)
         {
             _strcommand = string.Empty;
-            foreach (byte i in byteCmd)
+            foreach (byte cmdByte in byteCmd)
             {
-                _strcommand += i.ToString("X2");
+                _strcommand += cmdByte.ToString("X2");
             }
             _pattern = responsePattern;
             _strResponse = string.Empty;
