@@ -268,17 +268,17 @@ namespace BatteryView.Utilities
                 }
             }
             // 确定Pwr 指令中的数据栏，反序最后有数据的index;以此结束Cell 数据扫描；
-            int indextif = 0;
+            int rgxFieldCount = 0;
                 for (int i = 0; i < _listRegedPwrFieldInfo.Count; i++)
                 {
                     if (!string.IsNullOrEmpty(_listRegedPwrFieldInfo[i].RegexStr))
                     {
-                        indextif++;
+                        rgxFieldCount++;
                         continue;
                     }
                 }   
             // 结束时间，与扫描出的数据编号关系；
-            _regEndIndex = indextif > 0 ? indextif - 1 :  0;  
+            _regEndIndex = rgxFieldCount > 0 ? rgxFieldCount - 1 :  0;  
             // 配置Index 项；
             _listRegedPwrFieldInfo.Add(new DataFieldInfo (DataType.INDEX,"index",false));
             // 2013配置充电电流状态;
@@ -408,22 +408,22 @@ namespace BatteryView.Utilities
         public static string[] GetPwrDataHeaderTitles()
         {
             int fieldCount = _listRegedPwrFieldInfo.Count;
-            string[] str = new string[fieldCount];
+            string[] titles = new string[fieldCount];
             for (int i = 0; i < fieldCount; i++)
             {
-                str[i] = _listRegedPwrFieldInfo.ElementAt(i).ColName;
+                titles[i] = _listRegedPwrFieldInfo.ElementAt(i).ColName;
             }
-            return str;
+            return titles;
         }
         public static object[] GetPwrData()
         {
             int fieldCount = _listRegedPwrFieldInfo.Count;
-            object[] str = new object[fieldCount];
+            object[] values = new object[fieldCount];
             for(int i = 0;i < fieldCount;i++ )
             {
-                str[i] = _listRegedPwrFieldInfo.ElementAt(i).Value;
+                values[i] = _listRegedPwrFieldInfo.ElementAt(i).Value;
             }
-            return str;
+            return values;
         }
 
         // 通过Index 属性直接获得相应的DataFieldInfo 实例，可以通过修改编号的属性值就实现数据指针的位置的迁移。
@@ -579,12 +579,12 @@ namespace BatteryView.Utilities
                         {
                             // 拼接一个单体对应的几栏内容如 Volt/Tempr/VoltStat/TemperStat的Key组成的string类数据；
                             Dictionary<DataType, object> dictCellData = _listDictCellScanDataFieldInfo[i - count2];
-                            string tempVal = string.Empty;
+                            string cellText = string.Empty;
                             for (int m = 0; m < dictCellData.Count; m++)
                             {
-                                tempVal += (willGetHeader ? _listConfigedCellDataFieldInfo[m].ColName + (m == dictCellData.Count - 1 ? "" : "/") : dictCellData.ElementAt(m).Value.ToString() + (m == dictCellData.Count - 1 ? "" : "/")); 
+                                cellText += (willGetHeader ? _listConfigedCellDataFieldInfo[m].ColName + (m == dictCellData.Count - 1 ? "" : "/") : dictCellData.ElementAt(m).Value.ToString() + (m == dictCellData.Count - 1 ? "" : "/")); 
                             }
-                            retObjArr[i] = tempVal;
+                            retObjArr[i] = cellText;
                         }
                     }
                     break;
