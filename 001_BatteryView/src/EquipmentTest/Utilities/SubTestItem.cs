@@ -316,8 +316,8 @@ namespace EquipmentTest.Utilities
                 Match m = r.Match(buffer);
                 if (m.Success)
                 {
-                    int n = Convert.ToInt32(m.Value);
-                    if (!(Math.Abs(AmbientTempr * 1000 - n) < 10000))
+                    int nTemp = Convert.ToInt32(m.Value);
+                    if (!(Math.Abs(AmbientTempr * 1000 - nTemp) < 10000))
                     {
                         return false;
                     }
@@ -366,10 +366,10 @@ namespace EquipmentTest.Utilities
                 Match m = r1.Match(mc[i].Value);
                 if (m.Success)
                 {
-                    int n = -1;
-                    if (int.TryParse(m.Value, out n))
+                    int nPercent = -1;
+                    if (int.TryParse(m.Value, out nPercent))
                     {
-                        if (n < 65 || n > 75)
+                        if (nPercent < 65 || nPercent > 75)
                         {
                             return false;
                         }
