@@ -55,9 +55,9 @@ namespace System.Windows.Forms
                 //Disable the ability to resize heights of rows
                 AllowUserToResizeRows = false;
                 AllowDrop = false;
-                ToolTip t = new ToolTip();
-                t.ShowAlways = true;
-                t.SetToolTip(this,"支持数据拖动");
+                ToolTip toolTip = new ToolTip();
+                toolTip.ShowAlways = true;
+                toolTip.SetToolTip(this,"支持数据拖动");
 
             }
             catch
