@@ -56,7 +56,7 @@ namespace BatteryView.RalnovexPort
         {
             ;
         }
-        public virtual void ConfigBaudrate(int obj)
+        public virtual void ConfigBaudrate(int baudrate)
         {
             ;
         }

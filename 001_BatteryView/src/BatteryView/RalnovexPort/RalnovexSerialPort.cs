@@ -239,20 +239,20 @@ namespace BatteryView.RalnovexPort
             base.Create(obj);
         }
 
-        public override void ConfigBaudrate(int obj)
+        public override void ConfigBaudrate(int baudrate)
         {
             try
             {
                 if (_serialport.IsOpen)
                     _serialport.Close();//端口关闭
-                _serialport.BaudRate = obj;
+                _serialport.BaudRate = baudrate;
                 _serialport.Open();
             }
             catch
             {
                 throw;
             }
-            base.ConfigBaudrate(obj);
+            base.ConfigBaudrate(baudrate);
         }
 
         #endregion
@@ -308,7 +308,7 @@ namespace BatteryView.RalnovexPort
                         return;
                     }
 
-                    if (isReceivedInvalid(_rxBuffer)) { break; }
+                    if (isReceivedValid(_rxBuffer)) { break; }
                     return;
             }
 
@@ -338,7 +338,7 @@ namespace BatteryView.RalnovexPort
         }
 
 
-        private bool isReceivedInvalid(string buffer)
+        private bool isReceivedValid(string buffer)
         {
             if (_pattern == ResponsePattern.None)
             {
