@@ -593,9 +593,9 @@ namespace BatteryView
             tlslbl_CurrentDev.Text = MultiLanguages.GetItemName("battery_module") + ": " + 1.ToString();
             // The worker loop is started before the first message is queued.
             m_bkgWorker.RunBackgroundWorkerAsync();          
-            RalnovexMessage bms;
-            bms = m_msg.CreateMessage(MsgFlag.PreInitialize, m_bms, MultiLanguages.GetItemName("task_preinitializing"));
-            m_bkgWorker.SendMessage(bms, false);
+            RalnovexMessage preInitMsg;
+            preInitMsg = m_msg.CreateMessage(MsgFlag.PreInitialize, m_bms, MultiLanguages.GetItemName("task_preinitializing"));
+            m_bkgWorker.SendMessage(preInitMsg, false);
             // The status stays at pre-initializing until MsgComplete finishes PreInitialize with
             // both folders known.
             UpdateFrameStatus(ConnectStep.preInitializing);
@@ -894,10 +894,10 @@ namespace BatteryView
                             this.m_cellsWindows.InitializeCellDataGridViewViaCellNum(numCellofIndicatorPic);
                         }
                         //---------新的指示器路径--------------------------------------
-                        string tpstr = BatManageUnit.DevName;
+                        string strDevName = BatManageUnit.DevName;
                         // With DevName X this is Configs\Indicators\X_Indicator.xml;
                         // Configs\Indicator.xml is used when that file does not exist.
-                        m_indicatorConfigPath = Startpath + "Indicators\\" + tpstr + "_Indicator.xml";
+                        m_indicatorConfigPath = Startpath + "Indicators\\" + strDevName + "_Indicator.xml";
                         if (!System.IO.File.Exists(m_indicatorConfigPath))
                         {
                             m_indicatorConfigPath = Startpath + "Indicator.xml";
@@ -909,7 +909,7 @@ namespace BatteryView
                         m_MainWindow.EditIndicator(bms.Parallel,bms.RealParallel);
                         PwrCellInfo.InitialiseDict();
                         //----------参数视图-----------------------------
-                        string strParamConfigPath = Startpath + "Params\\" + tpstr + "_ParameterConfig.xml";
+                        string strParamConfigPath = Startpath + "Params\\" + strDevName + "_ParameterConfig.xml";
                         if (!System.IO.File.Exists(strParamConfigPath))
                         {
                             strParamConfigPath = Startpath + "ParameterConfig.xml";
@@ -928,7 +928,7 @@ namespace BatteryView
                         }
                         this.m_ParameterSetWindow.InitializeParamView();
                         //--------控制量视图--------------------------
-                        string strCtrlConfigPath = Startpath + "Controls\\" + tpstr + "_CtrlConfig.xml";
+                        string strCtrlConfigPath = Startpath + "Controls\\" + strDevName + "_CtrlConfig.xml";
                         if (!System.IO.File.Exists(strCtrlConfigPath))
                         {
                             strCtrlConfigPath = Startpath + "CtrlConfig.xml";
@@ -974,9 +974,7 @@ namespace BatteryView
                         DisconnectFunc();
                         break;
                     case MsgFlag.GetPwrs:
-                        object b;
-                        b=msg.MsgArg;
-                        BatManageSystem bms_2 = (BatManageSystem)b;
+                        BatManageSystem bms_2 = (BatManageSystem)msg.MsgArg;
                         BatManageUnit bmu_2 = bms_2.CurrScaningBmu;
                         // A finished GetPwrs only sets the status bar to Scanned.
                         this.UpdateFrameStatus(ConnectStep.Scanned);
@@ -1127,8 +1125,8 @@ namespace BatteryView
             if (m_bms.ConnectState == ConnectState.ConsoleConnected)
             {
                 this.m_bms.ScanEnable = true;
-                RalnovexMessage bms = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("scanning"));
-                if (m_bkgWorker.SendMessage(bms, true))
+                RalnovexMessage scanMsg = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("scanning"));
+                if (m_bkgWorker.SendMessage(scanMsg, true))
                 {
                     tlsmi_StartScan.Enabled = false;
                     tlsBn_StartScan.Enabled = false;
@@ -1147,8 +1145,8 @@ namespace BatteryView
             if (m_bms.ConnectState == ConnectState.ConsoleConnected)
             {
                 m_bms.ScanEnable = false;
-                RalnovexMessage bms = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("pause") + MultiLanguages.GetItemName("scan"));
-                if (m_bkgWorker.SendMessage(bms, true))
+                RalnovexMessage pauseMsg = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("pause") + MultiLanguages.GetItemName("scan"));
+                if (m_bkgWorker.SendMessage(pauseMsg, true))
                 {
                     tlsmi_PauseScan.Enabled = false;
                     tlsBn_PauseScan.Enabled = false;
@@ -1174,8 +1172,8 @@ namespace BatteryView
         private void Disconnect()
         {
             //关闭下位机
-            RalnovexMessage bms = m_msg.CreateMessage(MsgFlag.Disconnect, m_bms, MultiLanguages.GetItemName("task_disconnecting"));
-            if (!m_bkgWorker.SendMessage(bms, true))
+            RalnovexMessage disconnectMsg = m_msg.CreateMessage(MsgFlag.Disconnect, m_bms, MultiLanguages.GetItemName("task_disconnecting"));
+            if (!m_bkgWorker.SendMessage(disconnectMsg, true))
             {
 
             }
@@ -1225,8 +1223,8 @@ namespace BatteryView
             if (m_bms.ConnectState == ConnectState.ConsoleConnected)
             {
                 this.m_bms.ScanEnable = true;
-                RalnovexMessage bms = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("scanning"));
-                if (m_bkgWorker.SendMessage(bms, true))
+                RalnovexMessage scanMsg = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("scanning"));
+                if (m_bkgWorker.SendMessage(scanMsg, true))
                 {
                     tlsmi_StartScan.Enabled = false;
                     tlsBn_StartScan.Enabled = false;
@@ -1241,8 +1239,8 @@ namespace BatteryView
             if (m_bms.ConnectState == ConnectState.ConsoleConnected)
             {
                 this.m_bms.ScanEnable = false;
-                RalnovexMessage bms = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("pause") + MultiLanguages.GetItemName("scan"));
-                if (m_bkgWorker.SendMessage(bms, true))
+                RalnovexMessage pauseMsg = m_msg.CreateMessage(MsgFlag.ScanModule, m_bms, MultiLanguages.GetItemName("pause") + MultiLanguages.GetItemName("scan"));
+                if (m_bkgWorker.SendMessage(pauseMsg, true))
                 {
                     tlsmi_PauseScan.Enabled = false;
                     tlsBn_PauseScan.Enabled = false;
@@ -1728,12 +1726,12 @@ namespace BatteryView
                 //如果连接状态是连接成功 则 执行断开连接的操作
                 if (m_bms.ConnectState == ConnectState.ConsoleConnected)
                 {
-                    RalnovexMessage bms = this.m_msg.CreateMessage(
+                    RalnovexMessage disconnectMsg = this.m_msg.CreateMessage(
                         MsgFlag.Disconnect, m_bms, MultiLanguages.GetItemName("disconnect"));
                     // Queued tasks are dropped first so Disconnect is not delayed behind them.
                     // Closing then waits until DisconnectFunc sees m_QuitFlg.
                     this.m_bkgWorker.ClearMessageList();
-                    this.m_bkgWorker.SendMessage(bms, true);
+                    this.m_bkgWorker.SendMessage(disconnectMsg, true);
                     this.m_QuitFlg = true;
                 }
                 else
@@ -1867,8 +1865,8 @@ namespace BatteryView
                     {
                         if (m_bms.ConnectState == ConnectState.ConsoleConnected)
                         {
-                            RalnovexMessage bms = this.m_msg.CreateMessage(MsgFlag.Disconnect, m_bms, MultiLanguages.GetItemName("task_disconnecting"));
-                            if (m_bkgWorker.SendMessage(bms, true))
+                            RalnovexMessage disconnectMsg = this.m_msg.CreateMessage(MsgFlag.Disconnect, m_bms, MultiLanguages.GetItemName("task_disconnecting"));
+                            if (m_bkgWorker.SendMessage(disconnectMsg, true))
                             {
 
                             }
@@ -1993,15 +1991,15 @@ namespace BatteryView
             tlsmi_EN.Text = MultiLanguages.GetItemName("language_english");
             tlsmi_About.Text = MultiLanguages.GetItemName("menu_about");
             // 正则表达式 提取当前模块编号
-            string num = string.Empty;
+            string strModuleNo = string.Empty;
             // The lookbehind takes the number after a colon and whitespace, so "Battery
             // module: 13" keeps 13 and the label is rebuilt in the new language. With no match, the
             // number is left blank.
             Regex regex = new Regex(@"(?<=(:\s+))\d+");
-            Match r = regex.Match(tlslbl_CurrentDev.Text);
-            if (r.Success)
-                num = r.Value;
-            tlslbl_CurrentDev.Text = MultiLanguages.GetItemName("battery_module") + ": " + num;
+            Match match = regex.Match(tlslbl_CurrentDev.Text);
+            if (match.Success)
+                strModuleNo = match.Value;
+            tlslbl_CurrentDev.Text = MultiLanguages.GetItemName("battery_module") + ": " + strModuleNo;
             // The login menu text follows the state: Login when nobody is logged in, otherwise
             // that user's logout text.
             if (!m_loginDlg.Isuser0 && !m_loginDlg.Isuser1)
@@ -2115,8 +2113,8 @@ namespace BatteryView
         private void tlsmi_wcmfc_Window_Click(object sender, EventArgs e)
         {
             // Modal dialog that receives the same shared objects as the control pane.
-            CoulMosFailDialog CoulMosFailDialog = new CoulMosFailDialog(this, this.m_bms, this.m_bkgWorker, this.m_stringOutputWindow);
-            CoulMosFailDialog.ShowDialog();
+            CoulMosFailDialog coulMosFailDlg = new CoulMosFailDialog(this, this.m_bms, this.m_bkgWorker, this.m_stringOutputWindow);
+            coulMosFailDlg.ShowDialog();
         }
     }
 }
