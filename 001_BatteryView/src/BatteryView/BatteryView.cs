@@ -94,37 +94,37 @@ namespace BatteryView.Utilities
 			_lblGrd = new LabelGradient.LabelGradient ( );
 			_lblGrd.Text = "--";
 			_label = new Label ( );
-			string datasource = string.Empty;
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "DataSource", out datasource, false ) )
+			string strVal = string.Empty;
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "DataSource", out strVal, false ) )
 			{
-				_datasource = ( DataSource ) Enum.Parse ( typeof ( DataSource ), datasource );
+				_datasource = ( DataSource ) Enum.Parse ( typeof ( DataSource ), strVal );
 			}
 			else
 				_datasource = DataSource.notdefined;
 			BackupDataSource = _datasource;
 			if ( DataSource.extendcmd == _datasource )
 			{
-				if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "CommandCategory", out datasource, false ) )
+				if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "CommandCategory", out strVal, false ) )
 				{
-				   _commandCategory = datasource;
+				   _commandCategory = strVal;
 				}
 			}
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "DSMode", out datasource, true ) )
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "DSMode", out strVal, true ) )
 			{
-				_inddsmode = ( InditcatorDSMode ) Enum.Parse ( typeof ( InditcatorDSMode ), datasource, true );
+				_inddsmode = ( InditcatorDSMode ) Enum.Parse ( typeof ( InditcatorDSMode ), strVal, true );
 			}
 			else
 				_inddsmode = InditcatorDSMode.bothsp;
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "Key", out datasource, false ) )
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "Key", out strVal, false ) )
 			{
-				_key = datasource;
+				_key = strVal;
 			}
 
 			string key, value;
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "PossibleLabelText", out datasource, true ) )
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "PossibleLabelText", out strVal, true ) )
 			{
 				char[] delim = { ',', '，' };
-				string[] texts = datasource.Split ( delim, StringSplitOptions.RemoveEmptyEntries );
+				string[] texts = strVal.Split ( delim, StringSplitOptions.RemoveEmptyEntries );
 				int lenMutLig = Enum.GetValues ( typeof ( Language ) ).Length;
 				if ( texts.Count ( ) < lenMutLig )
 				{
@@ -174,19 +174,19 @@ namespace BatteryView.Utilities
 				_lblGrd.Text = "null";
 				return;
 			}
-			object o = null;
+			object fieldValue = null;
 			switch ( _datasource )
 			{
 				case DataSource.getpwr:
-					o = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
+					fieldValue = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
 					break;
 				case DataSource.celldata:
 					break;
 				case DataSource.pwrs:
-					List<object> o_obj = ( List<object> ) PwrCellInfo.ArrPwrsConfigedData [ devindex ];
-					if ( o_obj != null )
+					List<object> devFieldValues = ( List<object> ) PwrCellInfo.ArrPwrsConfigedData [ devindex ];
+					if ( devFieldValues != null )
 					{
-						o = o_obj [ _index ];
+						fieldValue = devFieldValues [ _index ];
 					}
 					break;
 				case DataSource.extendcmd:
@@ -195,21 +195,21 @@ namespace BatteryView.Utilities
 						_lblGrd.Text = "--";
 						return;
 					}
-					o = PwrCellInfo.CommandDataFieldListInfoList [ _commandCategoryIndex ].DataFieldInfoList [ _index ].Value;
+					fieldValue = PwrCellInfo.CommandDataFieldListInfoList [ _commandCategoryIndex ].DataFieldInfoList [ _index ].Value;
 					break;
 			}
 
-			if ( o != null )
+			if ( fieldValue != null )
 			{
-				string o_s = o.ToString ( );
-				if ( _valTransDict != null && _valTransDict.Keys.Contains ( o_s ) && _valTransDict [ o_s ] != null )
+				string strFieldValue = fieldValue.ToString ( );
+				if ( _valTransDict != null && _valTransDict.Keys.Contains ( strFieldValue ) && _valTransDict [ strFieldValue ] != null )
 				{
 					int reallanguage = ( int ) MultiLanguages.Language;
-					_lblGrd.Text = _valTransDict [ o_s ] [ reallanguage ];
+					_lblGrd.Text = _valTransDict [ strFieldValue ] [ reallanguage ];
 				}
 				else
 				{
-					_lblGrd.Text = o_s;
+					_lblGrd.Text = strFieldValue;
 				}
 			}
 			else
@@ -220,34 +220,34 @@ namespace BatteryView.Utilities
 		public void ShowVal ( int devIndex, bool bParallel )
 		{
 			if ( !_enable ) return;
-			object o = null;
+			object fieldValue = null;
 			if ( !bParallel )
 			{
-				o = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
+				fieldValue = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
 			}
 			else
 			{
-				if ( _onlyForSingle ) o = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
+				if ( _onlyForSingle ) fieldValue = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
 				else
 				{
 					object [ ] objs = ( object [ ] ) PwrCellInfo.ArrPwrsScannedData [ devIndex ];
 					if ( objs == null ) return;
 					if ( !( devIndex < objs.Count ( ) ) ) return;
 					if ( _index == -1 || !( _index < objs.Count ( ) ) ) return ;
-					o = objs [ _index ];
+					fieldValue = objs [ _index ];
 				}
 			}
-			if ( o != null )
+			if ( fieldValue != null )
 			{
-				string o_s = o.ToString ( );
-				if ( _valTransDict != null && _valTransDict.Keys.Contains ( o_s ) && _valTransDict [ o_s ] != null )
+				string strFieldValue = fieldValue.ToString ( );
+				if ( _valTransDict != null && _valTransDict.Keys.Contains ( strFieldValue ) && _valTransDict [ strFieldValue ] != null )
 				{
 					int reallanguage = ( int ) MultiLanguages.Language;
-					_lblGrd.Text = _valTransDict [ o_s ] [ reallanguage ];
+					_lblGrd.Text = _valTransDict [ strFieldValue ] [ reallanguage ];
 				}
 				else
 				{
-					_lblGrd.Text = o_s;
+					_lblGrd.Text = strFieldValue;
 				}
 			}
 			else
@@ -331,14 +331,14 @@ namespace BatteryView.Utilities
 		public DynStatusShow ( System.Collections.Generic.Dictionary<string, string> dict )
 			: base ( dict )
 		{
-			string datasource = string.Empty;
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "StatusKey", out datasource,true ) )
+			string strVal = string.Empty;
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "StatusKey", out strVal,true ) )
 			{
-				_statusKey = datasource;
+				_statusKey = strVal;
 			}
-			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "Color", out datasource, true ) )
+			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "Color", out strVal, true ) )
 			{
-				switch ( datasource )
+				switch ( strVal )
 				{
 					case "yellow":
 						_color = Color.Yellow;
@@ -354,8 +354,8 @@ namespace BatteryView.Utilities
 		}
 		public bool WillShow ( )
 		{
-			object o = null;
-			string o_s = string.Empty;
+			object fieldValue = null;
+			string strFieldValue = string.Empty;
 			_lblGrd.GradientColorOne = _color;
 			_lblGrd.GradientColorTwo = _color;
 			_lblGrd.Text = PossibleIndicatorText;
@@ -366,21 +366,21 @@ namespace BatteryView.Utilities
 					{
 						return false;
 					}
-					o = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
-					if ( o == null ) return false;
-					o_s = o.ToString ( );
+					fieldValue = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
+					if ( fieldValue == null ) return false;
+					strFieldValue = fieldValue.ToString ( );
 
 					if ( _key == DataType.ERRORCODE.ToString ( ) )
 					{
 						int shift = int.Parse ( _statusKey );
-						int shiftedValue = int.Parse ( o_s );
+						int shiftedValue = int.Parse ( strFieldValue );
 						if ( ( shiftedValue & ( 1 << shift ) ) != 0 )
 						{
 							return true;
 						}
 						return false;
 					}
-					if ( o_s == _statusKey )
+					if ( strFieldValue == _statusKey )
 					{
 						return true;
 					}
@@ -401,10 +401,10 @@ namespace BatteryView.Utilities
 					{
 						return false;
 					}
-					o = PwrCellInfo.CommandDataFieldListInfoList [ _commandCategoryIndex ].DataFieldInfoList [ _index ].Value;
-					if ( o == null ) return false;
-					o_s = o.ToString ( );
-					if ( o_s == _statusKey )
+					fieldValue = PwrCellInfo.CommandDataFieldListInfoList [ _commandCategoryIndex ].DataFieldInfoList [ _index ].Value;
+					if ( fieldValue == null ) return false;
+					strFieldValue = fieldValue.ToString ( );
+					if ( strFieldValue == _statusKey )
 					{
 						return true;
 					}
@@ -706,13 +706,13 @@ namespace BatteryView.Utilities
 			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "BackFlag", out strVal, true ) )
 			{
 				char[] delim = { '#' };
-				string[] errors = strVal.Split ( delim, StringSplitOptions.RemoveEmptyEntries );
-				int len = errors.Length;
+				string[] backFlags = strVal.Split ( delim, StringSplitOptions.RemoveEmptyEntries );
+				int len = backFlags.Length;
 				RgxBackSystem = new Regex [ len ];
 				for ( int i = 0; i < len; i++ )
 				{
-					string error = errors [ i ];
-					RgxBackSystem [ i ] = new Regex ( error );
+					string backFlag = backFlags [ i ];
+					RgxBackSystem [ i ] = new Regex ( backFlag );
 				}
 			}
 			if ( XmlUtilities.XmlUtilities.CheckAttriVal ( dict, "BoardBinPair", out strVal, true ) )
