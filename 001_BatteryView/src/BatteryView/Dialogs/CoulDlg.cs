@@ -52,9 +52,9 @@ namespace BatteryView.Dialogs.CoulDialog
         {
             if (this.DialogResult != DialogResult.OK)
                 return;
-            decimal d;
-            if (decimal.TryParse(nud_Coul.Text, out d))
-                nud_Coul.Value = Math.Max(nud_Coul.Minimum, Math.Min(nud_Coul.Maximum, Math.Truncate(d)));
+            decimal coul;
+            if (decimal.TryParse(nud_Coul.Text, out coul))
+                nud_Coul.Value = Math.Max(nud_Coul.Minimum, Math.Min(nud_Coul.Maximum, Math.Truncate(coul)));
         }
 
         private void CoulDlg_Shown(object sender, EventArgs e)
