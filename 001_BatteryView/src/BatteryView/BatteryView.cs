@@ -1,14 +1,11 @@
 using System;
 using System.Linq;
-using System.Data;
 using System.Drawing;
-using System.Threading;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Ralnovex.Battery;
 using BatteryView.RalnovexPort;
-using BatteryView.Utilities;
 using LabelGradient;
 
 namespace BatteryView

@@ -10,23 +10,18 @@
  */
 using System;
 using Ralnovex.Battery;
-using System.IO.Ports;
 using BatteryView.ChildWindow;
-using System.IO;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Windows.Forms;
 using BatteryView.Dialogs.ConnectDialog;
 using BatteryView.Utilities;
-using System.Collections.Concurrent;
 using System.Globalization;
 using System.Threading;
 using System.Text.RegularExpressions;
-using System.ComponentModel;
 using BatteryView.RalnovexPort;
 using BatteryView.RalnovexException;
 using System.Linq;
 using BatteryView.Dialogs.CoulMosFailDialog;
-using System.Drawing.Printing;
 
 namespace BatteryView
 {

@@ -1,4 +1,3 @@
-using BatteryView.RalnovexException;
 using System;
 namespace BatteryView.RalnovexPort
 {

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO.Ports;
-using System.Windows.Forms;
 using System.Threading;
 using System.Text.RegularExpressions;
 using BatteryView.Utilities;
 using BatteryView.RalnovexException;
-using static BatteryView.Utilities.AppLogUtilites;
 namespace BatteryView.RalnovexPort
 {
     /* 

@@ -1,5 +1,3 @@
-using BatteryView.Utilities;
-
 namespace BatteryView.RalnovexPort
 {
     public enum SendResult
