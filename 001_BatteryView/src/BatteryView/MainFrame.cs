@@ -284,20 +284,20 @@ namespace BatteryView
         {
             this.Invoke(new System.Windows.Forms.MethodInvoker(() =>
             {
-                BatManageSystem b = (BatManageSystem)e.obj;
-                if (b.ConnectState == ConnectState.ConsoleConnected) {
-                    PostConnectedComplete(b);
+                BatManageSystem bms = (BatManageSystem)e.obj;
+                if (bms.ConnectState == ConnectState.ConsoleConnected) {
+                    PostConnectedComplete(bms);
                     if (e.NeedReInitControl)//重初始化控制指示器
-                        m_MainWindow.EditIndicator(b.Parallel, b.RealParallel);
+                        m_MainWindow.EditIndicator(bms.Parallel, bms.RealParallel);
                     // scanwindow初始化
-                    m_ScanDataWindow.InitialTables(b.RealParallel, nMaxUnits, b);
+                    m_ScanDataWindow.InitialTables(bms.RealParallel, nMaxUnits, bms);
                     // Also points the control and parameter views at this device index and
                     // rebuilds them.
-                    UpdateMainFrameStatus(b.CurrScaningBmu.DeviceIndex);
+                    UpdateMainFrameStatus(bms.CurrScaningBmu.DeviceIndex);
                     m_VoltCurrWindow.Parallel = this.m_bms.RealParallel;
                     // The all-powers window and its menu item are available only when both
                     // Parallel and RealParallel are true; if either is false the window is hidden.
-                    if (b.Parallel&& b.RealParallel) {
+                    if (bms.Parallel&& bms.RealParallel) {
                         tlsmi_PwrsInfoWnd.Enabled = true;
                         m_allPwrsStatusWindow.Show();
                     } else {
