@@ -227,11 +227,11 @@ namespace BatteryView.Utilities
 				if ( _onlyForSingle ) fieldValue = PwrCellInfo.ListConfigedGetPwrSysDataFieldInfo [ _index ].Value;
 				else
 				{
-					object [ ] objs = ( object [ ] ) PwrCellInfo.ArrPwrsScannedData [ devIndex ];
-					if ( objs == null ) return;
-					if ( !( devIndex < objs.Count ( ) ) ) return;
-					if ( _index == -1 || !( _index < objs.Count ( ) ) ) return ;
-					fieldValue = objs [ _index ];
+					object [ ] devFieldValues = ( object [ ] ) PwrCellInfo.ArrPwrsScannedData [ devIndex ];
+					if ( devFieldValues == null ) return;
+					if ( !( devIndex < devFieldValues.Count ( ) ) ) return;
+					if ( _index == -1 || !( _index < devFieldValues.Count ( ) ) ) return ;
+					fieldValue = devFieldValues [ _index ];
 				}
 			}
 			if ( fieldValue != null )
@@ -774,9 +774,9 @@ namespace BatteryView.Utilities
 									{
 									}
 								} 
-								Regex regver1 = new Regex ( @"\d+\.\d+" );
-								Match match1 = regver1.Match ( versionInfo );
-								if ( match1.Success )
+								Regex regverNum = new Regex ( @"\d+\.\d+" );
+								Match matchNum = regverNum.Match ( versionInfo );
+								if ( matchNum.Success )
 								{
 									byte [ ] binVBts = new byte [ 0x4 ];
 									binVBts.SetValue ( ( byte ) 0x00, 0 );
@@ -784,7 +784,7 @@ namespace BatteryView.Utilities
 									binVBts.SetValue ( ( byte ) 0x00, 2 );
 									binVBts.SetValue ( ( byte ) 0x00, 3 );
 									char [ ] delim_binver = { '.' };
-									string [ ] verStrs = match1.Value.Split ( delim_binver );
+									string [ ] verStrs = matchNum.Value.Split ( delim_binver );
 									if ( 2 == verStrs.Length )
 									{
 										byte verbig = Convert.ToByte ( verStrs[0], 0xA );
