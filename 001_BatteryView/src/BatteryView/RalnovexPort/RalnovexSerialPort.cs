@@ -283,12 +283,12 @@ namespace BatteryView.RalnovexPort
                         && _rxBuffer.EndsWith(Encoding.ASCII.GetString(new byte[] { 0x0D })))
                     {
                         byte[] buffer = Encoding.ASCII.GetBytes(_rxBuffer);
-                        string matchResult = "";
+                        string strHexFrame = "";
                         foreach (byte b in buffer)
                         {
-                            matchResult += b.ToString("X2") + " ";
+                            strHexFrame += b.ToString("X2") + " ";
                         }
-                        _stringoutputcallback("\r\n" + matchResult);
+                        _stringoutputcallback("\r\n" + strHexFrame);
                         break;
                     }
                     return;
