@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO.Ports;
-using System.Windows.Forms;
 using System.Threading;
 using System.Text.RegularExpressions;
 using BatteryView.Utilities;
 using BatteryView.RalnovexException;
-using static BatteryView.Utilities.AppLogUtilites;
 namespace BatteryView.RalnovexPort
 {
     /* 
@@ -239,20 +237,20 @@ namespace BatteryView.RalnovexPort
             base.Create(obj);
         }
 
-        public override void ConfigBaudrate(int obj)
+        public override void ConfigBaudrate(int baudrate)
         {
             try
             {
                 if (_serialport.IsOpen)
                     _serialport.Close();//端口关闭
-                _serialport.BaudRate = obj;
+                _serialport.BaudRate = baudrate;
                 _serialport.Open();
             }
             catch
             {
                 throw;
             }
-            base.ConfigBaudrate(obj);
+            base.ConfigBaudrate(baudrate);
         }
 
         #endregion
@@ -285,12 +283,12 @@ namespace BatteryView.RalnovexPort
                         && _rxBuffer.EndsWith(Encoding.ASCII.GetString(new byte[] { 0x0D })))
                     {
                         byte[] buffer = Encoding.ASCII.GetBytes(_rxBuffer);
-                        string matchResult = "";
+                        string strHexFrame = "";
                         foreach (byte b in buffer)
                         {
-                            matchResult += b.ToString("X2") + " ";
+                            strHexFrame += b.ToString("X2") + " ";
                         }
-                        _stringoutputcallback("\r\n" + matchResult);
+                        _stringoutputcallback("\r\n" + strHexFrame);
                         break;
                     }
                     return;
@@ -308,7 +306,7 @@ namespace BatteryView.RalnovexPort
                         return;
                     }
 
-                    if (isReceivedInvalid(_rxBuffer)) { break; }
+                    if (isReceivedValid(_rxBuffer)) { break; }
                     return;
             }
 
@@ -338,7 +336,7 @@ namespace BatteryView.RalnovexPort
         }
 
 
-        private bool isReceivedInvalid(string buffer)
+        private bool isReceivedValid(string buffer)
         {
             if (_pattern == ResponsePattern.None)
             {
