@@ -263,7 +263,7 @@ namespace BatteryView.Tests
             OnDevice(1, host =>
             {
                 Login(host, "user", "bv-user");
-                List<RalnovexMessage> queue = host.Field<MsgBackgroundWorker>("m_bkgWorker").MsgCount;
+                List<RalnovexMessage> queue = host.Field<MsgBackgroundWorker>("m_bkgWorker").MsgList;
                 foreach (Form w in new Form[] { host.Field<ParameterSet_Window1>("m_ParameterSetWindow"), host.Field<CtrlSet_Window>("m_CtrlSetWindow") })
                 {
                     host.WaitUntil(() => w.IsHandleCreated, 10, "the window was not shown");

@@ -221,7 +221,7 @@ namespace BatteryView.ChildWindow
 
             HistoryGetInfo.DataType = (HistoryDataType)cmbHistoryDataType.SelectedIndex;
             m_requestedIndex = (int)numUpdw.Value;
-            HistoryGetInfo.CreateUintHisDataItemCmd(m_bms.CurrScaningBmu.DeviceIndex, m_requestedIndex);
+            HistoryGetInfo.CreateUnitHisDataItemCmd(m_bms.CurrScaningBmu.DeviceIndex, m_requestedIndex);
 
             RalnovexMessage msg = m_msg.CreateMessage(MsgFlag.GetUnitDataItem, m_bms, MultiLanguages.GetItemName("get_history_item"));
             if (SendMessage(msg, true))

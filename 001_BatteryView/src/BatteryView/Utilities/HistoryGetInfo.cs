@@ -398,7 +398,7 @@ namespace BatteryView.Utilities
         /// <summary>
         /// 创建命令
         /// </summary>
-        public static void CreateUintHisDataItemCmd(int devindex, int index)
+        public static void CreateUnitHisDataItemCmd(int devindex, int index)
         {
             string strCmd = string.Empty;
             //第一个历史信息详细记录的输入是"data devIndex hisdataType Index"
@@ -421,7 +421,7 @@ namespace BatteryView.Utilities
         /// 获取对应dev的个历史信息总条数
         /// </summary>
         /// <param name="devindex"></param>
-        public static string CreateUintHisDataItemTotalCountCmd(int devindex)
+        public static string CreateUnitHisDataItemTotalCountCmd(int devindex)
         {
             string strCmd = string.Empty;
             string strIndexCmd = "data " + (devindex + 1) + " ";

@@ -369,7 +369,7 @@ namespace BatteryView.Utilities
             }
             else
             {
-                if (isReceivedInvalid(_rxBuffer))
+                if (isReceivedValid(_rxBuffer))
                 {
                     _rgx = null;
                     _buffer = string.Empty;
@@ -402,7 +402,7 @@ namespace BatteryView.Utilities
         /// Returns true when the buffer matches any regex of the current pattern; with None nothing
         /// ends the wait here.
         /// </summary>
-        private bool isReceivedInvalid(string buffer)
+        private bool isReceivedValid(string buffer)
         {
             if (_pattern == ResponsePattern.None)
                 return false;

@@ -315,7 +315,7 @@ namespace Ralnovex.Battery
             set { _bkgWorkRunningFlag = value; }
         }
 
-        public List<RalnovexMessage> MsgCount
+        public List<RalnovexMessage> MsgList
         {
             get { return _msgList; }
         }
@@ -3370,7 +3370,7 @@ namespace Ralnovex.Battery
 
             try
             {
-                String cmd_get_HisDataItem_cout = HistoryGetInfo.CreateUintHisDataItemTotalCountCmd(bms.CurrScaningBmu.DeviceIndex);
+                String cmd_get_HisDataItem_cout = HistoryGetInfo.CreateUnitHisDataItemTotalCountCmd(bms.CurrScaningBmu.DeviceIndex);
 
                 m_ralnovexCommand.Send(cmd_get_HisDataItem_cout, 
                     RalnovexSerialPort.ResponsePattern.Regular, 
@@ -3394,7 +3394,7 @@ namespace Ralnovex.Battery
 
             try
             {
-                String cmd_get_HisDataItem_cout = HistoryGetInfo.CreateUintHisDataItemTotalCountCmd(bms.CurrScaningBmu.DeviceIndex);
+                String cmd_get_HisDataItem_cout = HistoryGetInfo.CreateUnitHisDataItemTotalCountCmd(bms.CurrScaningBmu.DeviceIndex);
 
                 m_ralnovexCommand.Send(cmd_get_HisDataItem_cout,
                     RalnovexSerialPort.ResponsePattern.Regular,
